@@ -1,0 +1,146 @@
+// Stands in for SharePoint 2007: list items (<Item>, <File> and <Folder> elements of a <List>; values are attributes named by field).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Microsoft.SharePoint
+{
+    public partial class SPListItem
+    {
+        internal XElement Xml { get; }
+        readonly SPList list;
+        XElement pendingIn;   // container a new item joins on Update()
+
+        internal SPListItem(XElement item, SPList list) { Xml = item; this.list = list; }
+        internal static SPListItem Get(XElement item) => StandInFarm.Wrap(item, e => new SPListItem(e, SPList.Get(e.Ancestors("List").First())));
+        internal static SPListItem New(SPList list, XElement container, XElement element)
+        {
+            var item = new SPListItem(element, list) { pendingIn = container };
+            element.AddAnnotation(item);
+            return item;
+        }
+
+        public SPList ParentList => list;
+        public SPWeb Web => list.ParentWeb;
+        public int ID => Xml.Int("ID");
+        public Guid UniqueId => Xml.Id("UniqueId");
+        public string Title => this["Title"] as string;
+        public string Name => Xml.Name == "Item" ? ID + "_.000" : Xml.Attr("Name");
+        public string DisplayName => Xml.Name == "Item" ? Title : Xml.Attr("Name");
+        public SPFieldCollection Fields => list.Fields;
+
+        // web-relative URL: the list's URL, its folders, then the item's name
+        public string Url => string.Join("/", new[] { list.Xml.Attr("Url") }.Concat(Xml.Ancestors("Folder").Reverse().Select(f => f.Attr("Name"))).Concat(new[] { Name }));
+        internal string ServerRelativeUrl => StandInFarm.CombineUrl(list.ParentWeb.ServerRelativeUrl, Url);
+
+        public object this[string fieldName]
+        {
+            get => Value(FieldElement(fieldName));
+            set => SetValue(FieldElement(fieldName), value);
+        }
+
+        public object this[Guid fieldId]
+        {
+            get => Value(list.Fields[fieldId].Xml);
+            set => SetValue(list.Fields[fieldId].Xml, value);
+        }
+
+        XElement FieldElement(string name)
+        {
+            XElement f = list.Xml.Elements("Field").FirstOrDefault(e => e.Attr("Name") == name) ?? list.Xml.Elements("Field").FirstOrDefault(e => e.Attr("DisplayName") == name);
+            return f ?? throw new ArgumentException("Value does not fall within the expected range.");
+        }
+
+        internal object Value(XElement field)
+        {
+            string name = field.Attr("Name");
+            switch (name)
+            {
+                case "ID": return ID;
+                case "FileLeafRef": return Name;
+                case "FileRef": return ServerRelativeUrl;
+                case "FSObjType": return Xml.Name == "Folder" ? "1" : "0";
+                case "ContentType": return Xml.Attr("ContentType") ?? DefaultContentType();
+                case "File_x0020_Size": return Xml.Name == "File" ? (object)Xml.Int("Size") : null;
+                case "FileSizeDisplay": return Xml.Name == "File" ? Xml.Int("Size").ToString(CultureInfo.InvariantCulture) : null;
+            }
+            return Typed(field.Attr("Type"), Xml.Attr(name));
+        }
+
+        string DefaultContentType() => Xml.Name == "Folder" ? "Folder" : list.Xml.Elements("ContentType").Select(c => c.Attr("Name")).FirstOrDefault()
+            ?? (list.BaseType == SPBaseType.DocumentLibrary ? "Document" : "Item");
+
+        internal static object Typed(string type, string raw)
+        {
+            if (raw == null) return null;
+            switch (type)
+            {
+                case "Counter":
+                case "Integer": return int.Parse(raw, CultureInfo.InvariantCulture);
+                case "Number":
+                case "Currency": return double.Parse(raw, CultureInfo.InvariantCulture);
+                case "Boolean": return raw == "1" || raw.Equals("TRUE", StringComparison.OrdinalIgnoreCase);
+                case "DateTime":
+                    DateTime d = DateTime.Parse(raw, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
+                    return d.Kind == DateTimeKind.Utc ? d.ToLocalTime() : d;
+                default: return raw;
+            }
+        }
+
+        internal static string Raw(object value)
+        {
+            switch (value)
+            {
+                case null: return null;
+                case DateTime d: return (d.Kind == DateTimeKind.Unspecified ? d : d.ToUniversalTime()).ToString(d.Kind == DateTimeKind.Unspecified ? "yyyy-MM-ddTHH:mm:ss" : "yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
+                case bool b: return b ? "1" : "0";
+                case IFormattable f: return f.ToString(null, CultureInfo.InvariantCulture);
+                default: return value.ToString();
+            }
+        }
+
+        void SetValue(XElement field, object value)
+        {
+            string name = field.Attr("Name");
+            if (name == "FileLeafRef" && Xml.Name != "Item") name = "Name";
+            Xml.SetAttributeValue(name, Raw(value));
+        }
+
+        public void Update()
+        {
+            string now = Raw(DateTime.Now);
+            if (pendingIn != null)
+            {
+                Xml.SetAttributeValue("ID", list.NextItemId());
+                if (Xml.Attribute("Created") == null) Xml.SetAttributeValue("Created", now);
+                pendingIn.Add(Xml);
+                pendingIn = null;
+            }
+            Xml.SetAttributeValue("Modified", now);
+        }
+
+        public void SystemUpdate() => SystemUpdate(true);
+        public void SystemUpdate(bool incrementListItemVersion)
+        {
+            if (pendingIn != null) Update();
+        }
+    }
+
+    public partial class SPListItemCollection : SPBaseCollection
+    {
+        internal SPList List { get; }
+        readonly List<XElement> items;
+        readonly XElement container;
+        internal SPListItemCollection(SPList list, IEnumerable<XElement> items, XElement container = null)
+        {
+            List = list; this.items = items.ToList(); this.container = container ?? list.Xml;
+        }
+        internal override IEnumerable Objects() => items.Select(SPListItem.Get);
+        public override int Count => items.Count;
+        public SPListItem this[int index] => SPListItem.Get(items[index]);
+        public SPListItem Add() => SPListItem.New(List, container, new XElement("Item"));
+    }
+}

@@ -1,0 +1,49 @@
+// Stands in for SharePoint 2007: a web (<Web> of the farm file; nested <Web> elements are its sub-webs).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace Microsoft.SharePoint
+{
+    public partial class SPWeb : IDisposable
+    {
+        internal XElement Xml { get; }
+        internal SPWeb(XElement web) { Xml = web; }
+        internal static SPWeb Get(XElement web) => StandInFarm.Wrap(web, e => new SPWeb(e));
+
+        public Guid ID => Xml.Id();
+        public string Title { get => Xml.Attr("Title") ?? ""; set => Xml.SetAttributeValue("Title", value); }
+        public string Description { get => Xml.Attr("Description") ?? ""; set => Xml.SetAttributeValue("Description", value); }
+        public string ServerRelativeUrl => Xml.Attr("Url");
+        public string Name => IsRootWeb ? "" : ServerRelativeUrl.Substring(ServerRelativeUrl.LastIndexOf('/') + 1);
+        public string Url => StandInFarm.Absolute(Xml, ServerRelativeUrl);
+        public bool IsRootWeb => Xml.Parent.Name == "Site";
+        public SPSite Site => SPSite.Get(Xml.Ancestors("Site").First());
+        public SPWeb ParentWeb => IsRootWeb ? null : Get(Xml.Parent);
+        public SPWebCollection Webs => new SPWebCollection(() => Xml.Elements("Web"), Xml);
+        public SPListCollection Lists => new SPListCollection(this);
+        public void Dispose() { }
+    }
+
+    public partial class SPWebCollection : SPBaseCollection
+    {
+        readonly Func<IEnumerable<XElement>> source;
+        internal XElement Parent { get; }
+        internal SPWebCollection(Func<IEnumerable<XElement>> source, XElement parent) { this.source = source; Parent = parent; }
+        internal override IEnumerable Objects() => source().Select(SPWeb.Get);
+
+        public SPWeb this[int index] => SPWeb.Get(source().ElementAt(index));
+        public SPWeb this[Guid id] => SPWeb.Get(source().FirstOrDefault(w => w.IsId(id)) ?? throw new ArgumentException("No web with the id " + id));
+
+        // by leaf name (sub-webs), site-relative or server-relative URL
+        public SPWeb this[string strUrl] => SPWeb.Get(source().FirstOrDefault(w =>
+        {
+            string url = w.Attr("Url"), site = w.Ancestors("Site").First().Attr("Url");
+            string siteRelative = url.Substring(site.TrimEnd('/').Length).TrimStart('/');
+            return string.Equals(url, strUrl, StringComparison.OrdinalIgnoreCase) || string.Equals(siteRelative, strUrl.Trim('/'), StringComparison.OrdinalIgnoreCase)
+                || string.Equals(url.Substring(url.LastIndexOf('/') + 1), strUrl, StringComparison.OrdinalIgnoreCase);
+        }) ?? throw new ArgumentException("No web named " + strUrl));
+    }
+}
