@@ -124,4 +124,11 @@ namespace Microsoft.SharePoint
         public virtual int Count => Objects().Cast<object>().Count();
         public IEnumerator GetEnumerator() => Objects().Cast<object>().ToList().GetEnumerator();
     }
+
+    public partial class SPException : Exception
+    {
+        public SPException() { }
+        public SPException(string message) : base(message) { }
+        public SPException(string message, Exception innerException) : base(message, innerException) { }
+    }
 }
