@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using MOSSControls.Helpers;
 using System.Text;
 
 namespace MOSSControls
@@ -42,6 +41,8 @@ namespace MOSSControls
             Features = 0x10000,
             Properties = 0x20000,
             Alerts = 0x40000,
+            SitesTree = Webs,
+            SubWebs = SubSites,
             All = 0x7FFFF
         }
 
@@ -372,15 +373,11 @@ namespace MOSSControls
             sb.SelectedImageIndex = 0;
             sb.Size = new Size(389, 273);
             sb.TabIndex = 37;
-            sb.AfterCheck += new TreeViewEventHandler(TreeView1_AfterCheck);
-            sb.AfterSelect += new TreeViewEventHandler(TreeView1_AfterSelect);
-            sb.NodeMouseClick += new TreeNodeMouseClickEventHandler(TreeView1_NodeMouseClick);
-            sb.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(TreeView1_NodeMouseDoubleClick);
-            sb.KeyDown += new KeyEventHandler(TreeView1_KeyDown);
+            sb.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(SPTreeView_NodeMouseClick);
             //
             // image list
             //
-            sg.ImageStream = (ImageListStreamer)resources.GetObject("");
+            sg.Images.AddStrip(new Bitmap(16 * 37, 16));
             sg.TransparentColor = Color.Transparent;
             sg.Images.SetKeyName(0, "");
             sg.Images.SetKeyName(1, "");
@@ -428,7 +425,7 @@ namespace MOSSControls
             sd.Size = new Size(319, 20);
             sd.TabIndex = 38;
             sd.Text = "";
-            sd.KeyUp += new KeyEventHandler(TextBoxAddress_KeyUp);
+            sd.KeyUp += new KeyEventHandler(menu_btnRefreshTree);
             //
             // go button
             //
@@ -444,7 +441,7 @@ namespace MOSSControls
             sc.TabIndex = 39;
             sc.TextImageRelation = TextImageRelation.ImageAboveText;
             sc.UseVisualStyleBackColor = true;
-            sc.Click += new EventHandler(ButtonGo_Click);
+            sc.Click += new EventHandler(menu_RemoveSelected_Click);
             //
             // address label
             //
@@ -480,21 +477,20 @@ namespace MOSSControls
             si.Name = "";
             si.Size = new Size(60, 22);
             si.Text = "";
-            si.Click += new EventHandler(ToolStripButton1_Click);
+            si.Click += new EventHandler(tsmRefresh_Click);
             sj.DisplayStyle = ToolStripItemDisplayStyle.Text;
             sj.Image = (Image)resources.GetObject("");
             sj.ImageTransparentColor = Color.Magenta;
             sj.Name = "";
             sj.Size = new Size(50, 22);
             sj.Text = "";
-            sj.Click += new EventHandler(ToolStripButton2_Click);
             tl.DisplayStyle = ToolStripItemDisplayStyle.Text;
             tl.Image = (Image)resources.GetObject("");
             tl.ImageTransparentColor = Color.Magenta;
             tl.Name = "";
             tl.Size = new Size(93, 22);
             tl.Text = "";
-            tl.Click += new EventHandler(ToolStripButton3_Click);
+            tl.Click += new EventHandler(tsmDeleteAllListItems_Click);
             //
             // context menu
             //
@@ -508,133 +504,121 @@ namespace MOSSControls
             sl.Name = "";
             sl.Size = new Size(233, 22);
             sl.Text = "";
-            sl.Click += new EventHandler(ContextMenuItem1_Click);
             sm.Name = "";
             sm.Size = new Size(233, 22);
             sm.Text = "";
-            sm.Click += new EventHandler(ContextMenuItem2_Click);
             sn.Name = "";
             sn.Size = new Size(233, 22);
             sn.Text = "";
-            sn.Click += new EventHandler(ContextMenuItem3_Click);
             so.Name = "";
             so.Size = new Size(233, 22);
             so.Text = "";
-            so.Click += new EventHandler(ContextMenuItem4_Click);
             sp.Name = "";
             sp.Size = new Size(233, 22);
             sp.Text = "";
-            sp.Click += new EventHandler(ContextMenuItem5_Click);
             sv.Name = "";
             sv.Size = new Size(233, 22);
             sv.Text = "";
-            sv.Click += new EventHandler(ContextMenuItem6_Click);
             sx.Name = "";
             sx.Size = new Size(230, 6);
             sq.Name = "";
             sq.Size = new Size(233, 22);
             sq.Text = "";
-            sq.Click += new EventHandler(ContextMenuItem7_Click);
             tg.Name = "";
             tg.Size = new Size(233, 22);
             tg.Text = "";
-            tg.Click += new EventHandler(ContextMenuItem8_Click);
+            tg.Click += new EventHandler(tsmQuery_Click);
             tj.Name = "";
             tj.Size = new Size(233, 22);
             tj.Text = "";
-            tj.Click += new EventHandler(ContextMenuItem9_Click);
             th.Name = "";
             th.Size = new Size(233, 22);
             th.Text = "";
-            th.Click += new EventHandler(ContextMenuItem10_Click);
             tx.Name = "";
             tx.Size = new Size(233, 22);
             tx.Text = "";
-            tx.Click += new EventHandler(ContextMenuItem11_Click);
+            tx.Click += new EventHandler(tsmiSPWebs_Click);
             tp.Name = "";
             tp.Size = new Size(233, 22);
             tp.Text = "";
-            tp.Click += new EventHandler(ContextMenuItem12_Click);
             ti.Name = "";
             ti.Size = new Size(233, 22);
             ti.Text = "";
-            ti.Click += new EventHandler(ContextMenuItem13_Click);
             tq.Name = "";
             tq.Size = new Size(233, 22);
             tq.Text = "";
-            tq.Click += new EventHandler(ContextMenuItem14_Click);
             sr.Name = "";
             sr.Size = new Size(233, 22);
             sr.Text = "";
-            sr.Click += new EventHandler(ContextMenuItem16_Click);
+            sr.Click += new EventHandler(tsmiGetContentTypeById_Click);
             ss.Name = "";
             ss.Size = new Size(233, 22);
             ss.Text = "";
-            ss.Click += new EventHandler(ContextMenuItem17_Click);
+            ss.Click += new EventHandler(tsmiGetFieldById_Click);
             sy.Name = "";
             sy.Size = new Size(230, 6);
             st.Name = "";
             st.Size = new Size(233, 22);
             st.Text = "";
-            st.Click += new EventHandler(ContextMenuItem18_Click);
+            st.Click += new EventHandler(tsmEmptyRecycleBin_Click);
             su.Name = "";
             su.Size = new Size(233, 22);
             su.Text = "";
-            su.Click += new EventHandler(ContextMenuItem19_Click);
+            su.Click += new EventHandler(tsmRecycleAll_Click);
             sz.Name = "";
             sz.Size = new Size(230, 6);
             sw.Name = "";
             sw.Size = new Size(233, 22);
             sw.Text = "";
-            sw.Click += new EventHandler(ContextMenuItem20_Click);
+            sw.Click += new EventHandler(tsmAddJobDefinition_Click);
             ta.Name = "";
             ta.Size = new Size(233, 22);
             ta.Text = "";
-            ta.Click += new EventHandler(ContextMenuItem21_Click);
+            ta.Click += new EventHandler(tsmDeleteJobDefinition_Click);
             tk.Name = "";
             tk.Size = new Size(233, 22);
             tk.Text = "";
-            tk.Click += new EventHandler(ContextMenuItem22_Click);
+            tk.Click += new EventHandler(tsmRunJobDefinition_Click);
             tb.Name = "";
             tb.Size = new Size(230, 6);
             tc.Name = "";
             tc.Size = new Size(233, 22);
             tc.Text = "";
-            tc.Click += new EventHandler(ContextMenuItem23_Click);
+            tc.Click += new EventHandler(tsmAddEventHandler_Click);
             td.Name = "";
             td.Size = new Size(233, 22);
             td.Text = "";
-            td.Click += new EventHandler(ContextMenuItem24_Click);
+            td.Click += new EventHandler(tsmRemoveEventHandler_Click);
             te.Name = "";
             te.Size = new Size(230, 6);
             tf.Name = "";
             tf.Size = new Size(233, 22);
             tf.Text = "";
-            tf.Click += new EventHandler(ContextMenuItem25_Click);
+            tf.Click += new EventHandler(tsmAssociations_Click);
             tm.Name = "";
             tm.Size = new Size(233, 22);
             tm.Text = "";
-            tm.Click += new EventHandler(ContextMenuItem26_Click);
+            tm.Click += new EventHandler(tsmSearchUser_Click);
             tn.Name = "";
             tn.Size = new Size(233, 22);
             tn.Text = "";
-            tn.Click += new EventHandler(ContextMenuItem27_Click);
+            tn.Click += new EventHandler(tsmItemSecurity_MouseUp);
             to.Name = "";
             to.Size = new Size(233, 22);
             to.Text = "";
-            to.Click += new EventHandler(ContextMenuItem28_Click);
+            to.Click += new EventHandler(AddtsmItemSecurity_Click);
             tr.Name = "";
             tr.Size = new Size(233, 22);
             tr.Text = "";
-            tr.Click += new EventHandler(ContextMenuItem29_Click);
+            tr.Click += new EventHandler(tsmNavigationManager_Click);
             ts.Name = "";
             ts.Size = new Size(233, 22);
             ts.Text = "";
-            ts.Click += new EventHandler(ContextMenuItem30_Click);
+            ts.Click += new EventHandler(tsmFeatures_Click);
             tv.Name = "";
             tv.Size = new Size(233, 22);
             tv.Text = "";
-            tv.Click += new EventHandler(ContextMenuItem31_Click);
+            tv.Click += new EventHandler(tsmRemoveFeature_Click);
             tt.Name = "";
             tt.Size = new Size(233, 22);
             tt.Text = "";
@@ -650,7 +634,7 @@ namespace MOSSControls
             ty.Name = "";
             ty.Size = new Size(233, 22);
             ty.Text = "";
-            ty.Click += new EventHandler(ContextMenuItem15_Click);
+            ty.Click += new EventHandler(tsmiMoveItems_Click);
             //
             // SPSiteExplorer
             //
@@ -661,7 +645,6 @@ namespace MOSSControls
             this.Controls.Add(sh);
             this.Name = "";
             this.Size = new Size(389, 326);
-            this.Load += new EventHandler(SPSiteExplorer_Load);
             sf.ResumeLayout(false);
             sf.PerformLayout();
             sh.ResumeLayout(false);

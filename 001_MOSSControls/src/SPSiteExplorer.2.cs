@@ -124,7 +124,7 @@ namespace MOSSControls {
       TreeNode librariesNode = siteNode.Nodes.Add("Libraries");
       // When rf is set, pending window messages are processed so the control can repaint during
       // long loads. The same applies at each later check of rf.
-      if(rf) Application.DoEvents();
+      if(_enableApplicationDoEvents) Application.DoEvents();
       XmlDocument listsNodeXML = new XmlDocument();
       XmlNode listsNodeWS = WSWrapper.GetLists(webUrl, credentials);
       if(listsNodeWS != null) {
@@ -159,7 +159,7 @@ namespace MOSSControls {
             listNode.ImageIndex = 12;
             listNode.SelectedImageIndex = 12;
           }
-          if(rf) Application.DoEvents();
+          if(_enableApplicationDoEvents) Application.DoEvents();
         }
       }
       // The site-level groups are added after the lists, so they appear below "Lists" and
@@ -176,7 +176,7 @@ namespace MOSSControls {
       columnsNode.Tag = "Columns";
       columnsNode.ImageIndex = 0;
       columnsNode.SelectedImageIndex = 0;
-      if(rf) Application.DoEvents();
+      if(_enableApplicationDoEvents) Application.DoEvents();
     }
 
     protected SortedList<string, FieldGroup> SortFieldGroups(SPFieldCollection fields) {
@@ -325,7 +325,7 @@ namespace MOSSControls {
               fieldNode.Tag = fld;
               fieldNode.ImageIndex = 8;
               fieldNode.SelectedImageIndex = 8;
-              if(rf) Application.DoEvents();
+              if(_enableApplicationDoEvents) Application.DoEvents();
             }
             catch(Exception ex) {
               // Per-field failures are collected and shown once after the whole tree is built,
@@ -333,7 +333,7 @@ namespace MOSSControls {
               errors.AppendFormat("Error adding field to the tree: {0}\n\n", ex.ToString());
             }
           }
-          if(rf) Application.DoEvents();
+          if(_enableApplicationDoEvents) Application.DoEvents();
         }
         if(errors.Length > 0) MessageBox.Show(errors.ToString());
       }
@@ -363,9 +363,9 @@ namespace MOSSControls {
               fieldNode.Tag = field.Value;
               fieldNode.ImageIndex = 8;
               fieldNode.SelectedImageIndex = 8;
-              if(rf) Application.DoEvents();
+              if(_enableApplicationDoEvents) Application.DoEvents();
             }
-            if(rf) Application.DoEvents();
+            if(_enableApplicationDoEvents) Application.DoEvents();
           }
         }
       }
@@ -405,13 +405,13 @@ namespace MOSSControls {
               contentTypePropsNode.Tag = "ContentTypeProperties";
               contentTypePropsNode.ImageIndex = 0;
               contentTypePropsNode.SelectedImageIndex = 0;
-              if(rf) Application.DoEvents();
+              if(_enableApplicationDoEvents) Application.DoEvents();
             }
             catch(Exception ex) {
               MessageBox.Show(ex.ToString());
             }
           }
-          if(rf) Application.DoEvents();
+          if(_enableApplicationDoEvents) Application.DoEvents();
         }
       }
       catch(Exception exMain) {
@@ -448,9 +448,9 @@ namespace MOSSControls {
                 contentTypeEventsNode.ImageIndex = 0;
                 contentTypeEventsNode.SelectedImageIndex = 0;
               }
-              if(rf) Application.DoEvents();
+              if(_enableApplicationDoEvents) Application.DoEvents();
             }
-            if(rf) Application.DoEvents();
+            if(_enableApplicationDoEvents) Application.DoEvents();
           }
         }
       }

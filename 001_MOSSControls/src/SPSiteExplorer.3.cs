@@ -36,8 +36,8 @@ namespace MOSSControls
             DataTable data;
 
             // Handlers get the tree view text from sd plus a starting message for the host form.
-            if (rx != null)
-                rx(this, new StatusChangedEventArgs(sd.Text, Strings.ResourceProvider.Str(Strings.StringID.SECURITY_SCAN_STARTING)));
+            if (OnStatusChanged != null)
+                OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, Strings.ResourceProvider.Str(Strings.StringID.SECURITY_SCAN_STARTING)));
 
             // Resolution is searched against web.AllUsers; when nothing resolves, the method ends
             // with no message, and the wait cursor set above is not reset here.
@@ -76,12 +76,29 @@ namespace MOSSControls
         }
 
         /// <summary>
+        /// Columns of the security scan results, in the order ScanObject fills them
+        /// </summary>
+        private DataTable GetSecurityAuditTableSchema()
+        {
+            DataTable data = new DataTable();
+            data.Columns.Add(Strings.ResourceProvider.Str(Strings.StringID.OBJECT_TITLE), typeof(string));
+            data.Columns.Add(Strings.ResourceProvider.Str(Strings.StringID.OBJECT_RELATIVE_URL), typeof(string));
+            data.Columns.Add(Strings.ResourceProvider.Str(Strings.StringID.SECURITY_ASSIGNED_TO), typeof(string));
+            data.Columns.Add(Strings.ResourceProvider.Str(Strings.StringID.OBJECT_PERMISSION_SHORTCUT), typeof(string));
+            data.Columns.Add("ID", typeof(int));
+            data.Columns.Add(Strings.ResourceProvider.Str(Strings.StringID.SECURITY_MEMBERSHIP), typeof(string));
+            data.Columns.Add(Strings.ResourceProvider.Str(Strings.StringID.OBJECT_PERMISSION_SCOPE), typeof(string));
+            data.Columns.Add(Strings.ResourceProvider.Str(Strings.StringID.OBJECT_PERMISSION_RIGHT), typeof(string));
+            return data;
+        }
+
+        /// <summary>
         /// Scans the current website
         /// </summary>
         private void ScanWeb(SPWeb web, SPPrincipal principal, DataTable data, HelperContainerPrincipalScan selectedScanParameters)
         {
-            if (rx != null)
-                rx(this, new StatusChangedEventArgs(sd.Text, string.Format(Strings.ResourceProvider.Str(Strings.StringID.SECURITY_SCAN_OBJECT_SITE), web.Title)));
+            if (OnStatusChanged != null)
+                OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, string.Format(Strings.ResourceProvider.Str(Strings.StringID.SECURITY_SCAN_OBJECT_SITE), web.Title)));
 
             // A site is scanned as assigned to the principal, so group memberships are checked at
             // site level too.
@@ -555,6 +572,22 @@ namespace MOSSControls
             DialogObjectPropertiesForm form = new DialogObjectPropertiesForm();
             form.SelectedObject = item;
             form.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// Shows the permissions of a user or a group on the sites
+        /// </summary>
+        private void ShowPermissionForIdentity(SPPrincipal principal)
+        {
+            PrincipalScan(principal);
+        }
+
+        /// <summary>
+        /// Shows the permissions of a principal, asked for, on a list and its content
+        /// </summary>
+        private void ShowPermissionForIdentity(SPWeb web, SPList list)
+        {
+            LaunchSecurityScanOnTopLevelWebSite(web, list);
         }
         #endregion
     }

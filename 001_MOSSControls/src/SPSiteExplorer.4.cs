@@ -81,11 +81,11 @@
 
                     query.ViewFields = "<FieldRef Name=\"" + fileSizeDisplayId +  "\" />";
 
-                    if (rx != null)
-                        rx(this, new StatusChangedEventArgs(sd.Text, string.Format("Querying files inside document libraries")));
+                    if (OnStatusChanged != null)
+                        OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, string.Format("Querying files inside document libraries")));
                     // DoEvents lets the form repaint and show the status text while this runs on
                     // the UI thread. It also lets other UI events run before the query returns.
-                    if (rf)
+                    if (_enableApplicationDoEvents)
                         Application.DoEvents();
 
                     DataTable dt = web.GetSiteData(query);
@@ -106,9 +106,9 @@
                     Dictionary<string, long> infoWebSite = new Dictionary<string, long>();
                     Dictionary<string, long> infoWebSiteWeb = new Dictionary<string, long>();
 
-                    if (rx != null)
-                        rx(this, new StatusChangedEventArgs(sd.Text, string.Format("Query for files descriptor returned {0} rows", dt.Rows.Count)));
-                    if (rf)
+                    if (OnStatusChanged != null)
+                        OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, string.Format("Query for files descriptor returned {0} rows", dt.Rows.Count)));
+                    if (_enableApplicationDoEvents)
                         Application.DoEvents();
 
                     foreach (DataRow dr in dt.Rows)
@@ -152,15 +152,15 @@
 
                         // Progress is raised on every second row to cut down status updates.
                         // DoEvents still runs on every row.
-                        if (rx != null && i % 2 == 0)
-                            rx(this, new StatusChangedEventArgs(sd.Text, string.Format("Query for files descriptor returned {0} of {1} rows", i, dt.Rows.Count)));
-                        if (rf)
+                        if (OnStatusChanged != null && i % 2 == 0)
+                            OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, string.Format("Query for files descriptor returned {0} of {1} rows", i, dt.Rows.Count)));
+                        if (_enableApplicationDoEvents)
                             Application.DoEvents();
                     }
 
-                    if (rx != null)
-                        rx(this, new StatusChangedEventArgs(sd.Text, string.Format("Building data view")));
-                    if (rf)
+                    if (OnStatusChanged != null)
+                        OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, string.Format("Building data view")));
+                    if (_enableApplicationDoEvents)
                         Application.DoEvents();
 
                     // SizeOrdinal keeps the raw byte count for sorting. SizeLiteral holds only the
@@ -246,9 +246,9 @@
                     totalRow["SizeOrdinal"] = (long)totalSize;
                     table.Rows.Add(totalRow);
 
-                    if (rx != null)
-                        rx(this, new StatusChangedEventArgs(sd.Text, string.Format("Finished")));
-                    if (rf)
+                    if (OnStatusChanged != null)
+                        OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, string.Format("Finished")));
+                    if (_enableApplicationDoEvents)
                         Application.DoEvents();
 
                     // AcceptChanges marks every row unchanged, so the CurrentRows view below shows
@@ -316,15 +316,15 @@
 
                 // This bounds the log size: once the text is longer than 10000 characters, the
                 // oldest 5000 are dropped.
-                if (!string.IsNullOrEmpty(rn) && rn.Length > 10000)
-                    rn = rn.Substring(5000);
+                if (!string.IsNullOrEmpty(_errorsInfo) && _errorsInfo.Length > 10000)
+                    _errorsInfo = _errorsInfo.Substring(5000);
 
                 // {0} is a newline, {3} the 80-dash separator, {4} the message. Each entry is
                 // framed by separators, with "[source - type]" as its header.
                 string newError = string.Format("{0}{0}{3}{0}{0}[{1} - {2}]{0}{3}{0}{0}{4}{0}{0}", Environment.NewLine, source, type.ToString(), message, separator);
 
 
-                rn += newError;
+                _errorsInfo += newError;
 
 
                 Debug.WriteLine(newError);

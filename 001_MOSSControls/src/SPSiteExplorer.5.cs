@@ -4,7 +4,6 @@ using System.IO;
 using System.Xml;
 using Microsoft.SharePoint;
 
-using System.DirectoryServices;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
 using System.Web.Services;
@@ -13,7 +12,6 @@ using System.Data;
 using System.ComponentModel;
 
 using System.Configuration;
-using Microsoft.Office.Workflow.Tasks;
 
 namespace MOSSControls
 {
@@ -68,7 +66,7 @@ namespace MOSSControls
                 // The parent, version and flag attributes are written only when rc is false.
                 // ImportContentType reads ParentID, Sealed, Hidden and ReadOnly without a null
                 // check, so a file written with rc set cannot be imported by that method.
-                if (!rc)
+                if (!_exportContentTypesUseSimpleXML)
                 {
                     myXmlElement.SetAttribute("ParentID", ct.Parent.Id.ToString());
                     myXmlElement.SetAttribute("Version", ct.Version.ToString());
@@ -99,7 +97,7 @@ namespace MOSSControls
                             fieldXmlElement.SetAttribute("Name", field.StaticName);
                             fieldXmlElement.SetAttribute("DisplayName", field.Title);
 
-                            if (!rc)
+                            if (!_exportContentTypesUseSimpleXML)
                             {
                                 fieldXmlElement.SetAttribute("Required", field.Required.ToString());
                                 fieldXmlElement.SetAttribute("Group", field.Group);

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Microsoft.SharePoint;
 using System.Xml;
 using System.Security.Cryptography.X509Certificates;
-using Microsoft.SharePoint.Security;
 using System.Linq;
 
 namespace MOSSControls

@@ -5,7 +5,6 @@ using System.Web.Services.Description;
 using System.IO;
 using System.Web.Services;
 using System.Web.Services.Discovery;
-using System.DirectoryServices;
 
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;
@@ -431,7 +430,7 @@ namespace MOSSControls
                             // clears, so a later click keeps the nodes already built.
                             if (e.Node.Nodes.Count == 0)
                                 AddWebs(e.Node, ((SPWeb)e.Node.Parent.Tag).Webs,
-                                    siteUrl);
+                                    0);
                             break;
                         case MOSSWeb.Jobs:
                             if (e.Node.Nodes.Count > 0)
@@ -442,7 +441,7 @@ namespace MOSSControls
                             // Job titles can repeat. A repeated title gets its job Id appended to
                             // make a unique key. For example, a second "Backup" becomes "Backup :
                             // <guid>". This keeps jobIds.Add from throwing on a duplicate key.
-                            foreach (SPJobDefinition job in currentSite.WebApplication.JobDefinitions)
+                            foreach (SPJobDefinition job in siteObject.WebApplication.JobDefinitions)
                             {
                                 // The check uses job.Title, not the adjusted title. A third copy
                                 // of a title gets the same suffix form, and is only unique because
@@ -458,7 +457,7 @@ namespace MOSSControls
                             jobList.Sort();
                             foreach (string id in jobList)
                             {
-                                SPJobDefinition job = currentSite.WebApplication.JobDefinitions[jobIds[id]];
+                                SPJobDefinition job = siteObject.WebApplication.JobDefinitions[jobIds[id]];
                                 // The format arguments are swapped on purpose in the string, so
                                 // the label reads "Name - Title".
                                 TreeNode jobNode = jobs.Nodes.Add(string.Format("{1} - {0}", job.Title, job.Name));
@@ -470,12 +469,12 @@ namespace MOSSControls
                         case MOSSWeb.WebAppFeatures:
                             if (e.Node.Nodes.Count > 0)
                                 e.Node.Nodes.Clear();
-                            BindFeatures(e.Node, currentSite.WebApplication.Features, SPFeatureScope.WebApplication);
+                            BindFeatures(e.Node, siteObject.WebApplication.Features, SPFeatureScope.WebApplication);
                             break;
                         case MOSSWeb.SiteFeatures:
                             if (e.Node.Nodes.Count > 0)
                                 e.Node.Nodes.Clear();
-                            BindFeatures(e.Node, currentSite.Features, SPFeatureScope.Site);
+                            BindFeatures(e.Node, siteObject.Features, SPFeatureScope.Site);
                             break;
                         case MOSSWeb.WebFeatures:
                             if (e.Node.Nodes.Count > 0)
@@ -555,9 +554,9 @@ namespace MOSSControls
                                 workflowsNode.SelectedImageIndex = 0;
                                 // Listeners are told which content type was clicked, together with
                                 // the tree view's Text.
-                                if (ContentTypeSelection != null)
-                                    ContentTypeSelection(this, new ContentTypeEventArgs(
-                                        this.SPTreeView.Text,
+                                if (OnContentTypeDoubleClicked != null)
+                                    OnContentTypeDoubleClicked(this, new ContentTypeEventArgs(
+                                        this.sb.Text,
                                         ((SPContentType)e.Node.Tag).Name));
                             }
                             else if (e.Node.Tag is SPJobDefinition)
@@ -596,9 +595,9 @@ namespace MOSSControls
                 }
                 // The external click handler runs after the tree has been updated, including for
                 // nodes with a null Tag. It does not run if a case threw.
-                if (null != NodeClickHandler)
+                if (null != OnTreeviewNodeDoubleClicked)
                 {
-                    NodeClickHandler(this, e);
+                    OnTreeviewNodeDoubleClicked(this, e);
                 }
             }
             catch (Exception ex)

@@ -70,8 +70,8 @@ namespace MOSSControls
                 {
                     // rq is raised only for web nodes. It passes sd.Text as the source, together
                     // with the web's URL and title.
-                    if (rq != null)
-                        rq(this, new WebEventArgs(sd.Text, ((SPWeb)args.Node.Tag).Url, ((SPWeb)args.Node.Tag).Title));
+                    if (OnWebSelected != null)
+                        OnWebSelected(this, new WebEventArgs(sd.Text, ((SPWeb)args.Node.Tag).Url, ((SPWeb)args.Node.Tag).Title));
                 }
             });
             #endregion
@@ -104,10 +104,10 @@ namespace MOSSControls
             {
                 #region fire off user-defined event handler
                 NodeMouseClickEventArgs e = null;
-                if (rz != null)
+                if (OnTreeviewNodeMouseClick != null)
                 {
                     e = new NodeMouseClickEventArgs(args);
-                    rz(this, e);
+                    OnTreeviewNodeMouseClick(this, e);
                     // Returning here skips everything below, so a ContextMenu set together with
                     // DisableLocalHandler is not applied.
                     if (e.DisableLocalHandler) return;
@@ -122,7 +122,7 @@ namespace MOSSControls
 
                 // Every click that is not a right click with ri set goes to the else branch. That
                 // includes left clicks, and it also drops a menu the subscriber assigned above.
-                if (args.Button == System.Windows.Forms.MouseButtons.Right && ri)
+                if (args.Button == System.Windows.Forms.MouseButtons.Right && _allowContextMenu)
                 {
                     if (args.Node != null) sb.SelectedNode = args.Node;
 
@@ -380,7 +380,7 @@ namespace MOSSControls
                 {
                     DialogShowItemPropertiesForm item = new DialogShowItemPropertiesForm();
                     item.SelectedObject = sb.SelectedNode.Tag;
-                    item.AllowUpdate = rh;
+                    item.AllowUpdate = _allowUpdateProperties;
                     // Only workflow associations, content types and fields get a save handler. For
                     // other tags the property dialog opens with no update wired here.
                     if (sb.SelectedNode.Tag is SPWorkflowAssociation || sb.SelectedNode.Tag is SPContentType || sb.SelectedNode.Tag is SPField)
@@ -481,13 +481,13 @@ namespace MOSSControls
                 // The fields are copied into a separate settings object. They are copied back only
                 // when the dialog returns OK, so Cancel leaves every option as it was.
                 SPSiteExplorerProperties data = new SPSiteExplorerProperties();
-                data.ExportColumnsUseSchemaXML = qz;
-                data.ExportContentTypesUseSchemaXML = ra;
-                data.ExportContentTypesUseSimpleXML = rc;
-                data.ExportListUseSchemaXML = rb;
-                data.MaxSubSiteLevelAutoRetrieve = rd;
-                data.UseWebServices = rg;
-                data.AllowUpdateProperties = rh;
+                data.ExportColumnsUseSchemaXML = _exportColumnsUseSchemaXML;
+                data.ExportContentTypesUseSchemaXML = _exportContentTypesUseSchemaXML;
+                data.ExportContentTypesUseSimpleXML = _exportContentTypesUseSimpleXML;
+                data.ExportListUseSchemaXML = _exportListUseSchemaXML;
+                data.MaxSubSiteLevelAutoRetrieve = _maxSubSiteLevelRetrieved;
+                data.UseWebServices = _useWebServices;
+                data.AllowUpdateProperties = _allowUpdateProperties;
                 #endregion
                 options.SelectedObject = data;
                 // The edited object is a local settings holder, so no SharePoint update call is
@@ -496,13 +496,13 @@ namespace MOSSControls
                 options.AllowUpdate = true;
                 if (options.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
                 {
-                    qz = data.ExportColumnsUseSchemaXML;
-                    ra = data.ExportContentTypesUseSchemaXML;
-                    rc = data.ExportContentTypesUseSimpleXML;
-                    rb = data.ExportListUseSchemaXML;
-                    rd = data.MaxSubSiteLevelAutoRetrieve;
-                    rg = data.UseWebServices;
-                    rh = data.AllowUpdateProperties;
+                    _exportColumnsUseSchemaXML = data.ExportColumnsUseSchemaXML;
+                    _exportContentTypesUseSchemaXML = data.ExportContentTypesUseSchemaXML;
+                    _exportContentTypesUseSimpleXML = data.ExportContentTypesUseSimpleXML;
+                    _exportListUseSchemaXML = data.ExportListUseSchemaXML;
+                    _maxSubSiteLevelRetrieved = data.MaxSubSiteLevelAutoRetrieve;
+                    _useWebServices = data.UseWebServices;
+                    _allowUpdateProperties = data.AllowUpdateProperties;
                 }
             });
             #endregion
@@ -512,9 +512,9 @@ namespace MOSSControls
                 sd.Text = "Encoding: " + System.Net.Dns.GetHostName();
                 // rj, rk and rl take effect only when the control loads. Changes made after Load
                 // are not applied here.
-                sb.CheckBoxes = rj;
-                sh.Visible = rk;
-                sf.Visible = rl;
+                sb.CheckBoxes = _showCheckBoxes;
+                sh.Visible = _showToolbar;
+                sf.Visible = _showAddressBar;
             });
             #endregion
             #region export
@@ -523,49 +523,49 @@ namespace MOSSControls
             {
                 // There is no try block, so an exception from Import skips the rs event and the
                 // closing "Ready" status.
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Reading from source..."));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Reading from source..."));
                 XmlDocument importXml = Import(false);
-                if (rs != null) rs(this, new ImportExportEventArgs(sd.Text, importXml));
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Ready"));
+                if (OnImport != null) OnImport(this, new ImportExportEventArgs(sd.Text, importXml));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Ready"));
             });
             #endregion
             #region export
             sn.Click += new EventHandler((object sender, EventArgs args) =>
             {
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Retrieving exported XML..."));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Retrieving exported XML..."));
                 XmlDocument exportXml = Export();
-                if (rt != null) rt(this, new ImportExportEventArgs(sd.Text, exportXml));
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Ready"));
+                if (OnExport != null) OnExport(this, new ImportExportEventArgs(sd.Text, exportXml));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Ready"));
             });
             #endregion
             #region exporttoFile
             so.Click += new EventHandler((object sender, EventArgs args) =>
             {
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Retrieving exported XML..."));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Retrieving exported XML..."));
                 XmlDocument exportXml = Export();
-                if (rv != null) rv(this, new ImportExportEventArgs(sd.Text, exportXml));
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Ready"));
+                if (OnExportPreview != null) OnExportPreview(this, new ImportExportEventArgs(sd.Text, exportXml));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Ready"));
             });
             #endregion
             #region import with option
             sl.Click += new EventHandler((object sender, EventArgs args) =>
             {
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Reading from source..."));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Reading from source..."));
                 XmlDocument importXml = Import(true);
-                if (ru != null) ru(this, new ImportExportEventArgs(sd.Text, importXml));
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Ready"));
+                if (OnImportPreview != null) OnImportPreview(this, new ImportExportEventArgs(sd.Text, importXml));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Ready"));
             });
             #endregion
             #region remove
-            tw.Click += new EventHandler((object sender, EventArgs args) =>
+            sj.Click += new EventHandler((object sender, EventArgs args) =>
             {
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Remove resource..."));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Remove resource..."));
                 ExecutionData d = null;
                 // d comes back from Remove and is handed to the final status event.
                 Remove(out d);
                 this.Refresh();
-                if (rw != null) rw(this, new SiteExplorerEventArgs(sd.Text));
-                if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Ready", d));
+                if (OnRemove != null) OnRemove(this, new SiteExplorerEventArgs(sd.Text));
+                if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Ready", d));
             });
             #endregion
             #endregion
@@ -584,7 +584,7 @@ namespace MOSSControls
                     // whatever the outcome.
                     form.Hide();
 
-                    if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Retrieving exported XML..."));
+                    if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Retrieving exported XML..."));
                     XmlDocument xml = null;
                     ExecutionData d = null;
                     try
@@ -596,8 +596,8 @@ namespace MOSSControls
                     {
                         MessageBox.Show(ex.ToString());
                     }
-                    if (rv != null) rv(this, new ImportExportEventArgs(sd.Text, xml));
-                    if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Ready", d));
+                    if (OnExportPreview != null) OnExportPreview(this, new ImportExportEventArgs(sd.Text, xml));
+                    if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Ready", d));
                 }
                 // The prompt is closed on every path, including Cancel.
                 form.Close();
@@ -639,7 +639,7 @@ namespace MOSSControls
                     Guid uniqueId = ((HelperContainerBase)form.SelectedObject).UniqueId;
                     form.Hide();
                     #region Delete the item if confirmed
-                    if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Remove resource..."));
+                    if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Remove resource..."));
                     ExecutionData d = null;
                     try
                     {
@@ -654,7 +654,7 @@ namespace MOSSControls
                     {
                         MessageBox.Show(ex.ToString());
                     }
-                    if (rx != null) rx(this, new StatusChangedEventArgs(sd.Text, "Ready", d));
+                    if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Ready", d));
                     #endregion
                 }
                 form.Close();

@@ -6,7 +6,6 @@ namespace MOSSControls
     using System.Collections.Generic;
     using Microsoft.SharePoint;
     using Microsoft.SharePoint.Administration;
-    using Microsoft.SharePoint.WebControls;
     using Microsoft.SharePoint.Utilities;
 
     public partial class SPSiteExplorer : System.Windows.Forms.UserControl
@@ -98,7 +97,7 @@ namespace MOSSControls
                 {
                     // Start and Complete are raised as a pair. Complete is raised even when the
                     // delete throws, carrying whatever batchResult holds, which may be null.
-                    rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Start"));
+                    OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Start"));
 
                     // batch delete results
                     ExecutionData batchResult = null;
@@ -118,7 +117,7 @@ namespace MOSSControls
                         System.Windows.Forms.MessageBox.Show(ew.ToString());
                     }
 
-                    rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete", batchResult));
+                    OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete", batchResult));
                 }
             }
         }
@@ -268,7 +267,7 @@ namespace MOSSControls
                     {
                         // Start is raised only after the first Yes, but the finally block raises
                         // Complete even when the user answered No.
-                        rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Start"));
+                        OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Start"));
                         w.RecycleBin.DeleteAll();
                         if (System.Windows.Forms.MessageBox.Show("Empty all Site Recycle Bin items?", string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                             w.Site.RecycleBin.DeleteAll();
@@ -280,7 +279,7 @@ namespace MOSSControls
                 }
                 finally
                 {
-                    rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
+                    OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
                 }
             }
         }
@@ -299,7 +298,7 @@ namespace MOSSControls
                 {
                     if (System.Windows.Forms.MessageBox.Show("Recycle all Web Recycle Bin items?", string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                     {
-                        rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Start"));
+                        OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Start"));
                         w.RecycleBin.MoveAllToSecondStage();
                         if (System.Windows.Forms.MessageBox.Show("Recycle all Site Recycle Bin items?", string.Empty, System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                             w.Site.RecycleBin.MoveAllToSecondStage();
@@ -311,7 +310,7 @@ namespace MOSSControls
                 }
                 finally
                 {
-                    rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
+                    OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
                 }
             }
         }
@@ -324,9 +323,9 @@ namespace MOSSControls
         {
             if (sb.SelectedNode != null && sb.SelectedNode.Tag != null && sb.SelectedNode.Tag is SPList)
             {
-                rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Start"));
+                OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Start"));
                 DeleteAllListItems(sb.SelectedNode.Tag as SPList);
-                rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
+                OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
             }
         }
 
@@ -372,7 +371,7 @@ namespace MOSSControls
                     // The wait cursor and Complete notification are reset in finally, so a failing
                     // run still restores the UI.
                     Cursor = System.Windows.Forms.Cursors.WaitCursor;
-                    rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.QueueJobExecution"));
+                    OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.QueueJobExecution"));
 
                     RunJobDefinition(sb.SelectedNode.Tag as SPJobDefinition);
                 }
@@ -383,7 +382,7 @@ namespace MOSSControls
                 finally
                 {
                     Cursor = System.Windows.Forms.Cursors.Default;
-                    rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
+                    OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
                 }
             }
         }
@@ -583,11 +582,11 @@ namespace MOSSControls
                 Cursor = System.Windows.Forms.Cursors.WaitCursor;
 
                 // notify that we're starting
-                ro?.Invoke(this, new SiteExplorerEventArgs(string.Empty));
+                OnSiteRefreshBegin?.Invoke(this, new SiteExplorerEventArgs(string.Empty));
 
                 // rf lets the UI pump messages between steps so a long farm enumeration stays
                 // responsive.
-                if (rf)
+                if (_enableApplicationDoEvents)
                     System.Windows.Forms.Application.DoEvents();
 
                 if (sb.Nodes.Count > 0)
@@ -618,17 +617,17 @@ namespace MOSSControls
                             // handlers that read sb.Nodes[0].Tag rely on finding an SPWeb tag.
                             nodeSite.Tag = st.OpenWeb();
 
-                            if (rf)
+                            if (_enableApplicationDoEvents)
                                 System.Windows.Forms.Application.DoEvents();
                         }
                     }
 
-                    if (rf)
+                    if (_enableApplicationDoEvents)
                         System.Windows.Forms.Application.DoEvents();
                 }
 
                 // notify that we're done
-                rp?.Invoke(this, new SiteExplorerEventArgs(string.Empty));
+                OnSiteRefreshEnd?.Invoke(this, new SiteExplorerEventArgs(string.Empty));
             }
             catch (Exception ew)
             {
@@ -676,7 +675,7 @@ namespace MOSSControls
             {
                 // Complete is raised in finally even though no Start is raised in this handler.
                 Cursor = System.Windows.Forms.Cursors.Default;
-                rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
+                OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
             }
         }
 
@@ -699,7 +698,7 @@ namespace MOSSControls
             finally
             {
                 Cursor = System.Windows.Forms.Cursors.Default;
-                rx?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
+                OnStatusChanged?.Invoke(this, new StatusChangedEventArgs(sd.Text, "SPSiteExplorer.Complete"));
             }
         }
 
@@ -736,10 +735,10 @@ namespace MOSSControls
                             GetFeatureById((sb.SelectedNode.Parent.Tag as SPWeb).Features, (dif.SelectedObject as HelperContainerBase).UniqueId);
                             break;
                         case @"ntagi: 1842912148": // site
-                            GetFeatureById(qy.Features, (dif.SelectedObject as HelperContainerBase).UniqueId);
+                            GetFeatureById(siteObject.Features, (dif.SelectedObject as HelperContainerBase).UniqueId);
                             break;
                         case @"ntagi: 1842912187": // webapp
-                            GetFeatureById(qy.WebApplication.Features, (dif.SelectedObject as HelperContainerBase).UniqueId);
+                            GetFeatureById(siteObject.WebApplication.Features, (dif.SelectedObject as HelperContainerBase).UniqueId);
                             break;
                     }
                 }

@@ -8,7 +8,6 @@ using System.Net;
 using System.Resources;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.WebPartPages;
 using MOSSTools.WebServices.Lists;
 using MOSSTools.WebServices.Webs;
 using MOSSTools.WebServices.Users;
@@ -16,7 +15,6 @@ using MOSSTools.WebServices.Sites;
 using MOSSTools.WebServices.ContentTypes;
 using MOSSTools.WebServices.SharePointDiscoveryService;
 using MOSSTools.WebServices.SiteData;
-using MOSSControls.ObjectModel;
 
 namespace MOSSControls
 {
@@ -66,25 +64,14 @@ namespace MOSSControls
         protected ICredentials credentials = CredentialCache.DefaultCredentials;
         #endregion
 
-        #region " constructor "
-
-        /// <summary>
-        /// Default constructor
-        /// </summary>
-        public SPSiteExplorer()
-        {
-            InitializeComponent();
-        }
-        #endregion
-
         #region " accessors "
         /// <summary>
         /// Sharepoint Url
         /// </summary>
         public string URL
         {
-            get { return urltxt.Text; }
-            set { urltxt.Text = value; }
+            get { return sd.Text; }
+            set { sd.Text = value; }
         }
 
         /// <summary>
@@ -242,7 +229,7 @@ namespace MOSSControls
         /// </summary>
         public TreeNode SelectedNode
         {
-            get { return this.treeview.SelectedNode; }
+            get { return this.sb.SelectedNode; }
         }
 
         /// <summary>
@@ -400,7 +387,7 @@ namespace MOSSControls
         /// </summary>
         public void RefreshTree()
         {
-            this.RefreshTree(urltxt.Text);
+            this.RefreshTree(sd.Text);
         }
 
         /// <summary>
@@ -411,7 +398,7 @@ namespace MOSSControls
         {
             try
             {
-                urltxt.Text = url;
+                sd.Text = url;
 
                 // event before site refresh
                 if (OnSiteRefreshBegin != null)
@@ -497,10 +484,10 @@ namespace MOSSControls
             {
                 // Objects held in node tags are disposed before the nodes are cleared. After Clear
                 // the tags would no longer be reachable through the tree.
-                if (this.treeview.Nodes.Count > 0)
+                if (this.sb.Nodes.Count > 0)
                 {
                     this.DisposeObjects(null);
-                    this.treeview.Nodes.Clear();
+                    this.sb.Nodes.Clear();
                 }
                 if (this._enableApplicationDoEvents)
                     Application.DoEvents();
@@ -509,11 +496,11 @@ namespace MOSSControls
                 {
                     // In web-service mode the root node shows the typed URL and has no Tag,
                     // because no SPWeb exists.
-                    node = this.treeview.Nodes.Add(URL);
+                    node = this.sb.Nodes.Add(URL);
                 }
                 else
                 {
-                    node = this.treeview.Nodes.Add(siteObject.Url);
+                    node = this.sb.Nodes.Add(siteObject.Url);
                     // The root node's Tag is an SPWeb from OpenWeb. It is released through
                     // DisposeObjects when the tree is next rebuilt.
                     node.Tag = siteObject.OpenWeb();

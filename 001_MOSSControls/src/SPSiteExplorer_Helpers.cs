@@ -8,20 +8,18 @@ namespace MOSSControls
     using System.Web;
     using System.Text.RegularExpressions;
     using System.Xml.Serialization;
-    using System.DirectoryServices;
     using System.Windows.Forms;
     using System.Collections.Generic;
     using System.Security.Principal;
     using Microsoft.SharePoint;
     using Microsoft.SharePoint.Administration;
-    using Microsoft.Office.Workflow.Tasks;
 
     public partial class SPSiteExplorer
     {
         /// <summary>
         /// Deletes every item of the list in rounds of at most 1000 IDs, each sent to the server as
         /// one batch, until a query returns no rows. The server's replies are collected and passed
-        /// to OnImportExport as a single XML document.
+        /// to OnExportPreview as a single XML document.
         /// </summary>
         protected void DeleteAllListItems(SPList spList)
         {
@@ -94,11 +92,11 @@ namespace MOSSControls
                                     deleted++;
                                 }
                                 sb.Append("</Batch>");
-                                if (OnStatusChanged != null) this.OnStatusChanged(this, new StatusChangedEventArgs(label1.Text, string.Format("Preparing {0} list items to be deleted...", deleted)));
+                                if (OnStatusChanged != null) this.OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, string.Format("Preparing {0} list items to be deleted...", deleted)));
                                 // This pumps the message loop so the status text repaints during
                                 // long runs. It also allows UI input to run in the middle of this
                                 // method.
-                                if (delayed) Application.DoEvents();
+                                if (_enableApplicationDoEvents) Application.DoEvents();
                                 // Each server reply is wrapped as <Batch num='n'> with a
                                 // zero-based round number. This keeps the results of different
                                 // rounds apart in the combined document.
@@ -131,8 +129,8 @@ namespace MOSSControls
             {
                 // This runs even when the user answered No, so listeners always get an event. In
                 // that case the document is empty.
-                if (OnStatusChanged != null) this.OnStatusChanged(this, new StatusChangedEventArgs(label1.Text, "Deleting list items..."));
-                if (OnImportExport != null) OnImportExport(this, new ImportExportEventArgs(label1.Text, xmlDoc));
+                if (OnStatusChanged != null) this.OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Deleting list items..."));
+                if (OnExportPreview != null) OnExportPreview(this, new ImportExportEventArgs(sd.Text, xmlDoc));
             }
             RefreshTree();
         }
@@ -180,8 +178,8 @@ namespace MOSSControls
                             deleted++;
                         }
                         sb.Append("</Batch>");
-                        if (OnStatusChanged != null) this.OnStatusChanged(this, new StatusChangedEventArgs(label1.Text, string.Format("Deleting {0} of {1} list items...", deleted, ids.Length)));
-                        if (delayed) Application.DoEvents();
+                        if (OnStatusChanged != null) this.OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, string.Format("Deleting {0} of {1} list items...", deleted, ids.Length)));
+                        if (_enableApplicationDoEvents) Application.DoEvents();
                         // Here num records the running total after this batch, not a batch index.
                         // With 2500 ids the values are 1000, 2000 and 2500.
                         sbAll.AppendFormat(@"<Batch num='{1}'>{0}", Environment.NewLine, deleted);
@@ -341,13 +339,13 @@ namespace MOSSControls
         {
             DialogJobDefinitionForm frm = new DialogJobDefinitionForm();
             bool save = false;
-            frm.Servers = qy.WebApplication.Farm.Servers;
+            frm.Servers = siteObject.WebApplication.Farm.Servers;
             bool alreadyExists = false;
             if (frm.ShowDialog(this) == DialogResult.OK)
             {
                 // Names are compared exactly and case-sensitively against the web application's
                 // existing jobs. A duplicate stops creation.
-                foreach (SPJobDefinition jobItem in qy.WebApplication.JobDefinitions)
+                foreach (SPJobDefinition jobItem in siteObject.WebApplication.JobDefinitions)
                 {
                     if (jobItem.Name == frm.JobTitle)
                     {
@@ -375,7 +373,7 @@ namespace MOSSControls
                             }
                             else if (parameters[i].ParameterType == typeof(Microsoft.SharePoint.Administration.SPWebApplication))
                             {
-                                getParams[i] = qy.WebApplication;
+                                getParams[i] = siteObject.WebApplication;
                             }
                             else if (parameters[i].ParameterType == typeof(Microsoft.SharePoint.Administration.SPServer))
                             {
@@ -449,7 +447,7 @@ namespace MOSSControls
             {
                 // The job runs for the content database that qy currently refers to, not one
                 // chosen by the user.
-                spJob.Execute(qy.ContentDatabase.Id);
+                spJob.Execute(siteObject.ContentDatabase.Id);
             }
         }
         /// <summary>
@@ -562,13 +560,13 @@ namespace MOSSControls
                             childNode.Tag = null;
                         }
 
-                        if (delayed)
+                        if (_enableApplicationDoEvents)
                             Application.DoEvents();
                     }
                 }
                 else
                 {
-                    foreach (TreeNode childNode in treeView1.Nodes)
+                    foreach (TreeNode childNode in sb.Nodes)
                     {
                         if (childNode.Nodes.Count > 0)
                             DisposeObjects(childNode);
@@ -579,7 +577,7 @@ namespace MOSSControls
                             childNode.Tag = null;
                         }
 
-                        if (delayed)
+                        if (_enableApplicationDoEvents)
                             Application.DoEvents();
                     };
                 }
@@ -702,7 +700,7 @@ namespace MOSSControls
             HelperContainerPrincipalScan helperContainerPrincipalScan = (HelperContainerPrincipalScan)frm.SelectedObject;
             this.Cursor = Cursors.WaitCursor;
             if (this.OnStatusChanged != null)
-                this.OnStatusChanged(this, new StatusChangedEventArgs(this.label1.Text, "Scanning..."));
+                this.OnStatusChanged(this, new StatusChangedEventArgs(this.sd.Text, "Scanning..."));
 
             using (SPWeb Web = principal.ParentWeb)
             {
@@ -720,6 +718,57 @@ namespace MOSSControls
                 }
                 else
                     MessageBox.Show(string.Format(@"Group {0} NOT FOUND!", principal.Name));
+            }
+        }
+        /// <summary>
+        /// Adds a row for each role assignment the principal holds on the web, directly or, for a
+        /// user, through one of its groups; then scans the sub-webs when the options allow it.
+        /// </summary>
+        private void PrincipalScanInternal(SPWeb web, SPPrincipal principal, DataTable dt, HelperContainerPrincipalScan scanOptions)
+        {
+            List<SPPrincipal> testedPrincipals = new List<SPPrincipal>();
+            testedPrincipals.Add(principal);
+            if (principal is SPUser)
+            {
+                foreach (SPGroup group in ((SPUser)principal).Groups)
+                    testedPrincipals.Add(group);
+            }
+            foreach (SPPrincipal testedPrincipal in testedPrincipals)
+            {
+                SPRoleAssignment roleAssignment = null;
+                try
+                {
+                    roleAssignment = web.RoleAssignments.GetAssignmentByPrincipal(testedPrincipal);
+                }
+                catch (Exception)
+                {
+                    // no role assignment for this principal on this web
+                    continue;
+                }
+                StringBuilder roles = new StringBuilder();
+                StringBuilder rights = new StringBuilder();
+                foreach (SPRoleDefinition roleDefinition in roleAssignment.RoleDefinitionBindings)
+                {
+                    roles.AppendFormat("{0}{1}", roles.Length > 0 ? ", " : string.Empty, roleDefinition.Name);
+                    rights.AppendFormat("{0}{1}", rights.Length > 0 ? ", " : string.Empty, roleDefinition.BasePermissions.ToString());
+                }
+                DataRow row = dt.NewRow();
+                row["Site Relative URL"] = web.ServerRelativeUrl;
+                row["Site Absolute URL"] = web.Url;
+                row["Site Display Name"] = web.Title;
+                row["Principal Display Name"] = principal.Name;
+                row["Sec Group ID"] = testedPrincipal.ID;
+                row["Scan Status"] = testedPrincipal == principal ? "Assigned" : string.Format("Member of {0}", testedPrincipal.Name);
+                row["Tested Value"] = roles.ToString();
+                row["Other Values"] = rights.ToString();
+                dt.Rows.Add(row);
+            }
+            if (_enableApplicationDoEvents)
+                Application.DoEvents();
+            if (scanOptions.AllowSubsiteScan)
+            {
+                foreach (SPWeb subWeb in web.Webs)
+                    PrincipalScanInternal(subWeb, principal, dt, scanOptions);
             }
         }
     }
