@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using Microsoft.Office.Server;
-using Microsoft.Office.Server.Administration;
 
 using Microsoft.Office.Server.Search.Administration;
 using QueryClass = Microsoft.Office.Server.Search.Query;
