@@ -243,13 +243,14 @@ namespace MOSSControls
                 if (this.cbLists.SelectedItem != null && this.cbLists.SelectedItem is SPList)
                 {
                     // When a concrete list is chosen, the Lists element names that list by its ID.
-                    // When only a web is chosen, the combo text (a list-type name such as "Tasks"
-                    // or free text) is passed through as-is.
-                    this._Lists = "<ListID>" + ((SPList)this.cbLists.SelectedItem).ID + "</ListID>";
+                    // When only a web is chosen, a list-type name such as "Tasks" names that list
+                    // template, and any other combo text is passed through as-is.
+                    this._Lists = "<Lists><List ID=\"" + ((SPList)this.cbLists.SelectedItem).ID + "\" /></Lists>";
                 }
                 else if (this.cbWeb.SelectedItem != null && this.cbWeb.SelectedItem is SPWeb)
                 {
-                    this._Lists = this.cbLists.Text;
+                    SPListTemplateType template;
+                    this._Lists = Enum.TryParse(this.cbLists.Text, out template) ? "<Lists ServerTemplate=\"" + (int)template + "\" />" : this.cbLists.Text;
                 }
 
                 if (this._ExecuteQuery)
@@ -332,12 +333,14 @@ namespace MOSSControls
             // so the list branch of the OK handler is the one that runs.
             if (this._SPLists != null && this._SPLists.Count > 0)
             {
+                cbLists.DisplayMember = "Title";
                 cbLists.DataSource = this._SPLists;
                 cbWeb.Enabled = false;
                 cbWebScope.Enabled = false;
             }
             else if (this._SPWebs != null && this._SPWebs.Count > 0)
             {
+                cbWeb.DisplayMember = "Title";
                 cbWeb.DataSource = this._SPWebs;
                 // Web mode offers list types rather than concrete lists. Recursive queries,
                 // switching the site-data mode and linked queries are turned off here, so only
@@ -443,7 +446,7 @@ namespace MOSSControls
             if (this.cbFieldsQuery.SelectedItem != null &&
                 this.tbViewFields.Text.IndexOf(((WrapperClasses.FieldWrapper)this.cbFieldsQuery.SelectedItem).Field.InternalName) == -1)
             {
-                this.tbViewFields.Text = string.Format("{0}{1}{2}", this.tbViewFields.Text, Environment.NewLine, ((WrapperClasses.FieldWrapper)this.cbFieldsQuery.SelectedItem).Field.InternalName);
+                this.tbViewFields.Text = string.Format("{0}{1}<FieldRef Name=\"{2}\" />", this.tbViewFields.Text, Environment.NewLine, ((WrapperClasses.FieldWrapper)this.cbFieldsQuery.SelectedItem).Field.InternalName);
             }
         }
 
@@ -513,7 +516,7 @@ namespace MOSSControls
                 // If there is no Where element, nothing is inserted.
                 if (this.tbQuery.Text.IndexOf("</Where>") > -1)
                 {
-                    this.tbQuery.Text = string.Format("{0}{2}{1}{2}{3}", this.tbQuery.Text.Substring(0, this.tbQuery.Text.IndexOf("</Where>")), this.tbQuery.Text.Substring(this.tbQuery.Text.IndexOf("</Where>")), Environment.NewLine, newClause);
+                    this.tbQuery.Text = string.Format("{0}{2}{3}{2}{1}", this.tbQuery.Text.Substring(0, this.tbQuery.Text.IndexOf("</Where>")), this.tbQuery.Text.Substring(this.tbQuery.Text.IndexOf("</Where>")), Environment.NewLine, newClause);
                 }
             }
         }

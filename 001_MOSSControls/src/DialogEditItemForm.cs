@@ -450,7 +450,7 @@ namespace MOSSControls
             #region Check In
             if (chbCheckOut.Checked)
             {
-                if (item.File.CheckOutStatus == SPFile.SPCheckOutStatus.None)
+                if (item.File.CheckOutStatus != SPFile.SPCheckOutStatus.None)
                 {
                     if (cmbCheckInType.SelectedItem as string == Resources.Resources.MinorVersion)
                         item.File.CheckIn(txtCheckInComment.Text, SPCheckinType.MajorCheckIn);
@@ -501,6 +501,7 @@ namespace MOSSControls
                 // array, all ids are handled in the single pass.
                 do
                 {
+                    sb.Length = 0;
                     SPListItemCollection items = null;
                     if (Ids != null && Ids.Length > 0)
                     {

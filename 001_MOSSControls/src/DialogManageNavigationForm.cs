@@ -119,7 +119,7 @@ namespace MOSSControls
 			this.btnAddNode.TabIndex = 4;
 			this.btnAddNode.Text = "4";
 			this.btnAddNode.UseVisualStyleBackColor = true;
-			this.btnAddNode.Click += new System.EventHandler(this.btnRemoveNode_Click);
+			this.btnAddNode.Click += new System.EventHandler(this.btnAddNode_Click);
 			// 
 			// btnRemoveNode
 			// 
@@ -131,7 +131,7 @@ namespace MOSSControls
 			this.btnRemoveNode.TabIndex = 3;
 			this.btnRemoveNode.Text = "3";
 			this.btnRemoveNode.UseVisualStyleBackColor = true;
-			this.btnRemoveNode.Click += new System.EventHandler(this.btnAddNode_Click);
+			this.btnRemoveNode.Click += new System.EventHandler(this.btnRemoveNode_Click);
 			// 
 			// SPSiteExplorer1
 			// 

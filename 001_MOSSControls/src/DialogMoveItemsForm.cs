@@ -410,7 +410,9 @@ namespace MOSSControls
                 else
                 {
                     // Query mode runs only when no IDs were typed. The same query, folder scope
-                    // and row limit are issued again on every pass.
+                    // and row limit are issued again on every pass; a copy leaves its items in the
+                    // results, so it asks for the page after the previous one.
+                    SPListItemCollectionPosition position = null;
                     do
                     {
                         SPQuery query = new SPQuery();
@@ -420,8 +422,11 @@ namespace MOSSControls
                         if (m_spf != null)
                             query.Folder = m_spf;
                         query.RowLimit = recordRowLimite;
+                        if (isCopy)
+                            query.ListItemCollectionPosition = position;
 
                         SPListItemCollection items = m_spl.GetItems(query);
+                        position = items.ListItemCollectionPosition;
                         loopsNumbers = items.Count;
                         loopCounter = 0;
 
