@@ -10,11 +10,6 @@ using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
 using MOSSTools.WebServices.Lists;
 using MOSSTools.WebServices.Webs;
-using MOSSTools.WebServices.Users;
-using MOSSTools.WebServices.Sites;
-using MOSSTools.WebServices.ContentTypes;
-using MOSSTools.WebServices.SharePointDiscoveryService;
-using MOSSTools.WebServices.SiteData;
 
 namespace MOSSControls
 {
