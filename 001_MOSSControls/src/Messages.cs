@@ -48,9 +48,9 @@ namespace MOSSControls
         public const string SPE_ROOT_COLLECTION = "Web Application";
         public const string SPE_SITE = "Site Collections";
         public const string SPE_SITECOLLECTION = "{0}";
-        public const string SPE_ALERTS = "Web Application Alerts";
+        public const string SPE_ALERTS = MOSSWeb.WebAppFeatures;
         public const string SPE_SERVER = MOSSWeb.Jobs;
-        public const string SPE_OBJECT_MODEL = "Object Model";
+        public const string SPE_OBJECT_MODEL = MOSSWeb.SiteFeatures;
 
         // web folders
         public const string SPE_LIST = "Lists";

@@ -235,7 +235,7 @@ namespace MOSSControls
         {
             if (sb.SelectedNode != null && sb.SelectedNode.Tag != null)
             {
-                if (sb.SelectedNode.Tag.ToString() == "" && sb.SelectedNode.Parent != null && sb.SelectedNode.Parent.Tag is SPWeb)
+                if (sb.SelectedNode.Tag.ToString() == MOSSWeb.Webs && sb.SelectedNode.Parent != null && sb.SelectedNode.Parent.Tag is SPWeb)
                 {
                     DialogInputForm dialog = new DialogInputForm();
                     // Starts with no title and an empty id, so leaving the id empty means the

@@ -19,9 +19,9 @@ namespace MOSSControls {
       // The body runs when the Libraries flag is set, or when the list is not a document library
       // and the Lists flag is set. Otherwise the list is skipped and no node is added.
       if(!((list.BaseType == SPBaseType.DocumentLibrary || (MOSSObjects & MOSSObjectsEnum.Lists) != MOSSObjectsEnum.Lists) && !((MOSSObjects & MOSSObjectsEnum.Libraries) == MOSSObjectsEnum.Libraries))) {
-        // These path strings become node Tags below. Whatever reads those Tags depends on their
-        // exact text, so changing the format changes what those nodes resolve to.
-        string path = "Web.Lists[" + list.ID + "]";
+        // The path names the marker class: the Tags below are the MOSSList markers, such as
+        // MOSSList.Forms ("MOSSList.Forms"), which the click handler switches on.
+        string path = "MOSSList";
         TreeNode listNode = null;
         // When reusing an existing node, its text is left as it was. Only its appearance and Tag
         // are reset, and the child group nodes below are appended to whatever children it already
@@ -36,9 +36,9 @@ namespace MOSSControls {
         listNode.ImageIndex = 12;
         listNode.SelectedImageIndex = 12;
         if(list.BaseType == SPBaseType.DocumentLibrary) {
-          // For libraries the base path ends in ".Files", so the child tags become, for example,
-          // "Web.Lists[<id>].Files.Forms" rather than "Web.Lists[<id>].Forms".
-          path = "Web.Lists[" + list.ID + "].Files";
+          // For libraries the child tags become the DocumentLibrary markers, for example
+          // "DocumentLibrary.Forms" rather than "MOSSList.Forms".
+          path = "DocumentLibrary";
           if((MOSSObjects & MOSSObjectsEnum.Files) == MOSSObjectsEnum.Files) {
             TreeNode NodeFiles = listNode.Nodes.Add("Files");
             NodeFiles.Tag = "Files";
@@ -48,7 +48,7 @@ namespace MOSSControls {
         }
         if((MOSSObjects & MOSSObjectsEnum.Items) == MOSSObjectsEnum.Items) {
           TreeNode NodeItems = listNode.Nodes.Add("Items");
-          NodeItems.Tag = "Items";
+          NodeItems.Tag = MOSSList.Items;
           NodeItems.ImageIndex = 0;
           NodeItems.SelectedImageIndex = 0;
         }
@@ -85,7 +85,7 @@ namespace MOSSControls {
         }
         if((MOSSObjects & MOSSObjectsEnum.WorkflowAssociations) == MOSSObjectsEnum.WorkflowAssociations) {
           TreeNode NodeWorkflowAssociations = listNode.Nodes.Add("Workflow Associations");
-          NodeWorkflowAssociations.Tag = path + ".WorkflowAssociations";
+          NodeWorkflowAssociations.Tag = MOSSList.WorkflowAssociations;
           NodeWorkflowAssociations.ImageIndex = 35;
           NodeWorkflowAssociations.SelectedImageIndex = 35;
         }

@@ -57,7 +57,7 @@
 
                     if (item is SPList)
                     { 
-                        query.Lists = string.Format("<Lists ServerTemplate=\"'{0}'\" />", list.ID);
+                        query.Lists = string.Format("<Lists><List ID=\"{0}\" /></Lists>", list.ID);
                     }
                     else
                     { 
@@ -113,8 +113,8 @@
 
                     foreach (DataRow dr in dt.Rows)
                     {
-                        string currentWebId = dr["SPWebGUID"] as string;
-                        string currentListId = dr["SPListGUID"] as string;
+                        string currentWebId = dr["WebId"] as string;
+                        string currentListId = dr["ListId"] as string;
 
                         // The zero entry must exist before the += below, because the dictionary
                         // indexer throws on a missing key.

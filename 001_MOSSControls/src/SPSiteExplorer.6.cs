@@ -125,7 +125,7 @@ namespace MOSSControls
                             case "Content Types":
                                 result = RemoveContentType(node.Text, out executionData);
                                 break;
-                            case "Items":
+                            case MOSSList.Items:
                                 result = RemoveListItem(out executionData);
                                 break;
                             default:

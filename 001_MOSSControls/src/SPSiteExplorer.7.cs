@@ -142,7 +142,7 @@ namespace MOSSControls
                                 {
                                     // The item URL is passed as the node key, so the node can be
                                     // found by URL through Nodes.Find or the string indexer.
-                                    TreeNode fileNode = e.Node.Nodes.Add(string.Format("ID: {0}, File Name: {1},Item URL:{2}", item.ID, item.File.Name, item.Url), item.Url);
+                                    TreeNode fileNode = e.Node.Nodes.Add(item.Url, string.Format("ID: {0}, File Name: {1},Item URL:{2}", item.ID, item.File.Name, item.Url));
                                     fileNode.Tag = item.File;
                                     fileNode.ImageIndex = 14;
                                     fileNode.SelectedImageIndex = 14;
@@ -170,7 +170,7 @@ namespace MOSSControls
                                         // Argument {0} is the SPFile itself, so the ID slot shows
                                         // whatever the file's ToString returns rather than an item
                                         // ID.
-                                        TreeNode fileNode = e.Node.Nodes.Add(string.Format("ID: {0}, File Name: {1},Item URL:{2}", file, file.Name, file.Url), file.Url);
+                                        TreeNode fileNode = e.Node.Nodes.Add(file.Url, string.Format("ID: {0}, File Name: {1},Item URL:{2}", file, file.Name, file.Url));
                                         fileNode.Tag = file;
                                         fileNode.ImageIndex = 14;
                                         fileNode.SelectedImageIndex = 14;
@@ -485,13 +485,13 @@ namespace MOSSControls
                             if (e.Node.Nodes.Count > 0)
                                 e.Node.Nodes.Clear();
                             web = (SPWeb)e.Node.Parent.Tag;
-                            BindUsers(web.Users, e.Node);
+                            BindUsers(web.AllUsers, e.Node);
                             break;
                         case MOSSWeb.Users:
                             if (e.Node.Nodes.Count > 0)
                                 e.Node.Nodes.Clear();
                             web = (SPWeb)e.Node.Parent.Tag;
-                            BindUsers(web.AllUsers, e.Node);
+                            BindUsers(web.Users, e.Node);
                             break;
                         case MOSSWeb.SiteUsers:
                             if (e.Node.Nodes.Count > 0)
@@ -532,8 +532,8 @@ namespace MOSSControls
                             break;
                         default:
                             // The default branch handles nodes tagged with a SharePoint object. It
-                            // clears the node first, so every branch below rebuilds from scratch.
-                            if (e.Node.Nodes.Count > 0)
+                            // clears the node first when a branch below rebuilds its children.
+                            if (e.Node.Nodes.Count > 0 && (e.Node.Tag is SPContentType || e.Node.Tag is SPList || e.Node.Tag is SPFolder || e.Node.Tag is SPGroup))
                                 e.Node.Nodes.Clear();
                             if (e.Node.Tag is SPContentType)
                             {

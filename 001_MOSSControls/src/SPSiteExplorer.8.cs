@@ -161,7 +161,7 @@ namespace MOSSControls
                         td.Visible = false;
                         tb.Visible = false;
                         tf.Visible = false;
-                        tf.Visible = false;
+                        te.Visible = false;
                         tm.Visible = false;
                         tn.Visible = false;
                         to.Visible = false;
@@ -178,8 +178,8 @@ namespace MOSSControls
                         // those tests.
                         switch (sb.SelectedNode.Tag.ToString())
                         {
-                            case "Microsoft.SharePoint.SPList":
-                            case "Microsoft.SharePoint.SPDocumentLibrary":
+                            case WebContentType.ContentTypes:
+                            case WebContentType.Columns:
                                       sm.Enabled = true;
                                       sl.Enabled = true;
                                       sn.Enabled = true;
@@ -188,7 +188,7 @@ namespace MOSSControls
 
                                       sb.ContextMenuStrip = sk;
                                 return;
-                            case "Microsoft.SharePoint.SPWeb":
+                            case Messages.SPE_LIST:
                                       sm.Enabled = true;
                                       sl.Enabled = true;
                                       sn.Enabled = true;
@@ -196,44 +196,44 @@ namespace MOSSControls
 
                                       sb.ContextMenuStrip = sk;
                                 return;
-                            case "Microsoft.SharePoint.SPListItem":
+                            case Messages.SPE_CONTENTTYPE:
                                       sr.Enabled = true;
 
                                       sb.ContextMenuStrip = sk;
                                 return;
-                            case "Microsoft.SharePoint.SPFile":
+                            case Messages.SPE_COLUMN:
                                       ss.Enabled = true;
 
                                       sb.ContextMenuStrip = sk;
                                 return;
-                            case "Microsoft.SharePoint.SPFolder":
+                            case MOSSWeb.Jobs:
                                       sw.Visible = true;
                                       sz.Visible = true;
 
                                       sb.ContextMenuStrip = sk;
                                 return;
-                            case "Microsoft.SharePoint.WebControls.SPDataSourcePageLayoutItemData":
-                            case "Microsoft.SharePoint.WebControls.SPDataSourceItemData":
-                            case "Microsoft.SharePoint.SPObject1":
-                            case "Microsoft.SharePoint.WebControls.SPDataSourceTextItemData":
+                            case ContentType.EventRecievers:
+                            case WebContentType.EventRecievers:
+                            case DocumentLibrary.EventReceivers:
+                            case MOSSList.EventRecievers:
                                      tc.Visible = true;
                                      tb.Visible = true;
 
                                      sb.ContextMenuStrip = sk;
                                 return;
-                            case "Microsoft.SharePoint.ContentTypeTemplate":
+                            case MOSSList.Items:
                                     tg.Enabled = true;
 
                                     sb.ContextMenuStrip = sk;
                                 return;
-                            case "Microsoft.SharePoint.PortalDocumentTemplate":
-                            case "Microsoft.SharePoint.DataSource":
-                            case "Microsoft.SharePoint.DataSource+SPSqlStatement":
+                            case MOSSWeb.WebFeatures:
+                            case MOSSWeb.SiteFeatures:
+                            case MOSSWeb.WebAppFeatures:
                                     ts.Visible = true;
 
                                     sb.ContextMenuStrip = sk;
                                 return;
-                            case "Microsoft.SharePoint.PortalWebPartGallery":
+                            case MOSSWeb.Webs:
                                     tt.Visible = true;
 
                                     sb.ContextMenuStrip = sk;
@@ -509,7 +509,6 @@ namespace MOSSControls
             #region reload
             this.Load += new EventHandler((object sender, EventArgs args) =>
             {
-                sd.Text = "Encoding: " + System.Net.Dns.GetHostName();
                 // rj, rk and rl take effect only when the control loads. Changes made after Load
                 // are not applied here.
                 sb.CheckBoxes = _showCheckBoxes;
