@@ -38,10 +38,10 @@ namespace Microsoft.Office.Server.Search.Query
         {
             text = text.Trim();
             if (text.Length == 0) throw new InvalidOperationException("The query has an empty condition.");
-            List<Func<SearchDocument, bool>> any = SplitAtWord(text, "OR").Select(Condition).ToList();
-            if (any.Count > 1) return d => any.Any(test => test(d));
-            List<Func<SearchDocument, bool>> all = SplitAtWord(text, "AND").Select(Condition).ToList();
-            if (all.Count > 1) return d => all.All(test => test(d));
+            List<string> parts = SplitAtWord(text, "OR");
+            if (parts.Count > 1) { List<Func<SearchDocument, bool>> any = parts.Select(Condition).ToList(); return d => any.Any(test => test(d)); }
+            parts = SplitAtWord(text, "AND");
+            if (parts.Count > 1) { List<Func<SearchDocument, bool>> all = parts.Select(Condition).ToList(); return d => all.All(test => test(d)); }
             if (IsWordAt(text, 0, "NOT")) { Func<SearchDocument, bool> negated = Condition(text.Substring(3)); return d => !negated(d); }
             if (text.StartsWith("(") && text.EndsWith(")")) return Condition(text.Substring(1, text.Length - 2));
 

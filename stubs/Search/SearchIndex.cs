@@ -32,11 +32,14 @@ namespace Microsoft.Office.Server.Search.Query
 
         internal string Path => StandInFarm.CombineUrl(item.Web.Url, item.Url);
 
-        // in the web of url (host not compared), or, with sub-webs, in it or below it
+        // in the web of url (host not compared), or, with sub-webs, in that web or one of its sub-webs; a url that is
+        // no web's (a list, a folder) holds the items below it
         internal bool IsInWeb(string url, bool withSubWebs)
         {
-            string web = item.Web.ServerRelativeUrl, path = StandInFarm.PathOf(url);
-            return withSubWebs ? StandInFarm.Under(web, path) : string.Equals(web, path, StringComparison.OrdinalIgnoreCase);
+            string path = StandInFarm.PathOf(url);
+            if (!withSubWebs) return string.Equals(item.Web.ServerRelativeUrl, path, StringComparison.OrdinalIgnoreCase);
+            XElement web = item.Web.Xml.AncestorsAndSelf("Web").FirstOrDefault(w => string.Equals(w.Attr("Url"), path, StringComparison.OrdinalIgnoreCase));
+            return web != null || StandInFarm.Under(item.ServerRelativeUrl, path) && !StandInFarm.Sites.Descendants("Web").Any(w => string.Equals(w.Attr("Url"), path, StringComparison.OrdinalIgnoreCase));
         }
 
         // a scope of the farm's <Search>; one with a Url holds the items of that web and its sub-webs
