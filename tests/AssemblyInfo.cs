@@ -1,0 +1,4 @@
+using Xunit;
+
+// the stand-in farm is global state and WinForms wants one thread: tests run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
