@@ -2,7 +2,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
 using System.Linq;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace Microsoft.SharePoint
@@ -25,6 +28,17 @@ namespace Microsoft.SharePoint
         {
             switch (e.Attr("Type"))
             {
+                case "Text": return new SPFieldText(e);
+                case "Note": return new SPFieldMultiLineText(e);
+                case "Choice": return new SPFieldChoice(e);
+                case "MultiChoice": return new SPFieldMultiChoice(e);
+                case "Lookup":
+                case "LookupMulti": return new SPFieldLookup(e);
+                case "User":
+                case "UserMulti": return new SPFieldUser(e);
+                case "DateTime": return new SPFieldDateTime(e);
+                case "Number": return new SPFieldNumber(e);
+                case "URL": return new SPFieldUrl(e);
                 default: return new SPField(e);
             }
         }
@@ -44,6 +58,22 @@ namespace Microsoft.SharePoint
         public bool ReadOnlyField { get => Xml.Flag("ReadOnly"); set => Xml.SetFlag("ReadOnly", value); }
         public string DefaultValue { get => (string)Xml.Element("Default"); set => Xml.SetElementValue("Default", value); }
         public string SchemaXml => Xml.ToString(SaveOptions.DisableFormatting);
+
+        public void Update() { }
+
+        // pushes the column's settings to the list fields made from it in this web and below
+        public void Update(bool pushChangesToLists)
+        {
+            if (!pushChangesToLists || Xml.Parent?.Name != "Web") return;
+            foreach (XElement copy in Xml.Parent.Descendants("List").Elements("Field").Where(f => f.IsId(Id, "ID")))
+            {
+                foreach (XAttribute a in Xml.Attributes().Where(a => a.Name != "SourceID")) copy.SetAttributeValue(a.Name, a.Value);
+                copy.Elements().Remove();
+                copy.Add(Xml.Elements());
+            }
+        }
+
+        public void Delete() => Xml.Remove();
 
         internal static IEnumerable<XElement> BuiltIn()
         {
@@ -71,6 +101,87 @@ namespace Microsoft.SharePoint
         }
     }
 
+    public enum SPChoiceFormatType { Dropdown, RadioButtons }
+    public enum SPDateTimeFieldFormatType { DateOnly, DateTime }
+    public enum SPNumberFormatTypes { Automatic, NoDecimal, OneDecimal, TwoDecimals, ThreeDecimals, FourDecimals, FiveDecimals }
+    public enum SPUrlFieldFormatType { Hyperlink, Image }
+    public enum SPFieldUserSelectionMode { PeopleOnly, PeopleAndGroups }
+    public enum SPRichTextMode { Compatible, FullHtml, HtmlAsXml, ThemeHtml }
+
+    public partial class SPFieldText : SPField
+    {
+        internal SPFieldText(XElement field) : base(field) { }
+        public int MaxLength { get => Xml.Int("MaxLength", 255); set => Xml.SetAttributeValue("MaxLength", value); }
+    }
+
+    public partial class SPFieldMultiLineText : SPField
+    {
+        internal SPFieldMultiLineText(XElement field) : base(field) { }
+        public bool RichText { get => Xml.Flag("RichText"); set => Xml.SetFlag("RichText", value); }
+        public SPRichTextMode RichTextMode => Enum.TryParse(Xml.Attr("RichTextMode"), out SPRichTextMode m) ? m : SPRichTextMode.Compatible;
+        public bool UnlimitedLengthInDocumentLibrary => Xml.Flag("UnlimitedLengthInDocumentLibrary");
+    }
+
+    public partial class SPFieldMultiChoice : SPField
+    {
+        internal SPFieldMultiChoice(XElement field) : base(field) { }
+        public bool FillInChoice { get => Xml.Flag("FillInChoice"); set => Xml.SetFlag("FillInChoice", value); }
+        public StringCollection Choices
+        {
+            get { var choices = new StringCollection(); choices.AddRange(Xml.Elements("CHOICES").Elements("CHOICE").Select(c => c.Value).ToArray()); return choices; }
+        }
+    }
+
+    public partial class SPFieldChoice : SPFieldMultiChoice
+    {
+        internal SPFieldChoice(XElement field) : base(field) { }
+        public SPChoiceFormatType EditFormat => Xml.Attr("Format") == "RadioButtons" ? SPChoiceFormatType.RadioButtons : SPChoiceFormatType.Dropdown;
+    }
+
+    public partial class SPFieldLookup : SPField
+    {
+        internal SPFieldLookup(XElement field) : base(field) { }
+        public bool AllowMultipleValues => Xml.Flag("Mult") || TypeAsString.EndsWith("Multi");
+        public string LookupField => Xml.Attr("ShowField") ?? "Title";
+        public string LookupList => Xml.Attr("List");
+        public Guid LookupWebId => Xml.Attr("WebId") == null ? Guid.Empty : new Guid(Xml.Attr("WebId"));
+    }
+
+    public partial class SPFieldUser : SPFieldLookup
+    {
+        internal SPFieldUser(XElement field) : base(field) { }
+        public SPFieldUserSelectionMode SelectionMode => Xml.Attr("UserSelectionMode") == "PeopleAndGroups" || Xml.Attr("UserSelectionMode") == "1"
+            ? SPFieldUserSelectionMode.PeopleAndGroups : SPFieldUserSelectionMode.PeopleOnly;
+        public int SelectionGroup => Xml.Int("UserSelectionScope");
+    }
+
+    public partial class SPFieldDateTime : SPField
+    {
+        internal SPFieldDateTime(XElement field) : base(field) { }
+        public SPDateTimeFieldFormatType DisplayFormat => Xml.Attr("Format") == "DateOnly" ? SPDateTimeFieldFormatType.DateOnly : SPDateTimeFieldFormatType.DateTime;
+    }
+
+    public partial class SPFieldNumber : SPField
+    {
+        internal SPFieldNumber(XElement field) : base(field) { }
+        public SPNumberFormatTypes DisplayFormat => Xml.Attr("Decimals") == null ? SPNumberFormatTypes.Automatic : (SPNumberFormatTypes)(Xml.Int("Decimals") + 1);
+        public double MaximumValue => Xml.Attr("Max") == null ? double.MaxValue : double.Parse(Xml.Attr("Max"), CultureInfo.InvariantCulture);
+        public double MinimumValue => Xml.Attr("Min") == null ? double.MinValue : double.Parse(Xml.Attr("Min"), CultureInfo.InvariantCulture);
+        public bool ShowAsPercentage => Xml.Flag("Percentage");
+    }
+
+    public partial class SPFieldUrl : SPField
+    {
+        internal SPFieldUrl(XElement field) : base(field) { }
+        public SPUrlFieldFormatType DisplayFormat => Xml.Attr("Format") == "Image" ? SPUrlFieldFormatType.Image : SPUrlFieldFormatType.Hyperlink;
+    }
+
+    public static class SPBuiltInFieldId
+    {
+        public static readonly Guid File_x0020_Size = StandInFarm.NameGuid("File_x0020_Size");
+        public static readonly Guid FileSizeDisplay = StandInFarm.NameGuid("FileSizeDisplay");
+    }
+
     public partial class SPFieldCollection : SPBaseCollection
     {
         internal XElement Owner { get; }
@@ -89,5 +200,23 @@ namespace Microsoft.SharePoint
         public SPField GetFieldByInternalName(string strName) => SPField.Get(source().FirstOrDefault(f => f.Attr("Name") == strName)
             ?? throw new ArgumentException("Value does not fall within the expected range."));
         public bool ContainsField(string strName) => Find(strName) != null;
+
+        // adds the Field schema XML to the web or list that owns the collection; returns the internal name
+        public string AddFieldAsXml(string strXml)
+        {
+            XElement field = XElement.Parse(strXml);
+            if (field.Attr("ID") != null && source().Any(f => f.IsId(new Guid(field.Attr("ID")), "ID")))
+                throw new SPException("A duplicate field name \"" + field.Attr("Name") + "\" was found.");
+            string name = field.Attr("Name") ?? XmlConvert.EncodeLocalName(field.Attr("DisplayName") ?? "Field");
+            string unique = name;
+            for (int n = 0; source().Any(f => f.Attr("Name") == unique); n++) unique = name + n;
+            field.SetAttributeValue("Name", unique);
+            if (field.Attr("StaticName") == null) field.SetAttributeValue("StaticName", unique);
+            if (field.Attr("DisplayName") == null) field.SetAttributeValue("DisplayName", unique);
+            field.Id("ID");
+            if (Owner.Name == "List") field.SetAttributeValue("SourceID", Owner.Id().ToString("B"));
+            Owner.Add(field);
+            return unique;
+        }
     }
 }

@@ -34,6 +34,34 @@ namespace Microsoft.SharePoint
         public string ParentWebUrl => ParentWeb.ServerRelativeUrl;
         internal string ServerRelativeUrl => StandInFarm.CombineUrl(ParentWeb.ServerRelativeUrl, Xml.Attr("Url"));
 
+        public string SchemaXml => new XElement("List", Xml.Attributes(), new XElement("Fields", Xml.Elements("Field"))).ToString(SaveOptions.DisableFormatting);
+        public Guid TemplateFeatureId => Xml.Attr("FeatureId") == null ? Guid.Empty : new Guid(Xml.Attr("FeatureId"));
+        public bool OnQuickLaunch { get => Xml.Flag("OnQuickLaunch"); set => Xml.SetFlag("OnQuickLaunch", value); }
+        public bool ContentTypesEnabled { get => Xml.Flag("ContentTypesEnabled"); set => Xml.SetFlag("ContentTypesEnabled", value); }
+        public bool EnableFolderCreation { get => Xml.Flag("EnableFolderCreation", BaseType == SPBaseType.DocumentLibrary); set => Xml.SetFlag("EnableFolderCreation", value); }
+        public bool EnableSyndication { get => Xml.Flag("EnableSyndication", true); set => Xml.SetFlag("EnableSyndication", value); }
+        public bool AllowEveryoneViewItems { get => Xml.Flag("AllowEveryoneViewItems"); set => Xml.SetFlag("AllowEveryoneViewItems", value); }
+        public bool NoCrawl { get => Xml.Flag("NoCrawl"); set => Xml.SetFlag("NoCrawl", value); }
+        public bool EnableAttachments { get => Xml.Flag("EnableAttachments", BaseType != SPBaseType.DocumentLibrary); set => Xml.SetFlag("EnableAttachments", value); }
+        public bool EnableVersioning { get => Xml.Flag("EnableVersioning"); set => Xml.SetFlag("EnableVersioning", value); }
+        public bool EnableMinorVersions { get => Xml.Flag("EnableMinorVersions"); set => Xml.SetFlag("EnableMinorVersions", value); }
+        public bool EnableModeration { get => Xml.Flag("EnableModeration"); set => Xml.SetFlag("EnableModeration", value); }
+        public bool ForceCheckout { get => Xml.Flag("ForceCheckout"); set => Xml.SetFlag("ForceCheckout", value); }
+        public int MajorVersionLimit { get => Xml.Int("MajorVersionLimit"); set => Xml.SetAttributeValue("MajorVersionLimit", value); }
+        public DraftVisibilityType DraftVersionVisibility { get => (DraftVisibilityType)Xml.Int("DraftVersionVisibility"); set => Xml.SetAttributeValue("DraftVersionVisibility", (int)value); }
+
+        public SPFolder RootFolder => SPFolder.Get(Xml);
+        public SPListItemCollection Folders => new SPListItemCollection(this, AllItems().Where(i => i.Name == "Folder"));
+        public SPContentTypeCollection ContentTypes => new SPContentTypeCollection(Xml, () => Xml.Elements("ContentType"));
+        public SPViewCollection Views => new SPViewCollection(Xml);
+        public SPFormCollection Forms => new SPFormCollection(Xml);
+        public SPEventReceiverDefinitionCollection EventReceivers => new SPEventReceiverDefinitionCollection(Xml);
+        public Workflow.SPWorkflowAssociationCollection WorkflowAssociations => new Workflow.SPWorkflowAssociationCollection(Xml);
+        public void UpdateWorkflowAssociation(Workflow.SPWorkflowAssociation associationUpdated) { }
+        public void Update() { }
+        public void Update(bool bFromMigration) { }
+        public void Delete() => Xml.Remove();
+
         public SPFieldCollection Fields => new SPFieldCollection(Xml, () => Xml.Elements("Field"));
         public SPListItemCollection Items => new SPListItemCollection(this, AllItems().Where(i => i.Name != "Folder"));
         public int ItemCount => AllItems().Count();
@@ -76,6 +104,14 @@ namespace Microsoft.SharePoint
             }
             if (list.Attribute("Url") == null) list.SetAttributeValue("Url", (list.Attr("BaseType") == "DocumentLibrary" ? "" : "Lists/") + list.Attr("Title"));
             list.AddFirst(SPField.BuiltIn().Where(builtIn => !list.Elements("Field").Any(f => f.Attr("Name") == builtIn.Attr("Name"))).ToList());
+            string folder = list.Attr("Url") + (list.Attr("BaseType") == "DocumentLibrary" ? "/Forms/" : "/");
+            if (!list.Elements("View").Any())
+                list.Add(new XElement("View", new XAttribute("Title", "All Items"), new XAttribute("Url", folder + "AllItems.aspx"), new XAttribute("DefaultView", "TRUE")));
+            if (!list.Elements("Form").Any())
+                list.Add(new XElement("Form", new XAttribute("Type", "PAGE_DISPLAYFORM"), new XAttribute("Url", folder + "DispForm.aspx")),
+                    new XElement("Form", new XAttribute("Type", "PAGE_EDITFORM"), new XAttribute("Url", folder + "EditForm.aspx")),
+                    new XElement("Form", new XAttribute("Type", "PAGE_NEWFORM"), new XAttribute("Url", folder + (list.Attr("BaseType") == "DocumentLibrary" ? "Upload.aspx" : "NewForm.aspx"))));
+            foreach (XElement view in list.Elements("View")) view.Id();
             int next = ItemsIn(list, true).Select(i => i.Int("ID")).DefaultIfEmpty(0).Max();
             foreach (XElement item in ItemsIn(list, true).Where(i => i.Attribute("ID") == null)) item.SetAttributeValue("ID", ++next);
         }
@@ -98,5 +134,18 @@ namespace Microsoft.SharePoint
             ?? throw new ArgumentException("There is no list with the id " + uniqueID + " in this web."));
         public SPList this[string strListName] => SPList.Get(Source().FirstOrDefault(l => string.Equals(l.Attr("Title"), strListName, StringComparison.OrdinalIgnoreCase))
             ?? throw new ArgumentException("List '" + strListName + "' does not exist at site with URL '" + Web.Url + "'."));
+
+        // a new list from a template number; url is web-relative
+        public Guid Add(string title, string description, string url, string featureId, int templateType, string docTemplateType)
+        {
+            if (Source().Any(l => string.Equals(l.Attr("Title"), title, StringComparison.OrdinalIgnoreCase) || string.Equals(l.Attr("Url"), url, StringComparison.OrdinalIgnoreCase)))
+                throw new SPException("A list, survey, discussion board, or document library with the specified title already exists in this Web site.");
+            var list = new XElement("List", new XAttribute("Id", Guid.NewGuid().ToString("B")), new XAttribute("Title", title), new XAttribute("Description", description ?? ""),
+                new XAttribute("Url", url), new XAttribute("TemplateType", templateType), new XAttribute("FeatureId", featureId));
+            Web.Xml.Add(list);
+            SPList.Normalize(list);
+            SPContentType.Normalize(Web.Xml);
+            return list.Id();
+        }
     }
 }

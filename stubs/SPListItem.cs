@@ -23,18 +23,23 @@ namespace Microsoft.SharePoint
             return item;
         }
 
-        public SPList ParentList => list;
-        public SPWeb Web => list.ParentWeb;
+        public SPList ParentList => Xml.Parent == null ? list : SPList.Get(Xml.Ancestors("List").First());
+        public SPWeb Web => ParentList.ParentWeb;
+        public SPFile File => Xml.Name == "File" ? SPFile.Get(Xml) : null;
+        public SPFolder Folder => Xml.Name == "Folder" ? SPFolder.Get(Xml) : null;
+        public SPModerationInformation ModerationInformation => ParentList.EnableModeration ? new SPModerationInformation(Xml) : null;
         public int ID => Xml.Int("ID");
         public Guid UniqueId => Xml.Id("UniqueId");
         public string Title => this["Title"] as string;
         public string Name => Xml.Name == "Item" ? ID + "_.000" : Xml.Attr("Name");
         public string DisplayName => Xml.Name == "Item" ? Title : Xml.Attr("Name");
-        public SPFieldCollection Fields => list.Fields;
+        public SPFieldCollection Fields => ParentList.Fields;
+        public Workflow.SPWorkflowCollection Workflows => new Workflow.SPWorkflowCollection(Xml);
+        internal XElement Container => Xml.Parent ?? pendingIn;
 
         // web-relative URL: the list's URL, its folders, then the item's name
-        public string Url => string.Join("/", new[] { list.Xml.Attr("Url") }.Concat(Xml.Ancestors("Folder").Reverse().Select(f => f.Attr("Name"))).Concat(new[] { Name }));
-        internal string ServerRelativeUrl => StandInFarm.CombineUrl(list.ParentWeb.ServerRelativeUrl, Url);
+        public string Url => string.Join("/", new[] { ParentList.Xml.Attr("Url") }.Concat(Xml.Ancestors("Folder").Reverse().Select(f => f.Attr("Name"))).Concat(new[] { Name }));
+        internal string ServerRelativeUrl => StandInFarm.CombineUrl(ParentList.ParentWeb.ServerRelativeUrl, Url);
 
         public object this[string fieldName]
         {
@@ -44,13 +49,13 @@ namespace Microsoft.SharePoint
 
         public object this[Guid fieldId]
         {
-            get => Value(list.Fields[fieldId].Xml);
-            set => SetValue(list.Fields[fieldId].Xml, value);
+            get => Value(ParentList.Fields[fieldId].Xml);
+            set => SetValue(ParentList.Fields[fieldId].Xml, value);
         }
 
         XElement FieldElement(string name)
         {
-            XElement f = list.Xml.Elements("Field").FirstOrDefault(e => e.Attr("Name") == name) ?? list.Xml.Elements("Field").FirstOrDefault(e => e.Attr("DisplayName") == name);
+            XElement f = ParentList.Xml.Elements("Field").FirstOrDefault(e => e.Attr("Name") == name) ?? ParentList.Xml.Elements("Field").FirstOrDefault(e => e.Attr("DisplayName") == name);
             return f ?? throw new ArgumentException("Value does not fall within the expected range.");
         }
 
@@ -70,8 +75,8 @@ namespace Microsoft.SharePoint
             return Typed(field.Attr("Type"), Xml.Attr(name));
         }
 
-        string DefaultContentType() => Xml.Name == "Folder" ? "Folder" : list.Xml.Elements("ContentType").Select(c => c.Attr("Name")).FirstOrDefault()
-            ?? (list.BaseType == SPBaseType.DocumentLibrary ? "Document" : "Item");
+        string DefaultContentType() => Xml.Name == "Folder" ? "Folder" : ParentList.Xml.Elements("ContentType").Select(c => c.Attr("Name")).FirstOrDefault()
+            ?? (ParentList.BaseType == SPBaseType.DocumentLibrary ? "Document" : "Item");
 
         internal static object Typed(string type, string raw)
         {
@@ -114,7 +119,7 @@ namespace Microsoft.SharePoint
             string now = Raw(DateTime.Now);
             if (pendingIn != null)
             {
-                Xml.SetAttributeValue("ID", list.NextItemId());
+                Xml.SetAttributeValue("ID", ParentList.NextItemId());
                 if (Xml.Attribute("Created") == null) Xml.SetAttributeValue("Created", now);
                 pendingIn.Add(Xml);
                 pendingIn = null;
@@ -126,6 +131,22 @@ namespace Microsoft.SharePoint
         public void SystemUpdate(bool incrementListItemVersion)
         {
             if (pendingIn != null) Update();
+        }
+
+        public void UpdateOverwriteVersion() => Update();
+
+        public void Delete() => Xml.Remove();
+
+        // copies the item to a list or folder URL (server-relative, or absolute)
+        public void CopyTo(string destinationUrl)
+        {
+            XElement container = string.IsNullOrEmpty(destinationUrl) ? null : StandInFarm.FindByPath(destinationUrl);
+            if (container == null || (container.Name != "List" && container.Name != "Folder"))
+                throw new ArgumentException("The destination \"" + destinationUrl + "\" is not a list or folder.");
+            var copy = new XElement(Xml);
+            copy.SetAttributeValue("UniqueId", null);
+            container.Add(copy);
+            copy.SetAttributeValue("ID", SPList.Get(container.AncestorsAndSelf("List").First()).NextItemId());
         }
     }
 

@@ -50,6 +50,8 @@ namespace Microsoft.SharePoint
         public SPWeb OpenWeb(Guid gWebId) => SPWeb.Get(Xml.Descendants("Web").FirstOrDefault(w => w.IsId(gWebId))
             ?? throw new FileNotFoundException("There is no Web with the id " + gWebId + "."));
 
+        public SPRecycleBinItemCollection RecycleBin => new SPRecycleBinItemCollection(Xml, null);
+        public void Delete() => Xml.Remove();
         public void Dispose() { }
     }
 }

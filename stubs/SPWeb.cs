@@ -24,6 +24,41 @@ namespace Microsoft.SharePoint
         public SPWeb ParentWeb => IsRootWeb ? null : Get(Xml.Parent);
         public SPWebCollection Webs => new SPWebCollection(() => Xml.Elements("Web"), Xml);
         public SPListCollection Lists => new SPListCollection(this);
+        public uint Language => (uint)Xml.AncestorsAndSelf("Web").Select(w => w.Int("Language")).Concat(new[] { 1033 }).First(l => l != 0);
+        public SPFieldCollection Fields => new SPFieldCollection(Xml, () => Xml.Elements("Field"));
+        public SPFieldCollection AvailableFields => new SPFieldCollection(Xml, () => AvailableFieldElements(Xml));
+        public SPContentTypeCollection ContentTypes => new SPContentTypeCollection(Xml, () => Xml.Elements("ContentType"));
+        public SPContentTypeCollection AvailableContentTypes => new SPContentTypeCollection(Xml, () => Xml.AncestorsAndSelf("Web").SelectMany(w => w.Elements("ContentType")));
+        public SPListTemplateCollection ListTemplates => new SPListTemplateCollection(this);
+        public SPFieldTypeDefinitionCollection FieldTypeDefinitionCollection => new SPFieldTypeDefinitionCollection();
+        public SPEventReceiverDefinitionCollection EventReceivers => new SPEventReceiverDefinitionCollection(Xml);
+        public SPRecycleBinItemCollection RecycleBin => new SPRecycleBinItemCollection(Site.Xml, ID);
+
+        // site columns of this web and the webs above it
+        internal static IEnumerable<XElement> AvailableFieldElements(XElement web) => web.AncestorsAndSelf("Web").SelectMany(w => w.Elements("Field"));
+
+        public SPList GetCatalog(SPListTemplateType typeCatalog) => SPList.Get(Site.RootWeb.Xml.Elements("List").FirstOrDefault(l => l.Int("TemplateType") == (int)typeCatalog)
+            ?? throw new SPException("The catalog of type " + typeCatalog + " does not exist."));
+
+        // the list whose URL (server-relative or absolute) is, or holds, the given one
+        public SPList GetList(string strUrl)
+        {
+            XElement found = StandInFarm.FindByPath(strUrl);
+            return SPList.Get(found?.AncestorsAndSelf("List").FirstOrDefault() ?? throw new System.IO.FileNotFoundException("The list " + strUrl + " does not exist."));
+        }
+
+        public SPFile GetFile(Guid uniqueId) => SPFile.Get(Xml.Elements("List").SelectMany(l => SPList.ItemsIn(l, true)).FirstOrDefault(i => i.Attribute("UniqueId") != null && i.IsId(uniqueId, "UniqueId"))
+            ?? throw new System.IO.FileNotFoundException("The file with the id " + uniqueId + " does not exist."));
+
+        public void Update() { }
+
+        public void Delete()
+        {
+            if (Xml.Elements("Web").Any()) throw new SPException("Error deleting Web site \"" + ServerRelativeUrl + "\". You can't delete a site that has subsites.");
+            if (IsRootWeb) throw new SPException("A site collection's root web cannot be deleted; delete the site collection.");
+            Xml.Remove();
+        }
+
         public void Dispose() { }
     }
 

@@ -100,6 +100,24 @@ namespace Microsoft.SharePoint
                 || path.StartsWith(prefix + "/", StringComparison.OrdinalIgnoreCase);
         }
 
+        // the web, list, folder or item at a server-relative path, or null
+        public static XElement FindByPath(string url)
+        {
+            string path = PathOf(url);
+            XElement web = Sites.SelectMany(s => s.Descendants("Web")).Where(w => Under(path, w.Attr("Url"))).OrderByDescending(w => w.Attr("Url").Length).FirstOrDefault();
+            if (web == null) return null;
+            string rest = path.Substring(web.Attr("Url").TrimEnd('/').Length).Trim('/');
+            if (rest.Length == 0) return web;
+            XElement current = web.Elements("List").Where(l => Under("/" + rest, "/" + l.Attr("Url"))).OrderByDescending(l => l.Attr("Url").Length).FirstOrDefault();
+            if (current == null) return null;
+            foreach (string segment in rest.Substring(current.Attr("Url").Length).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                current = current.Elements().FirstOrDefault(e => SPList.ItemNames.Contains(e.Name) && string.Equals(SPListItem.Get(e).Name, segment, StringComparison.OrdinalIgnoreCase));
+                if (current == null) return null;
+            }
+            return current;
+        }
+
         public static IEnumerable<XElement> Sites => Root.Elements("WebApplication").Elements("Site");
 
         static void Normalize(XElement farm)
@@ -112,6 +130,7 @@ namespace Microsoft.SharePoint
                     web.SetAttributeValue("Url", web.Parent.Name == "Site" ? web.Parent.Attr("Url") : CombineUrl(web.Parent.Attr("Url"), web.Attr("Name")));
             }
             foreach (XElement list in farm.Descendants("List")) SPList.Normalize(list);
+            foreach (XElement web in farm.Descendants("Web").ToList()) SPContentType.Normalize(web);
             NormalizeMore(farm);
         }
 
