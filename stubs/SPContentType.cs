@@ -163,6 +163,11 @@ namespace Microsoft.SharePoint
                 builtIn[0].SetAttributeValue("Hidden", "TRUE");
                 web.Add(builtIn.Where(c => !web.Elements("ContentType").Any(e => e.Attr("ID") == c.Attr("ID"))).ToList());
             }
+            foreach (XElement fieldRef in web.Elements("ContentType").Concat(web.Elements("List").Elements("ContentType")).Elements("FieldRef").Where(f => f.Attribute("ID") == null))
+            {
+                XElement field = SPContentType.Get(fieldRef.Parent).ResolveField(fieldRef);
+                if (field != null) fieldRef.SetAttributeValue("ID", field.Attr("ID"));
+            }
             foreach (XElement list in web.Elements("List"))
             {
                 if (!list.Elements("ContentType").Any())

@@ -112,8 +112,9 @@ namespace Microsoft.SharePoint
                     new XElement("Form", new XAttribute("Type", "PAGE_EDITFORM"), new XAttribute("Url", folder + "EditForm.aspx")),
                     new XElement("Form", new XAttribute("Type", "PAGE_NEWFORM"), new XAttribute("Url", folder + (list.Attr("BaseType") == "DocumentLibrary" ? "Upload.aspx" : "NewForm.aspx"))));
             foreach (XElement view in list.Elements("View")) view.Id();
-            int next = ItemsIn(list, true).Select(i => i.Int("ID")).DefaultIfEmpty(0).Max();
+            int next = Math.Max(list.Int("LastId"), ItemsIn(list, true).Select(i => i.Int("ID")).DefaultIfEmpty(0).Max());
             foreach (XElement item in ItemsIn(list, true).Where(i => i.Attribute("ID") == null)) item.SetAttributeValue("ID", ++next);
+            list.SetAttributeValue("LastId", next);
         }
     }
 

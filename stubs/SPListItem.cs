@@ -102,6 +102,7 @@ namespace Microsoft.SharePoint
                 case null: return null;
                 case DateTime d: return (d.Kind == DateTimeKind.Unspecified ? d : d.ToUniversalTime()).ToString(d.Kind == DateTimeKind.Unspecified ? "yyyy-MM-ddTHH:mm:ss" : "yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
                 case bool b: return b ? "1" : "0";
+                case SPPrincipal p: return p.ID + ";#" + p.Name;
                 case IFormattable f: return f.ToString(null, CultureInfo.InvariantCulture);
                 default: return value.ToString();
             }
