@@ -12,8 +12,8 @@ namespace Microsoft.SharePoint
     {
         readonly string id;
         public SPContentTypeId(string id) { this.id = id.ToUpperInvariant().Replace("0X", "0x"); }
-        public SPContentTypeId Parent => new SPContentTypeId(id.Length > 36 && id.Substring(id.Length - 34, 2) == "00" ? id.Substring(0, id.Length - 34) : id.Substring(0, Math.Max(2, id.Length - 2)));
-        public bool IsChildOf(SPContentTypeId other) => id.StartsWith(other.id, StringComparison.OrdinalIgnoreCase);
+        internal SPContentTypeId Parent => new SPContentTypeId(id.Length > 36 && id.Substring(id.Length - 34, 2) == "00" ? id.Substring(0, id.Length - 34) : id.Substring(0, Math.Max(2, id.Length - 2)));
+        internal bool IsChildOf(SPContentTypeId other) => id.StartsWith(other.id, StringComparison.OrdinalIgnoreCase);
         public override string ToString() => id;
         public override bool Equals(object obj) => obj is SPContentTypeId other && string.Equals(id, other.id, StringComparison.OrdinalIgnoreCase);
         public override int GetHashCode() => id.ToUpperInvariant().GetHashCode();
@@ -230,15 +230,11 @@ namespace Microsoft.SharePoint
         readonly SPContentType contentType;
         internal SPFieldLinkCollection(SPContentType contentType) { this.contentType = contentType; }
         internal override IEnumerable Objects() => contentType.Xml.Elements("FieldRef").Select(f => StandInFarm.Wrap(f, e => new SPFieldLink(e)));
-        public SPFieldLink this[Guid id] => Objects().Cast<SPFieldLink>().FirstOrDefault(l => l.Id == id);
-
         public void Add(SPFieldLink fieldLink)
         {
-            if (this[fieldLink.Id] != null) throw new SPException("The field \"" + fieldLink.Name + "\" is already in the content type.");
+            if (Objects().Cast<SPFieldLink>().Any(l => l.Id == fieldLink.Id)) throw new SPException("The field \"" + fieldLink.Name + "\" is already in the content type.");
             contentType.Xml.Add(fieldLink.Xml);
         }
-
-        public void Delete(Guid id) => contentType.Xml.Elements("FieldRef").Where(f => new Guid(f.Attr("ID")) == id).Remove();
     }
 
     // <XmlDocument NamespaceURI="..."> children of a content type

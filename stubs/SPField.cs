@@ -47,7 +47,6 @@ namespace Microsoft.SharePoint
         public string InternalName => Xml.Attr("Name");
         public string StaticName => Xml.Attr("StaticName") ?? InternalName;
         public string Title { get => Xml.Attr("DisplayName") ?? InternalName; set => Xml.SetAttributeValue("DisplayName", value); }
-        public string Description { get => Xml.Attr("Description") ?? ""; set => Xml.SetAttributeValue("Description", value); }
         public string TypeAsString => Xml.Attr("Type") ?? "Text";
         public SPFieldType Type => Enum.TryParse(TypeAsString, out SPFieldType t) ? t : TypeAsString == "UserMulti" ? SPFieldType.User
             : TypeAsString == "LookupMulti" ? SPFieldType.Lookup : SPFieldType.Invalid;

@@ -18,8 +18,7 @@ namespace Microsoft.SharePoint
     {
         readonly XElement item;
         internal SPModerationInformation(XElement item) { this.item = item; }
-        public SPModerationStatusType Status { get => (SPModerationStatusType)item.Int("_ModerationStatus"); set => item.SetAttributeValue("_ModerationStatus", (int)value); }
-        public string Comment { get => item.Attr("_ModerationComments") ?? ""; set => item.SetAttributeValue("_ModerationComments", value); }
+        public SPModerationStatusType Status => (SPModerationStatusType)item.Int("_ModerationStatus");
     }
 
     public partial class SPFolder
@@ -34,11 +33,9 @@ namespace Microsoft.SharePoint
         public string ServerRelativeUrl => StandInFarm.CombineUrl(ParentWeb.ServerRelativeUrl, Url);
         public SPWeb ParentWeb => SPWeb.Get(ListXml.Parent);
         public Guid ParentListId => ListXml.Id();
-        public SPFolder ParentFolder => Xml.Name == "List" ? null : Get(Xml.Parent);
         public SPListItem Item => Xml.Name == "List" ? null : SPListItem.Get(Xml);
         public SPFolderCollection SubFolders => new SPFolderCollection(this);
         public SPFileCollection Files => new SPFileCollection(this);
-        public void Delete() => Xml.Remove();
     }
 
     public partial class SPFolderCollection : SPBaseCollection
@@ -46,20 +43,6 @@ namespace Microsoft.SharePoint
         readonly SPFolder folder;
         internal SPFolderCollection(SPFolder folder) { this.folder = folder; }
         internal override IEnumerable Objects() => folder.Xml.Elements("Folder").Select(SPFolder.Get);
-        public SPFolder this[int index] => SPFolder.Get(folder.Xml.Elements("Folder").ElementAt(index));
-        public SPFolder this[string strUrl] => SPFolder.Get(folder.Xml.Elements("Folder").FirstOrDefault(f => string.Equals(f.Attr("Name"), strUrl.Trim('/').Split('/').Last(), StringComparison.OrdinalIgnoreCase))
-            ?? throw new ArgumentException("No folder " + strUrl));
-
-        public SPFolder Add(string strUrl)
-        {
-            string name = strUrl.TrimEnd('/').Split('/').Last();
-            var element = new XElement("Folder", new XAttribute("Name", name));
-            folder.Xml.Add(element);
-            element.SetAttributeValue("ID", SPList.Get(folder.Xml.AncestorsAndSelf("List").First()).NextItemId());
-            element.SetAttributeValue("Created", SPListItem.Raw(DateTime.Now));
-            element.SetAttributeValue("Modified", SPListItem.Raw(DateTime.Now));
-            return SPFolder.Get(element);
-        }
     }
 
     public partial class SPFile
@@ -72,13 +55,10 @@ namespace Microsoft.SharePoint
 
         public string Name => Item.Name;
         public string Url => Item.Url;
-        public string ServerRelativeUrl => Item.ServerRelativeUrl;
+        internal string ServerRelativeUrl => Item.ServerRelativeUrl;
         public SPListItem Item => SPListItem.Get(Xml);
-        public long Length => Xml.Int("Size");
-        public SPFolder ParentFolder => SPFolder.Get(Xml.Parent);
         public SPEventReceiverDefinitionCollection EventReceivers => new SPEventReceiverDefinitionCollection(Xml);
-        public string CheckInComment => Xml.Attr("CheckInComment") ?? "";
-        public string UIVersionLabel => Xml.Attr("_UIVersionString") ?? "1.0";
+        internal string UIVersionLabel => Xml.Attr("_UIVersionString") ?? "1.0";
         public SPCheckOutStatus CheckOutStatus => Enum.TryParse(Xml.Attr("CheckOutStatus"), out SPCheckOutStatus s) ? s : SPCheckOutStatus.None;
 
         public void CheckOut()
@@ -101,8 +81,6 @@ namespace Microsoft.SharePoint
             Xml.SetAttributeValue("_UIVersionString", major + "." + minor);
         }
 
-        public void CheckIn(string comment) => CheckIn(comment, SPCheckinType.MinorCheckIn);
-
         public void Approve(string comment)
         {
             if (!Item.ParentList.EnableModeration) throw new SPException("Content approval is not enabled for the list.");
@@ -110,16 +88,12 @@ namespace Microsoft.SharePoint
             Xml.SetAttributeValue("_ModerationComments", comment);
         }
 
-        public void CopyTo(string strNewUrl) => CopyTo(strNewUrl, false);
-
         public void CopyTo(string strNewUrl, bool bOverwrite)
         {
             var copy = new XElement(Xml);
             copy.SetAttributeValue("UniqueId", null);
             Place(copy, strNewUrl, bOverwrite);
         }
-
-        public void MoveTo(string newUrl) => MoveTo(newUrl, SPMoveOperations.None);
 
         public void MoveTo(string newUrl, SPMoveOperations flags)
         {
@@ -158,6 +132,5 @@ namespace Microsoft.SharePoint
         readonly SPFolder folder;
         internal SPFileCollection(SPFolder folder) { this.folder = folder; }
         internal override IEnumerable Objects() => folder.Xml.Elements("File").Select(SPFile.Get);
-        public SPFile this[int index] => SPFile.Get(folder.Xml.Elements("File").ElementAt(index));
     }
 }

@@ -31,7 +31,6 @@ namespace Microsoft.SharePoint
         public SPBaseType BaseType => (SPBaseType)Enum.Parse(typeof(SPBaseType), Xml.Attr("BaseType"));
         public SPListTemplateType BaseTemplate => (SPListTemplateType)Xml.Int("TemplateType", 100);
         public SPWeb ParentWeb => SPWeb.Get(Xml.Parent);
-        public string ParentWebUrl => ParentWeb.ServerRelativeUrl;
         internal string ServerRelativeUrl => StandInFarm.CombineUrl(ParentWeb.ServerRelativeUrl, Xml.Attr("Url"));
 
         public string SchemaXml => new XElement("List", Xml.Attributes(), new XElement("Fields", Xml.Elements("Field"))).ToString(SaveOptions.DisableFormatting);

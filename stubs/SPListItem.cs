@@ -26,13 +26,12 @@ namespace Microsoft.SharePoint
         public SPList ParentList => Xml.Parent == null ? list : SPList.Get(Xml.Ancestors("List").First());
         public SPWeb Web => ParentList.ParentWeb;
         public SPFile File => Xml.Name == "File" ? SPFile.Get(Xml) : null;
-        public SPFolder Folder => Xml.Name == "Folder" ? SPFolder.Get(Xml) : null;
         public SPModerationInformation ModerationInformation => ParentList.EnableModeration ? new SPModerationInformation(Xml) : null;
         public int ID => Xml.Int("ID");
         public Guid UniqueId => Xml.Id("UniqueId");
         public string Title => this["Title"] as string;
         public string Name => Xml.Name == "Item" ? ID + "_.000" : Xml.Attr("Name");
-        public string DisplayName => Xml.Name == "Item" ? Title : Xml.Attr("Name");
+        internal string DisplayName => Xml.Name == "Item" ? Title : Xml.Attr("Name");
         public SPFieldCollection Fields => ParentList.Fields;
         public Workflow.SPWorkflowCollection Workflows => new Workflow.SPWorkflowCollection(Xml);
         internal XElement Container => Xml.Parent ?? pendingIn;
@@ -128,7 +127,6 @@ namespace Microsoft.SharePoint
             Xml.SetAttributeValue("Modified", now);
         }
 
-        public void SystemUpdate() => SystemUpdate(true);
         public void SystemUpdate(bool incrementListItemVersion)
         {
             if (pendingIn != null) Update();

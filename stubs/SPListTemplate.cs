@@ -15,9 +15,6 @@ namespace Microsoft.SharePoint
         internal XElement Xml { get; }
         internal SPListTemplate(XElement template) { Xml = template; }
         public string Name => Xml.Attr("Name");
-        public SPListTemplateType Type => (SPListTemplateType)Xml.Int("Type");
-        public SPBaseType BaseType => (SPBaseType)Enum.Parse(typeof(SPBaseType), Xml.Attr("BaseType"));
-        public Guid FeatureId => Xml.Attr("FeatureId") == null ? Guid.Empty : new Guid(Xml.Attr("FeatureId"));
     }
 
     public partial class SPListTemplateCollection : SPBaseCollection
@@ -42,7 +39,7 @@ namespace Microsoft.SharePoint
 
     public partial class SPFieldTypeDefinition
     {
-        public string TypeName { get; }
+        internal string TypeName { get; }
         internal SPFieldTypeDefinition(string typeName) { TypeName = typeName; }
     }
 

@@ -22,7 +22,7 @@ namespace Microsoft.SharePoint
     public partial class SPListItemCollectionPosition
     {
         public SPListItemCollectionPosition(string pagingInfo) { PagingInfo = pagingInfo; }
-        public string PagingInfo { get; }
+        internal string PagingInfo { get; }
     }
 
     public partial class SPSiteDataQuery

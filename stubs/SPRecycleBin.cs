@@ -8,17 +8,13 @@ using System.Xml.Linq;
 
 namespace Microsoft.SharePoint
 {
-    public enum SPRecycleBinItemState { None = 0, FirstStageRecycleBin = 1, SecondStageRecycleBin = 2 }
+    internal enum SPRecycleBinItemState { None = 0, FirstStageRecycleBin = 1, SecondStageRecycleBin = 2 }
 
     public partial class SPRecycleBinItem
     {
         internal XElement Xml { get; }
         internal SPRecycleBinItem(XElement entry) { Xml = entry; }
-        public Guid ID => Xml.Id();
-        public string Title => Xml.Attr("Title");
-        public string DirName => Xml.Attr("DirName");
-        public string LeafName => Xml.Attr("LeafName");
-        public SPRecycleBinItemState ItemState => Enum.TryParse(Xml.Attr("Stage"), out SPRecycleBinItemState s) ? s : SPRecycleBinItemState.FirstStageRecycleBin;
+        internal SPRecycleBinItemState ItemState => Enum.TryParse(Xml.Attr("Stage"), out SPRecycleBinItemState s) ? s : SPRecycleBinItemState.FirstStageRecycleBin;
 
         // moves a deleted list item, file or folder to the first stage of its site collection's bin
         internal static void Recycle(XElement element)
@@ -42,7 +38,6 @@ namespace Microsoft.SharePoint
         IEnumerable<XElement> Source() => site.Elements("RecycleBinItem").Where(r => webId == null
             || (r.IsId(webId.Value, "WebId") && new SPRecycleBinItem(r).ItemState == SPRecycleBinItemState.FirstStageRecycleBin));
         internal override IEnumerable Objects() => Source().Select(r => StandInFarm.Wrap(r, e => new SPRecycleBinItem(e)));
-        public SPRecycleBinItem this[int index] => (SPRecycleBinItem)Objects().Cast<object>().ElementAt(index);
         public void DeleteAll() => Source().Remove();
         public void MoveAllToSecondStage()
         {

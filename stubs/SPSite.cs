@@ -31,7 +31,7 @@ namespace Microsoft.SharePoint
         }
 
         public Guid ID => Xml.Id();
-        public string ServerRelativeUrl => Xml.Attr("Url");
+        internal string ServerRelativeUrl => Xml.Attr("Url");
         public string Url => StandInFarm.Absolute(Xml, ServerRelativeUrl);
         public SPWeb RootWeb => SPWeb.Get(Xml.Element("Web"));
         public SPWebCollection AllWebs => new SPWebCollection(() => Xml.Descendants("Web"), null);

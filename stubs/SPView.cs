@@ -18,7 +18,6 @@ namespace Microsoft.SharePoint
         internal SPView(XElement view) { Xml = view; }
         internal static SPView Get(XElement view) => StandInFarm.Wrap(view, e => new SPView(e));
 
-        public Guid ID => Xml.Id();
         public string Title { get => Xml.Attr("Title") ?? ""; set => Xml.SetAttributeValue("Title", value); }
         public string Url => Xml.Attr("Url");
     }

@@ -19,7 +19,7 @@ namespace Microsoft.SharePoint
         public string ServerRelativeUrl => Xml.Attr("Url");
         public string Name => IsRootWeb ? "" : ServerRelativeUrl.Substring(ServerRelativeUrl.LastIndexOf('/') + 1);
         public string Url => StandInFarm.Absolute(Xml, ServerRelativeUrl);
-        public bool IsRootWeb => Xml.Parent.Name == "Site";
+        internal bool IsRootWeb => Xml.Parent.Name == "Site";
         public SPSite Site => SPSite.Get(Xml.Ancestors("Site").First());
         public SPWeb ParentWeb => IsRootWeb ? null : Get(Xml.Parent);
         public SPWebCollection Webs => new SPWebCollection(() => Xml.Elements("Web"), Xml);

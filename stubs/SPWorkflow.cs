@@ -18,15 +18,8 @@ namespace Microsoft.SharePoint.Workflow
 
         public Guid Id => Xml.Id();
         public string Name { get => Xml.Attr("Name"); set => Xml.SetAttributeValue("Name", value); }
-        public string Description { get => Xml.Attr("Description") ?? ""; set => Xml.SetAttributeValue("Description", value); }
-        public bool Enabled { get => Xml.Flag("Enabled", true); set => Xml.SetFlag("Enabled", value); }
-        public bool AutoStartCreate { get => Xml.Flag("AutoStartCreate"); set => Xml.SetFlag("AutoStartCreate", value); }
-        public bool AutoStartChange { get => Xml.Flag("AutoStartChange"); set => Xml.SetFlag("AutoStartChange", value); }
-        public bool AllowManual { get => Xml.Flag("AllowManual", true); set => Xml.SetFlag("AllowManual", value); }
         public string TaskListTitle { get => Xml.Attr("TaskListTitle"); set => Xml.SetAttributeValue("TaskListTitle", value); }
         public string HistoryListTitle { get => Xml.Attr("HistoryListTitle"); set => Xml.SetAttributeValue("HistoryListTitle", value); }
-        public SPList ParentList => Xml.Parent?.Name == "List" ? SPList.Get(Xml.Parent) : null;
-        public SPContentType ParentContentType => Xml.Parent?.Name == "ContentType" ? SPContentType.Get(Xml.Parent) : null;
 
         // workflows of this association not yet completed, on the items of the site collection
         public int RunningInstances => Xml.Ancestors("Site").Descendants("Workflow")
@@ -38,8 +31,6 @@ namespace Microsoft.SharePoint.Workflow
         readonly XElement owner;
         internal SPWorkflowAssociationCollection(XElement owner) { this.owner = owner; }
         internal override IEnumerable Objects() => owner.Elements("WorkflowAssociation").Select(SPWorkflowAssociation.Get);
-        public SPWorkflowAssociation this[int index] => SPWorkflowAssociation.Get(owner.Elements("WorkflowAssociation").ElementAt(index));
-        public SPWorkflowAssociation this[Guid associationId] => SPWorkflowAssociation.Get(owner.Elements("WorkflowAssociation").FirstOrDefault(a => a.IsId(associationId)));
     }
 
     public partial class SPWorkflow
@@ -48,12 +39,11 @@ namespace Microsoft.SharePoint.Workflow
         internal SPWorkflow(XElement workflow) { Xml = workflow; }
         internal static SPWorkflow Get(XElement workflow) => StandInFarm.Wrap(workflow, e => new SPWorkflow(e));
 
-        public Guid InstanceId => Xml.Id();
         public SPWorkflowState InternalState => Enum.TryParse(Xml.Attr("InternalState"), out SPWorkflowState s) ? s : SPWorkflowState.Running;
         public bool IsCompleted => (InternalState & (SPWorkflowState.Completed | SPWorkflowState.Cancelled | SPWorkflowState.Terminated)) != 0;
         public bool IsLocked => (InternalState & SPWorkflowState.Locked) != 0;
         public bool HasNewEvents => (InternalState & SPWorkflowState.HasNewEvents) != 0;
-        public Guid AssociationId => new Guid(Xml.Attr("AssociationId"));
+        internal Guid AssociationId => new Guid(Xml.Attr("AssociationId"));
 
         public SPWorkflowAssociation ParentAssociation => SPWorkflowAssociation.Get(Xml.Ancestors("Site").First().Descendants("WorkflowAssociation")
             .FirstOrDefault(a => a.IsId(AssociationId)));
