@@ -61,7 +61,7 @@
                     }
                     else
                     { 
-                        query.Lists = "<Lists Hidden=\"True\" />";
+                        query.Lists = "<Lists BaseType=\"1\" Hidden=\"True\" />";
                     }
 
                     // The "B" format puts braces round the field GUIDs, the form these FieldRef
