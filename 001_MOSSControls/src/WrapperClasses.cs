@@ -10,20 +10,20 @@ namespace WrapperClasses
     /// </summary>
     public class FieldWrapper
     {
-        private SPField field;
+        private SPField spField;
         private bool useDisplayName;
 
         public FieldWrapper(SPField Field, bool UseDisplayName)
         {
-            field = Field;
+            spField = Field;
             useDisplayName = UseDisplayName;
         }
 
-        public SPField Field { get { return field; } }
+        public SPField Field { get { return spField; } }
 
         public override string ToString()
         {
-            return useDisplayName ? field.Title : field.InternalName;
+            return useDisplayName ? spField.Title : spField.InternalName;
         }
     }
 
