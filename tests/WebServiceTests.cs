@@ -1,0 +1,71 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using MOSSControls;
+using Xunit;
+
+// The web-service jobs (issue 11) on tests/data/webservices-farm.xml: the web "/" (Announcements, the hidden
+// Workflow History, Shared Documents, the site column Region, the content type Sales Report) and its sub-web
+// "projects" (Tasks), through the stand-in web services started on a free localhost port and stopped after.
+public class WebServiceTests : IClassFixture<WebServiceTests.Server>
+{
+    public class Server : IDisposable
+    {
+        readonly Process process;
+        public readonly string Url;
+
+        public Server()
+        {
+            Environment.SetEnvironmentVariable("MOSS_FARM", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "webservices-farm.xml"));
+            TcpListener freePort = new TcpListener(IPAddress.Loopback, 0);
+            freePort.Start();
+            int port = ((IPEndPoint)freePort.LocalEndpoint).Port;
+            freePort.Stop();
+            string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SharePointWebServices.exe");
+            process = Process.Start(new ProcessStartInfo("mono", "\"" + program + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
+            process.StandardOutput.ReadLine(); // "Listening on ..." once it serves
+            Url = "http://localhost:" + port + "/";
+        }
+
+        public void Dispose()
+        {
+            process.Kill();
+            process.WaitForExit();
+            process.Dispose();
+        }
+    }
+
+    readonly string url;
+
+    public WebServiceTests(Server server)
+    {
+        url = server.Url;
+    }
+
+    static string[] Texts(TreeNode node) => node.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+
+    static TreeNode Child(TreeNode node, string text) => node.Nodes.Cast<TreeNode>().Single(n => n.Text == text);
+
+    [Fact]
+    public void WebServiceSearchReturnsTheRowsOfTheObjectModelSearch()
+    {
+        QuickSearch search = new QuickSearch { WebUrl = url, WebScope = WebScopeEnum.SelectedWebSubSites, SelectProperties = "Title, Path", SearchTerms = "budget" };
+        DataTable expected = SearchHelper.Search(search);
+        DataTable found = SearchHelperWS.Search(search, CredentialCache.DefaultCredentials);
+        Assert.Equal(3, found.Rows.Count);
+        Assert.Equal(expected.Rows.Cast<DataRow>().Select(row => row.ItemArray), found.Rows.Cast<DataRow>().Select(row => row.ItemArray));
+    }
+
+    [Fact]
+    public void WebServiceGivesTheManagedPropertiesAndScopes()
+    {
+        Assert.Equal(new[] { "Path", "Title" }, SearchHelperWS.GetManagedProperties(url, CredentialCache.DefaultCredentials));
+        Assert.Equal(new[] { "All Sites", "Projects" }, SearchHelperWS.GetScopes(url, CredentialCache.DefaultCredentials));
+    }
+}
