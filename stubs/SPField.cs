@@ -199,6 +199,7 @@ namespace Microsoft.SharePoint
         public SPField GetFieldByInternalName(string strName) => SPField.Get(source().FirstOrDefault(f => f.Attr("Name") == strName)
             ?? throw new ArgumentException("Value does not fall within the expected range."));
         public bool ContainsField(string strName) => Find(strName) != null;
+        public bool Contains(Guid id) => source().Any(f => f.IsId(id, "ID"));
 
         // adds the Field schema XML to the web or list that owns the collection; returns the internal name
         public string AddFieldAsXml(string strXml)

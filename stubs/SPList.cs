@@ -33,7 +33,7 @@ namespace Microsoft.SharePoint
         public SPWeb ParentWeb => SPWeb.Get(Xml.Parent);
         internal string ServerRelativeUrl => StandInFarm.CombineUrl(ParentWeb.ServerRelativeUrl, Xml.Attr("Url"));
 
-        public string SchemaXml => new XElement("List", Xml.Attributes(), new XElement("Fields", Xml.Elements("Field"))).ToString(SaveOptions.DisableFormatting);
+        public string SchemaXml => new XElement("List", Xml.Attributes(), new XAttribute("ListTemplateType", (int)BaseTemplate), new XElement("Fields", Xml.Elements("Field"))).ToString(SaveOptions.DisableFormatting);
         public Guid TemplateFeatureId => Xml.Attr("FeatureId") == null ? Guid.Empty : new Guid(Xml.Attr("FeatureId"));
         public bool OnQuickLaunch { get => Xml.Flag("OnQuickLaunch"); set => Xml.SetFlag("OnQuickLaunch", value); }
         public bool ContentTypesEnabled { get => Xml.Flag("ContentTypesEnabled"); set => Xml.SetFlag("ContentTypesEnabled", value); }
