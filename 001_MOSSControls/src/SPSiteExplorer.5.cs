@@ -163,7 +163,7 @@ namespace MOSSControls
                 listXmlElement.SetAttribute("ListTemplateType", docXml.DocumentElement.Attributes["ListTemplateType"].Value);
                 listXmlElement.SetAttribute("OnQuickLaunch", list.OnQuickLaunch.ToString());
                 listXmlElement.SetAttribute("ContentTypesEnabled", list.ContentTypesEnabled.ToString());
-                listXmlElement.SetAttribute("Url", list.RootFolder.ServerRelativeUrl);
+                listXmlElement.SetAttribute("Url", list.RootFolder.Url);
                 listXmlElement.SetAttribute("FolderCreation", list.EnableFolderCreation.ToString());
                 listXmlElement.SetAttribute("enableSyndication", list.EnableSyndication.ToString());
                 listXmlElement.SetAttribute("allowEveryoneViewItems", list.AllowEveryoneViewItems.ToString());
@@ -357,7 +357,7 @@ namespace MOSSControls
                             ImportContentType(doc, preview);
                             RefreshTree();
                             break;
-                        case "SPItem":
+                        case "Field":
                             ImportColumn(doc, preview);
                             RefreshTree();
                             break;
@@ -419,9 +419,8 @@ namespace MOSSControls
 
             try
             {
-                // The node kind is told by the Tag's type name as text. Renaming or rewrapping the
-                // collection type stored in Tag silently disables this import.
-                if ((sb.SelectedNode != null) && (sb.SelectedNode.Tag.ToString() == "System.Collections.Generic.List`1[Microsoft.SharePoint.SPField]" | sb.SelectedNode.Tag.ToString() == "Microsoft.SharePoint.SPFieldCollection"))
+                // The node kind is told by the folder marker in its Tag: a web's Columns folder.
+                if ((sb.SelectedNode != null) && (sb.SelectedNode.Tag.ToString() == WebContentType.Columns | sb.SelectedNode.Tag.ToString() == "Microsoft.SharePoint.SPFieldCollection"))
                 {
                     Cursor.Current = Cursors.WaitCursor;
                     if (sb.SelectedNode.Parent.Tag is SPWeb)
@@ -444,7 +443,7 @@ namespace MOSSControls
                                 // Name.
                                 try
                                 {
-                                    ColumnExists = web.AvailableFields.ContainsField(DocRoot.Attributes["ID"].Value);
+                                    ColumnExists = web.AvailableFields.Contains(new Guid(DocRoot.Attributes["ID"].Value));
                                 }
                                 catch
                                 {
@@ -501,10 +500,10 @@ namespace MOSSControls
 
                                             if ((FieldAdded) && (!String.IsNullOrEmpty(d.SelectedList)) && (d.SelectedListId != Guid.Empty))
                                             {
-                                                // This assumes the element already has list and
+                                                // This assumes the element already has List and
                                                 // WebId attributes. A lookup definition without them
                                                 // throws and is reported by the catch below.
-                                                DocRoot.Attributes["list"].Value = d.SelectedListId.ToString().ToUpper();
+                                                DocRoot.Attributes["List"].Value = d.SelectedListId.ToString().ToUpper();
                                                 DocRoot.Attributes["WebId"].Value = web.ID.ToString();
                                             }
                                             d.Close();
@@ -550,7 +549,7 @@ namespace MOSSControls
             SPWeb web = null;
             try
             {
-                if ((sb.SelectedNode != null) && ((sb.SelectedNode.Tag.ToString() == "System.Collections.Generic.List`1[Microsoft.SharePoint.SPContentType]") | (sb.SelectedNode.Tag.ToString() == "System.Collections.Generic.List`1[Microsoft.SharePoint.SPContentTypeSyndicationHubHistoryItem]")))
+                if ((sb.SelectedNode != null) && ((sb.SelectedNode.Tag.ToString() == WebContentType.ContentTypes) | (sb.SelectedNode.Tag.ToString() == "System.Collections.Generic.List`1[Microsoft.SharePoint.SPContentTypeSyndicationHubHistoryItem]")))
                 {
                     Cursor.Current = Cursors.WaitCursor;
                     if (sb.SelectedNode.Parent.Tag is SPWeb)
@@ -693,7 +692,7 @@ namespace MOSSControls
 
             try
             {
-                if ((sb.SelectedNode != null) && (sb.SelectedNode.Tag.ToString() == "System.Collections.Generic.List`1[Microsoft.SharePoint.SPList]"))
+                if ((sb.SelectedNode != null) && (sb.SelectedNode.Tag.ToString() == Messages.SPE_LIST))
                 {
                     Cursor.Current = Cursors.WaitCursor;
                     if (sb.SelectedNode.Parent.Tag is SPWeb)
@@ -789,9 +788,9 @@ namespace MOSSControls
                                         // before those named in the file are added, so the list
                                         // ends with exactly the types from the file that were
                                         // found.
-                                        foreach (SPContentType ct in newList.ContentTypes)
+                                        for (int i = newList.ContentTypes.Count - 1; i >= 0; i--)
                                         { 
-                                            newList.ContentTypes.Delete(ct.Id);
+                                            newList.ContentTypes.Delete(newList.ContentTypes[i].Id);
                                         }
 
                                         foreach (XmlElement myNode in DocRoot.ChildNodes)
