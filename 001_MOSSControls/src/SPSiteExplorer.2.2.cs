@@ -59,10 +59,10 @@
                 {
                     switch (node.Tag.ToString())
                     {
-                        case "_ListColumn":
+                        case "FieldGroups":
                             xmlDoc = ExportColumn(node.Text);
                             break;
-                        case "_ListContentType":
+                        case "ContentTypeGroups":
                             xmlDoc = ExportContentType(node.Text);
                             break;
                         default:
@@ -151,7 +151,7 @@
                 {
                     switch (node.Tag.ToString())
                     {
-                        case "_ListColumn":
+                        case "FieldGroups":
                             xmlDoc = ExportColumn(node.Text);
                             break;
                         default:
@@ -365,7 +365,7 @@
                         SPFieldNumber nField = (SPFieldNumber)field;
                         // Max and Min are written only when they differ from the double extremes,
                         // which here stand for "no limit".
-                        columnElement.SetAttribute("DisplayFormat", nField.DisplayFormat.ToString("P"));
+                        columnElement.SetAttribute("DisplayFormat", nField.DisplayFormat.ToString());
 
                         if (nField.MaximumValue < double.MaxValue)
                             columnElement.SetAttribute("Max", nField.MaximumValue.ToString());
@@ -418,7 +418,7 @@
                 {
                     switch (sb.SelectedNode.Tag.ToString())
                     {
-                        case "_ListContentType":
+                        case "ContentTypeGroups":
                             xmlDoc = ExportContentType(sb.SelectedNode.Text);
                             break;
                         default:

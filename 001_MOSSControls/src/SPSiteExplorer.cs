@@ -298,11 +298,11 @@ namespace MOSSControls
         /// <returns></returns>
         public string GetListTemplate(int templateNumber, uint LCID)
         {
-            // LCID 1032 selects the FRANCAIS_ messages. Every other LCID, including 1033, falls to
+            // LCID 1036 selects the FRANCAIS_ messages. Every other LCID, including 1033, falls to
             // the ENGLISH_ messages.
             switch (LCID)
             {
-                case 1032:
+                case 1036:
                     switch (templateNumber)
                     {
                         case 100:	// 0x064
@@ -334,7 +334,7 @@ namespace MOSSControls
                         case 1100:	// 0x44C
                             return Messages.FRANCAIS_1100;
                     }
-                    // A template number not listed here for LCID 1032 breaks out and returns an
+                    // A template number not listed here for LCID 1036 breaks out and returns an
                     // empty string. It does not fall back to the English text.
                     break;
                 case 1033:
