@@ -238,6 +238,13 @@ namespace MOSSControls
 
                                     sb.ContextMenuStrip = sk;
                                 return;
+                            case "FieldGroups":
+                            case "ContentTypeGroups":
+                                    sn.Enabled = true;
+                                    so.Enabled = true;
+
+                                    sb.ContextMenuStrip = sk;
+                                return;
                         }
                         #region dynamic command's cross-dependencies builder
                         // This block is reached only when the switch above did not return. If no
@@ -363,6 +370,8 @@ namespace MOSSControls
 
                             sb.ContextMenuStrip = sk;
                         }
+                        // export to file goes with export on every kind that Export() writes
+                        so.Enabled = sn.Enabled;
                         #endregion
                     }
                 }
@@ -542,6 +551,7 @@ namespace MOSSControls
             {
                 if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Retrieving exported XML..."));
                 XmlDocument exportXml = Export();
+                SaveExportFile(exportXml);
                 if (OnExportPreview != null) OnExportPreview(this, new ImportExportEventArgs(sd.Text, exportXml));
                 if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Ready"));
             });
