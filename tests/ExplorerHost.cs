@@ -60,6 +60,14 @@ public sealed class ExplorerHost : IDisposable
 
     public void RightClick(TreeNode node) => Click(node, MouseButtons.Right);
 
+    // a double click is what expands a node: the explorer builds its children then
+    public void DoubleClick(TreeNode node, params Action<Form>[] answers)
+    {
+        Click(node, MouseButtons.Left, answers);
+        var args = new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0);
+        Answering(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Tree, new object[] { args }), answers);
+    }
+
     // the context-menu item or toolbar button whose Click runs the control's handler of that name
     public ToolStripItem Item(string handler)
     {
