@@ -63,7 +63,7 @@ public sealed class ExplorerHost : IDisposable
     // a double click is what expands a node: the explorer builds its children then
     public void DoubleClick(TreeNode node, params Action<Form>[] answers)
     {
-        Click(node, MouseButtons.Left, answers);
+        Click(node);
         var args = new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0);
         Answering(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Tree, new object[] { args }), answers);
     }
