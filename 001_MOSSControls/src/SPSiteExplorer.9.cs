@@ -257,9 +257,9 @@ namespace MOSSControls
         /// </summary>
         private void tsmEmptyRecycleBin_Click(object sender, System.EventArgs e)
         {
-            if (sb.Nodes[0].Tag is SPWeb)
+            if (sb.Nodes[0].Tag is SPWeb || sb.SelectedNode.Tag is SPWeb)
             {
-                SPWeb w = sb.Nodes[0].Tag as SPWeb;
+                SPWeb w = sb.Nodes[0].Tag as SPWeb ?? sb.SelectedNode.Tag as SPWeb;
 
                 try
                 {
@@ -290,9 +290,9 @@ namespace MOSSControls
         /// </summary>
         private void tsmRecycleAll_Click(object sender, System.EventArgs e)
         {
-            if (sb.Nodes[0].Tag is SPWeb)
+            if (sb.Nodes[0].Tag is SPWeb || sb.SelectedNode.Tag is SPWeb)
             {
-                SPWeb w = sb.Nodes[0].Tag as SPWeb;
+                SPWeb w = sb.Nodes[0].Tag as SPWeb ?? sb.SelectedNode.Tag as SPWeb;
 
                 try
                 {
@@ -428,10 +428,10 @@ namespace MOSSControls
                         else if (sb.SelectedNode.Parent.Parent.Tag is SPContentType)
                         {
                             // The content type and receiver are fetched again from the parent
-                            // web's collection so that Update works on that instance rather than
-                            // the one cached in the tree.
+                            // list's or web's collection so that Update works on that instance
+                            // rather than the one cached in the tree.
                             SPContentType ct = (SPContentType)sb.SelectedNode.Parent.Parent.Tag;
-                            ct = ct.ParentWeb.ContentTypes[ct.Id];
+                            ct = (ct.ParentList != null ? ct.ParentList.ContentTypes : ct.ParentWeb.ContentTypes)[ct.Id];
                             receiver = ct.EventReceivers[receiver.Id];
 
                             if (RemoveEventHandler(receiver))
@@ -614,7 +614,7 @@ namespace MOSSControls
                             nodeSite.ImageIndex = 19;
                             nodeSite.SelectedImageIndex = 19;
                             // Each site node holds the SPWeb returned by OpenWeb, not the SPSite;
-                            // handlers that read sb.Nodes[0].Tag rely on finding an SPWeb tag.
+                            // the recycle bin handlers take it when sb.Nodes[0].Tag is no SPWeb.
                             nodeSite.Tag = st.OpenWeb();
 
                             if (_enableApplicationDoEvents)

@@ -209,8 +209,8 @@ namespace MOSSControls
         }
         /// <summary>
         /// Copies the job's schedule into an editable container and shows it in a dialog. Returns
-        /// the container if the user pressed OK, and null otherwise. Any other schedule type leaves
-        /// the container at its defaults.
+        /// the container if the user pressed OK, and null otherwise. Weekly, monthly and yearly
+        /// schedules only set the scheduler type.
         /// </summary>
         protected HelperContainerJobDefinition GetJobSchedule(SPJobDefinition spJob)
         {
@@ -258,6 +258,12 @@ namespace MOSSControls
                     helperJobDefinition.EndSecond = (spSchedule as Microsoft.SharePoint.SPDailySchedule).EndSecond;
                     helperJobDefinition.SchedulerType = HelperContainerJobDefinition.JobSchedulerTypeEnum.Daily;
                 }
+                else if (spSchedule is Microsoft.SharePoint.SPWeeklySchedule)
+                    helperJobDefinition.SchedulerType = HelperContainerJobDefinition.JobSchedulerTypeEnum.Weekly;
+                else if (spSchedule is Microsoft.SharePoint.SPMonthlySchedule)
+                    helperJobDefinition.SchedulerType = HelperContainerJobDefinition.JobSchedulerTypeEnum.Monthly;
+                else if (spSchedule is Microsoft.SharePoint.SPYearlySchedule)
+                    helperJobDefinition.SchedulerType = HelperContainerJobDefinition.JobSchedulerTypeEnum.Yearly;
             }
             DialogInputForm frm = new DialogInputForm();
             frm.SelectedObject = helperJobDefinition;
@@ -479,9 +485,9 @@ namespace MOSSControls
                 else if (target is SPContentType)
                 {
                     SPContentType sContentType = (SPContentType)target;
-                    // The content type is fetched again from its parent web's collection before
-                    // the receiver is added and saved.
-                    sContentType = sContentType.ParentWeb.ContentTypes[sContentType.Id];
+                    // The content type is fetched again from its parent list's or web's collection
+                    // before the receiver is added and saved.
+                    sContentType = (sContentType.ParentList != null ? sContentType.ParentList.ContentTypes : sContentType.ParentWeb.ContentTypes)[sContentType.Id];
                     SPEventReceiverDefinition eventReceiver = sContentType.EventReceivers.Add();
                     eventReceiver.Type =
                         (SPEventReceiverType)Enum.Parse(typeof(SPEventReceiverType), frm.EventType);
