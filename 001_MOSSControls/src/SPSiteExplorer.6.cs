@@ -82,8 +82,8 @@ namespace MOSSControls
                     // failures among 5 ticked nodes reads "Unable to remove 2 of 5 nodes."
                     MessageBox.Show(string.Format("Unable to remove the following Nodes:\r\n\r\n{0}\r\nUnable to remove {1} of {2} nodes.\r\n\r\n{3}",
                         errors.ToString(), numErrors, checkedNodes.Count, executionData.DurationString));
-                    RefreshTree();
                 }
+                RefreshTree();
             }
             else
             {
@@ -119,14 +119,14 @@ namespace MOSSControls
                         //special text tags
                         switch (node.Tag.ToString())
                         {
-                            case "Fields":
-                                result = RemoveColumn(node.Text, out executionData);
+                            case "FieldGroups":
+                                result = RemoveColumn(node, out executionData);
                                 break;
-                            case "Content Types":
-                                result = RemoveContentType(node.Text, out executionData);
+                            case "ContentTypeGroups":
+                                result = RemoveContentType(node, out executionData);
                                 break;
                             case MOSSList.Items:
-                                result = RemoveListItem(out executionData);
+                                result = RemoveListItem(node, out executionData);
                                 break;
                             default:
                                 //actual objects in tags
@@ -300,18 +300,18 @@ namespace MOSSControls
         }
 
         /// <summary>
-        /// RemoveColumn removes all SPFields held by the child nodes of the selected TreeNode.
+        /// RemoveColumn removes all SPFields held by the child nodes of the given group TreeNode.
         /// </summary>
-        /// <param name="groupName">The name of the group from which to remove.</param>
+        /// <param name="group">The group node from which to remove.</param>
         /// <param name="executionData"><see cref="ExecutionData"/> representing execution duration.</param>
         /// <returns>Returns true on success or false on error.</returns>
-        protected bool RemoveColumn(string groupName, out ExecutionData executionData)
+        protected bool RemoveColumn(TreeNode group, out ExecutionData executionData)
         {
             bool result = false;
             executionData = new ExecutionData();
             executionData.StartTime = DateTime.Now;
 
-            foreach (TreeNode node in sb.SelectedNode.Nodes)
+            foreach (TreeNode node in group.Nodes)
             {
                 try
                 {
@@ -375,18 +375,18 @@ namespace MOSSControls
         }
 
         /// <summary>
-        /// Executes a content type remove command for every content type held by the child nodes of the selected TreeNode. 
+        /// Executes a content type remove command for every content type held by the child nodes of the given group TreeNode. 
         /// </summary>
-        /// <param name="groupName">The name of the group from which to remove.</param>
+        /// <param name="group">The group node from which to remove.</param>
         /// <param name="executionData"><see cref="ExecutionData"/> representing execution duration.</param>
         /// <returns>Returns true on success or false on error.</returns>
-        protected bool RemoveContentType(string groupName, out ExecutionData executionData)
+        protected bool RemoveContentType(TreeNode group, out ExecutionData executionData)
         {
             bool result = false;
             executionData = new ExecutionData();
             executionData.StartTime = DateTime.Now;
 
-            foreach (TreeNode node in sb.SelectedNode.Nodes)
+            foreach (TreeNode node in group.Nodes)
             {
                 try
                 {
@@ -418,16 +418,17 @@ namespace MOSSControls
         /// <summary>
         /// Executes a list item remove command on a TreeNode holding the items to remove. 
         /// </summary>
+        /// <param name="items">The node holding the items to remove.</param>
         /// <param name="executionData"><see cref="ExecutionData"/> representing execution duration.</param>
         /// <returns>Returns true on success or false on error.</returns>
-        protected bool RemoveListItem(out ExecutionData executionData)
+        protected bool RemoveListItem(TreeNode items, out ExecutionData executionData)
         {
             bool result = false;
             Cursor.Current = Cursors.WaitCursor;
             executionData = new ExecutionData();
             executionData.StartTime = DateTime.Now;
 
-            foreach (TreeNode node in sb.SelectedNode.Nodes)
+            foreach (TreeNode node in items.Nodes)
             {
                 try
                 {
