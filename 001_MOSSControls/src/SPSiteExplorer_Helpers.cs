@@ -33,7 +33,7 @@ namespace MOSSControls
                     // small. RowLimit caps the rows per round and the Method elements per batch.
                     SPSiteDataQuery query = new SPSiteDataQuery();
                     query.Query = string.Empty;
-                    query.ViewFields = "<FieldRef Name='ID' />";
+                    query.ViewFields = "<FieldRef Name='ID' /><FieldRef Name='FileRef' />";
                     query.Lists = string.Format("<Lists><List ID='{0}' /></Lists>", spList.ID.ToString());
                     query.RowLimit = 1000;
 
@@ -80,7 +80,7 @@ namespace MOSSControls
                                     {
                                         string _s = dt.Rows[i]["FileRef"].ToString();
                                         if (_s.IndexOf("StreamUrl=") > -1)
-                                            _s = _s.Substring(_s.IndexOf("StreamUrl=") + 2);
+                                            _s = _s.Substring(_s.IndexOf("StreamUrl=") + "StreamUrl=".Length);
                                         sb.Append(string.Format(command, dt.Rows[i]["ID"].ToString(), _s));
                                     }
                                     else
@@ -168,9 +168,9 @@ namespace MOSSControls
                         {
                             if (spList.BaseTemplate == SPListTemplateType.DocumentLibrary)
                             {
-                                string _s = string.Empty;
+                                string _s = spList.GetItemById(ids[i])["FileRef"].ToString();
                                 if (_s.IndexOf("StreamUrl=") > -1)
-                                    _s = _s.Substring(_s.IndexOf("StreamUrl=") + 2);
+                                    _s = _s.Substring(_s.IndexOf("StreamUrl=") + "StreamUrl=".Length);
                                 sb.Append(string.Format(command, ids[i].ToString(), _s));
                             }
                             else
