@@ -553,10 +553,10 @@ namespace MOSSControls
                                 workflowsNode.ImageIndex = 0;
                                 workflowsNode.SelectedImageIndex = 0;
                                 // Listeners are told which content type was clicked, together with
-                                // the tree view's Text.
+                                // the site URL of the address box.
                                 if (OnContentTypeDoubleClicked != null)
                                     OnContentTypeDoubleClicked(this, new ContentTypeEventArgs(
-                                        this.sb.Text,
+                                        this.sd.Text,
                                         ((SPContentType)e.Node.Tag).Name));
                             }
                             else if (e.Node.Tag is SPJobDefinition)
