@@ -1,11 +1,11 @@
 using System;
 using System.Data;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Windows.Forms;
 using MOSSControls;
 using Xunit;
@@ -50,7 +50,22 @@ public class WebServiceTests : IClassFixture<WebServiceTests.Server>
 
     static string[] Texts(TreeNode node) => node.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
 
-    static TreeNode Child(TreeNode node, string text) => node.Nodes.Cast<TreeNode>().Single(n => n.Text == text);
+    [Fact]
+    public void WebServiceRefreshFindsTheListsLibrariesColumnsAndContentTypes()
+    {
+        using (ExplorerHost host = new ExplorerHost("webservices-farm.xml", null))
+        {
+            host.Explorer.UseWebServices = true;
+            // no message box: the refresh reaches its end
+            Assert.Empty(ExplorerHost.Answering(() => host.Explorer.RefreshTree(url)));
+            string[] web = { url, Messages.SPE_AVAILABLECONTENTSITES, "Home" };
+            Assert.Equal(new[] { "Announcements (2 )", "Workflow History (0 hidden )" }, Texts(host.Node(web.Concat(new[] { "Lists" }).ToArray())));
+            Assert.Equal(Color.Gray, host.Node(web.Concat(new[] { "Lists", "Workflow History (0 hidden )" }).ToArray()).ForeColor);
+            Assert.Equal(new[] { "Shared Documents (1 )" }, Texts(host.Node(web.Concat(new[] { "Libraries" }).ToArray())));
+            Assert.Equal(new[] { "Region" }, Texts(host.Node(url, Messages.SPE_COLUMN, "Sales Columns")));
+            Assert.Equal(new[] { "Sales Report" }, Texts(host.Node(url, Messages.SPE_CONTENTTYPE, "Sales Content Types")));
+        }
+    }
 
     [Fact]
     public void WebServiceSearchReturnsTheRowsOfTheObjectModelSearch()
