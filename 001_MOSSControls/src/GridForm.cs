@@ -15,6 +15,9 @@ namespace MOSSControls
         public GridForm()
         {
             InitializeComponent();
+            // the grid gets its handle before its data, so the columns a caller hides stay hidden when
+            // the form is shown (Mono rebuilds a bound grid's columns when the handle is created)
+            IntPtr gridHandle = grid.Handle;
         }
 
         /// <summary>
