@@ -596,6 +596,7 @@ namespace MOSSControls
                     DisposeObjects(null);
                     sb.Nodes.Clear();
                 }
+                checkedNodes = new List<System.Windows.Forms.TreeNode>();
                     
                 foreach (SPWebApplication wa in SPWebService.ContentService.WebApplications)
                 {
