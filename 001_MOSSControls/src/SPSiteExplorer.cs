@@ -579,7 +579,7 @@ namespace MOSSControls
                 MessageBox.Show(this, String.Format(Messages.ERR_SPE_REFRESH_TREE, ex.ToString()));
             }
 
-            if ((MOSSObjects & MOSSObjectsEnum.SiteCollections) == MOSSObjectsEnum.SiteCollections)
+            if (!this._useWebServices && (MOSSObjects & MOSSObjectsEnum.SiteCollections) == MOSSObjectsEnum.SiteCollections)
             {
                 // list other site collections
                 TreeNode sitesNode = node.Nodes.Add(String.Format(Messages.SPE_COLLECTIONS, siteObject.WebApplication.Name));
