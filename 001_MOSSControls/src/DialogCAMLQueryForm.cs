@@ -581,6 +581,7 @@ namespace MOSSControls
         {
             if ((e.KeyCode == Keys.F5) || (e.Control && e.KeyCode == Keys.R))
             {
+                e.Handled = true;
                 this.HandlebtOKClick(null, null);
             }
         }
@@ -1631,6 +1632,7 @@ namespace MOSSControls
             this.Name = "DialogCAMLQueryForm";
             this.Text = "DialogCAMLQueryForm";
             this.Load += new System.EventHandler(this.HandleLoad);
+            this.KeyPreview = true;
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.HandleFormKeyDown);
             ((System.ComponentModel.ISupportInitialize)(this.gridResults)).EndInit();
             this.QueryResultsPanel.ResumeLayout(false);
