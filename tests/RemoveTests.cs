@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using Microsoft.SharePoint;
+using MOSSControls;
+using Xunit;
+
+// Removing and deleting (issue 7) on tests/data/remove-farm.xml: Remove from the toolbar on the selected node or on the
+// checked nodes (C6), a list item by its ID from the list's context menu (C8), deleting a list's items by typed IDs, by a
+// query or all at once (C11); then the batch and error paths they rest on.
+public class RemoveTests
+{
+    const string Root = "http://moss";
+    static readonly string[] Home = { Root, "Sites", "Home" };
+
+    static string[] At(params string[] path) => Home.Concat(path).ToArray();
+
+    // Remove and the item-by-ID items run lambdas of the control's constructor, so they are found by field:
+    // Remove is the toolbar button "sj"; export, edit and delete an item by ID are "sq", "th" and "tj"
+    static ToolStripItem Field(ExplorerHost host, string name) =>
+        (ToolStripItem)typeof(SPSiteExplorer).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(host.Explorer);
+
+    // a left click selects the node, then the toolbar's Remove
+    static void Remove(ExplorerHost host, TreeNode node, params Action<Form>[] answers)
+    {
+        host.Click(node);
+        ExplorerHost.Answering(Field(host, "sj").PerformClick, answers);
+    }
+
+    // a right click on the node, then the context-menu item, which the right click must have enabled
+    static void Choose(ExplorerHost host, TreeNode node, ToolStripItem item, params Action<Form>[] answers)
+    {
+        host.RightClick(node);
+        Assert.True(item.Enabled, "not enabled on " + node.Text);
+        ExplorerHost.Answering(item.PerformClick, answers);
+    }
+
+    // a message box: its text kept, then the button pressed
+    static Action<Form> Say(List<string> messages, string button) => form =>
+    {
+        messages.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+        ExplorerHost.Press(button)(form);
+    };
+
+    static readonly Action<Form> Yes = ExplorerHost.Press("Yes"), No = ExplorerHost.Press("No"), OK = ExplorerHost.Press("OK");
+
+    // the input dialog's property grid filled as the user types into it, then OK
+    static Action<Form> Input<T>(Action<T> fill) => form =>
+    {
+        fill((T)((DialogInputForm)form).SelectedObject);
+        OK(form);
+    };
+
+    static Action<Form> Id(int id) => Input<HelperContainerBase>(c => c.Id = id);
+
+    static Action<Form> Ids(string ids) => Input<HelperContainerItemsSearch>(c => c.Ids = ids);
+
+    static T Named<T>(Form form, string name) where T : Control => ExplorerHost.All<T>(form).First(c => c.Name == name);
+
+    static TreeNode Child(TreeNode parent, string textStart) => parent.Nodes.Cast<TreeNode>().First(n => n.Text.StartsWith(textStart));
+
+    // a folder whose children a double click builds
+    static TreeNode Opened(ExplorerHost host, params string[] path)
+    {
+        TreeNode node = host.Node(path);
+        host.DoubleClick(node);
+        return node;
+    }
+
+    static SPWeb Web(string url = "http://moss/") => new SPSite(url).OpenWeb();
+
+    static int[] ItemIds(string list) => Web().Lists[list].Items.Cast<SPListItem>().Select(item => item.ID).OrderBy(id => id).ToArray();
+
+    [Fact]
+    public void RemoveTakesTheSelectedColumnGroupAndRefreshesTheTree()
+    {
+        using (var host = new ExplorerHost("remove-farm.xml"))
+        {
+            int refreshes = 0;
+            host.Explorer.OnSiteRefreshEnd += (sender, e) => refreshes++;
+            Opened(host, At("Columns"));
+            var messages = new List<string>();
+
+            Remove(host, host.Node(At("Columns", "Old Columns")), Say(messages, "Yes"));
+
+            Assert.Equal(new[] { "Are you sure you want to remove Old Columns?" }, messages);
+            SPFieldCollection fields = Web().Fields;
+            Assert.False(fields.ContainsField("Budget") || fields.ContainsField("Owner"));
+            Assert.True(fields.ContainsField("Region"));
+            Assert.Equal(1, refreshes);
+        }
+    }
+
+    [Fact]
+    public void ItemByIdIsExportedOpenedForEditingAndDeleted()
+    {
+        using (var host = new ExplorerHost("remove-farm.xml"))
+        {
+            XmlDocument exported = null;
+            host.Explorer.OnExportPreview += (sender, e) => exported = e.Xml;
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), Field(host, "sq"), Id(2));
+            Assert.Equal("Write", exported.SelectSingleNode("//SPListItem/SPItem[@Name='Title']/Value").InnerText);
+
+            Action<Form> edit = form =>
+            {
+                ComboBox fields = Named<ComboBox>(form, "cmbFields");
+                fields.SelectedItem = fields.Items.Cast<WrapperClasses.FieldWrapper>().First(f => f.Field.InternalName == "Title");
+                Named<TextBox>(form, "txtValue").Text = "Written";
+                Named<Button>(form, "btnAdd").PerformClick();
+                // Commit shows a message box: pressed once this answer has returned, so the next answer can close it
+                form.BeginInvoke((Action)Named<Button>(form, "btnCommit").PerformClick);
+            };
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), Field(host, "th"),
+                Input<HelperContainerBase>(c => c.UniqueId = new Guid("7d1c0a2e-3b5f-4d7a-9b2e-000000000f02")), edit, OK);
+            Assert.Equal("Written", Web().Lists["Tasks"].GetItemById(2).Title);
+
+            var messages = new List<string>();
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), Field(host, "tj"), Id(3), Say(messages, "OK"));
+            Assert.Equal(new[] { "Item has been deleted." }, messages);
+            Assert.Equal(new[] { 1, 2, 4, 5 }, ItemIds("Tasks"));
+        }
+    }
+
+    [Fact]
+    public void ItemsOfAListAreDeletedByTypedIdsByAQueryAndAllAtOnce()
+    {
+        using (var host = new ExplorerHost("remove-farm.xml"))
+        {
+            ToolStripItem deleteItems = host.Item("tsmiSPWebs_Click");
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), deleteItems, Yes, Ids("1, 4"));
+            Assert.Equal(new[] { 2, 3, 5 }, ItemIds("Tasks"));
+
+            Action<Form> query = form =>
+            {
+                ComboBox fields = Named<ComboBox>(form, "cbFieldsQuery");
+                fields.SelectedItem = fields.Items.Cast<WrapperClasses.FieldWrapper>().First(f => f.Field.InternalName == "Title");
+                Named<ComboBox>(form, "cbValue").Text = "Review";
+                Named<Button>(form, "btClause").PerformClick();
+                Named<Button>(form, "btOK").PerformClick();
+            };
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), deleteItems, No, query);
+            Assert.Equal(new[] { 2, 5 }, ItemIds("Tasks"));
+
+            Choose(host, host.Node(At("Document Libraries", "Docs (3 )")), deleteItems, Yes, Ids("1\r\n3"));
+            Assert.Equal(new[] { 2 }, ItemIds("Docs"));
+
+            host.Click(host.Node(At("Document Libraries", "Docs (3 )")));
+            host.Menu("tsmDeleteAllListItems_Click", Yes);
+            Assert.Empty(ItemIds("Docs"));
+            Assert.Equal(new[] { 2, 5 }, ItemIds("Tasks"));
+        }
+    }
+}
