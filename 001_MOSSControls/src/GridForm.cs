@@ -21,11 +21,9 @@ namespace MOSSControls
         }
 
         /// <summary>
-        /// Sets the data shown in the grid, for example a DataView. The grid's window is made
-        /// first, so that showing the form does not bind the data again and drop the column
-        /// settings a caller makes before Show (Mono binds again when the window is made).
+        /// Sets the data shown in the grid, for example a DataView.
         /// </summary>
-        public object DataSource { set { IntPtr handle = grid.Handle; grid.DataSource = value; } }
+        public object DataSource { set { grid.DataSource = value; } }
 
         /// <summary>
         /// Gets the grid, so a caller can hide or format its columns.
