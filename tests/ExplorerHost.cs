@@ -106,8 +106,9 @@ public sealed class ExplorerHost : IDisposable
                 if (!form.Modal || !form.Visible || seen.Contains(form)) continue;
                 seen.Add(form);
                 texts.Add(form.Text + " | " + string.Join(" ", Find<Label>(form)?.Text));
-                if (queue.Count > 0) queue.Dequeue()(form);
-                else { form.DialogResult = DialogResult.Cancel; form.Close(); }
+                // posted, so that a dialog the answer opens in turn is answered too
+                Action<Form> answer = queue.Count > 0 ? queue.Dequeue() : Result(DialogResult.Cancel);
+                form.BeginInvoke((MethodInvoker)(() => answer(form)));
             }
         };
         timer.Start();
