@@ -31,11 +31,11 @@ public class RemoveTests
     }
 
     // a right click on the node, then the context-menu item, which the right click must have enabled
-    static void Choose(ExplorerHost host, TreeNode node, ToolStripItem item, params Action<Form>[] answers)
+    static List<string> Choose(ExplorerHost host, TreeNode node, ToolStripItem item, params Action<Form>[] answers)
     {
         host.RightClick(node);
         Assert.True(item.Enabled, "not enabled on " + node.Text);
-        ExplorerHost.Answering(item.PerformClick, answers);
+        return ExplorerHost.Answering(item.PerformClick, answers);
     }
 
     // a message box: its text kept, then the button pressed
@@ -151,6 +151,122 @@ public class RemoveTests
             host.Menu("tsmDeleteAllListItems_Click", Yes);
             Assert.Empty(ItemIds("Docs"));
             Assert.Equal(new[] { 2, 5 }, ItemIds("Tasks"));
+        }
+    }
+
+    // Remove's branches: a group of content types, a list's items, a file, an alert, a list, a site collection, a web
+    // with its sub-webs; each success refreshes the tree, so each node is found anew
+    [Fact]
+    public void RemoveTakesEachKindOfNode()
+    {
+        using (var host = new ExplorerHost("remove-farm.xml"))
+        {
+            Opened(host, At("Content Types"));
+            Remove(host, host.Node(At("Content Types", "Old Types")), Yes);
+            Assert.Equal(new[] { "Contract" }, Web().ContentTypes.Cast<SPContentType>().Select(ct => ct.Name).Where(name => name.StartsWith("Old") || name == "Contract"));
+
+            TreeNode items = Opened(host, At("Lists", "Tasks (5 )", "Items"));
+            Remove(host, items, Yes);
+            Assert.Empty(ItemIds("Tasks"));
+
+            TreeNode files = Opened(host, At("Document Libraries", "Docs (3 )", "Files"));
+            Remove(host, Child(files, "ID: 2,"), Yes);
+            Assert.Equal(new[] { 1, 3 }, ItemIds("Docs"));
+
+            TreeNode alerts = Opened(host, At("Alerts"));
+            Remove(host, Child(alerts, "Tasks"), Yes);
+            Assert.Empty(Web().Alerts.Cast<SPAlert>());
+
+            Remove(host, host.Node(At("Lists", "Tasks (0 )")), Yes);
+            Assert.Empty(Web().Lists.Cast<SPList>().Where(list => list.Title == "Tasks"));
+
+            Remove(host, host.Node(Root, "Web Application (SharePoint - 80)", "Site Collections", "http://moss/sites/old"), Yes);
+            Assert.Equal(new[] { "http://moss" }, Web().Site.WebApplication.Sites.Cast<SPSite>().Select(site => site.Url));
+
+            Remove(host, host.Node(At("Sub Sites (1)", "Team")), Yes, Yes);
+            Assert.Empty(Web().Webs.Cast<SPWeb>());
+        }
+    }
+
+    [Fact]
+    public void RemoveOfAWebWhoseSubWebsTheUserKeepsFailsAndLeavesTheTree()
+    {
+        using (var host = new ExplorerHost("remove-farm.xml"))
+        {
+            int refreshes = 0;
+            host.Explorer.OnSiteRefreshEnd += (sender, e) => refreshes++;
+            var messages = new List<string>();
+
+            Remove(host, host.Node(At("Sub Sites (1)", "Team")), Yes, No, Say(messages, "OK"));
+
+            Assert.Contains("subsites", Assert.Single(messages));
+            Assert.Equal("Sub", Web("http://moss/team/sub").Title);
+            Assert.Equal(0, refreshes);
+        }
+    }
+
+    // checked nodes go one by one, each confirmed; the failures are listed, and the tree is refreshed after the
+    // batch, also when every node went
+    [Fact]
+    public void CheckedNodesAreRemovedOneByOneTheFailuresListedAndTheTreeRefreshed()
+    {
+        using (var host = new ExplorerHost("remove-farm.xml"))
+        {
+            int refreshes = 0;
+            host.Explorer.OnSiteRefreshEnd += (sender, e) => refreshes++;
+            host.Tree.CheckBoxes = true;
+            host.Node(At("Sub Sites (1)", "Team")).Checked = true;
+            Child(Opened(host, At("Sub Sites (1)", "Team", "Sub Sites (1)")), "Sub").Checked = true;
+            var messages = new List<string>();
+
+            ExplorerHost.Answering(Field(host, "sj").PerformClick, Yes, No, OK, Yes, Say(messages, "OK"));
+
+            Assert.StartsWith("Unable to remove the following Nodes:\r\n\r\nCannot Remove Node Team" + Environment.NewLine + "\r\nUnable to remove 1 of 2 nodes.", Assert.Single(messages));
+            Assert.Equal(new[] { "Team" }, Web().Webs.Cast<SPWeb>().Select(web => web.Title));
+            Assert.Empty(Web().Webs.Cast<SPWeb>().Single().Webs.Cast<SPWeb>());
+            Assert.Equal(1, refreshes);
+
+            TreeNode items = Opened(host, At("Lists", "Tasks (5 )", "Items"));
+            Child(items, "ID: 1,").Checked = true;
+            Child(items, "ID: 5,").Checked = true;
+            ExplorerHost.Answering(Field(host, "sj").PerformClick, Yes, Yes);
+            Assert.Equal(new[] { 2, 3, 4 }, ItemIds("Tasks"));
+            Assert.Equal(2, refreshes);
+        }
+    }
+
+    [Fact]
+    public void AnItemByAnIdThatDoesNotExistIsReportedAndNothingIsDeleted()
+    {
+        using (var host = new ExplorerHost("remove-farm.xml"))
+        {
+            var messages = new List<string>();
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), Field(host, "tj"), Id(42), Say(messages, "OK"));
+
+            Assert.Contains("Item does not exist", Assert.Single(messages));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ItemIds("Tasks"));
+        }
+    }
+
+    // typed IDs: one that does not exist leaves the others to go, in a list's batch and in a library's one-by-one
+    // removal; a single ID with no separator is refused
+    [Fact]
+    public void TypedIdsThatDoNotExistAreSkippedAndASingleIdIsRefused()
+    {
+        using (var host = new ExplorerHost("remove-farm.xml"))
+        {
+            ToolStripItem deleteItems = host.Item("tsmiSPWebs_Click");
+            // only the question and the IDs' dialog open: no error is shown
+            Assert.Equal(2, Choose(host, host.Node(At("Lists", "Tasks (5 )")), deleteItems, Yes, Ids("2,99")).Count);
+            Assert.Equal(new[] { 1, 3, 4, 5 }, ItemIds("Tasks"));
+
+            Assert.Equal(2, Choose(host, host.Node(At("Document Libraries", "Docs (3 )")), deleteItems, Yes, Ids("99\n2")).Count);
+            Assert.Equal(new[] { 1, 3 }, ItemIds("Docs"));
+
+            var messages = new List<string>();
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), deleteItems, Yes, Ids("3"), Say(messages, "OK"));
+            Assert.Equal(new[] { "There are no delimiters between the ids. This method needs a comma or new line delimiter." }, messages);
+            Assert.Equal(new[] { 1, 3, 4, 5 }, ItemIds("Tasks"));
         }
     }
 }
