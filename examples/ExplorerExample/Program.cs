@@ -22,6 +22,7 @@ static class Program
             AllowContextMenu = true,
             EnableContextMenu = true,
             ShowToolbar = true,
+            ShowCheckBoxes = true,
             UseWebServices = args.Contains("--ws")
         };
         var form = new Form { Text = "SPSiteExplorer", Width = 800, Height = 600 };
