@@ -178,7 +178,7 @@ public class RemoveTests
             Assert.Empty(Web().Alerts.Cast<SPAlert>());
 
             Remove(host, host.Node(At("Lists", "Tasks (0 )")), Yes);
-            Assert.Empty(Web().Lists.Cast<SPList>().Where(list => list.Title == "Tasks"));
+            Assert.DoesNotContain(Web().Lists.Cast<SPList>(), list => list.Title == "Tasks");
 
             Remove(host, host.Node(Root, "Web Application (SharePoint - 80)", "Site Collections", "http://moss/sites/old"), Yes);
             Assert.Equal(new[] { "http://moss" }, Web().Site.WebApplication.Sites.Cast<SPSite>().Select(site => site.Url));
