@@ -324,7 +324,7 @@ public class AdminTests
     }
 
     [Fact]
-    public void ListScanShowsOnePrincipalsRolesOnTheListAndItsItemsListFirstWithoutGuestRoles()
+    public void ListScanShowsOnePrincipalsRolesOnTheListAndItsItemsListFirstWithoutGuestRolesOrSaysItFoundNone()
     {
         using (var host = new ExplorerHost("admin-farm.xml"))
         {
@@ -332,6 +332,11 @@ public class AdminTests
                 Input<HelperContainerPrincipalScan>(o => { o.Principal = @"ADMIN\ella"; o.AllowItemScan = true; }));
             Assert.Equal(new[] { "Tasks | Document library |  | Read", "Tasks | Document library | Admin Members | Contribute", "Plan | Item |  | Read" },
                 Rows(Grid("ID"), "Title", "Scope", "Membership", "Permission Level"));
+
+            var messages = new List<string>();
+            Choose(host, host.Node(At("Lists", "Tasks (1 )")), "tsmItemSecurity_MouseUp",
+                Input<HelperContainerPrincipalScan>(o => o.Principal = "rita@admin.example"), Say(messages, "OK"));
+            Assert.Equal(new[] { "No permissions found for Rita Reader." }, messages);
         }
     }
 
