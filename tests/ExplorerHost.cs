@@ -92,12 +92,13 @@ public sealed class ExplorerHost : IDisposable
     }
 
     // Runs act; each modal form or message box that opens meanwhile gets the next answer (which fills or picks and
-    // closes it); one with no answer left is closed as Cancel. Returns the texts of the forms seen.
+    // closes it); one with no answer left is closed as Cancel, and one whose answer fails is closed and fails the call. Returns the texts of the forms seen.
     public static List<string> Answering(Action act, params Action<Form>[] answers)
     {
         var queue = new Queue<Action<Form>>(answers);
         var seen = new List<Form>();
         var texts = new List<string>();
+        Exception failure = null;
         var timer = new Timer { Interval = 50 };
         timer.Tick += (s, e) =>
         {
@@ -108,12 +109,17 @@ public sealed class ExplorerHost : IDisposable
                 texts.Add(form.Text + " | " + string.Join(" ", Find<Label>(form)?.Text));
                 // posted, so that a dialog the answer opens in turn is answered too
                 Action<Form> answer = queue.Count > 0 ? queue.Dequeue() : Result(DialogResult.Cancel);
-                form.BeginInvoke((MethodInvoker)(() => answer(form)));
+                form.BeginInvoke((MethodInvoker)(() =>
+                {
+                    try { answer(form); }
+                    catch (Exception ex) { failure = failure ?? ex; form.Close(); }
+                }));
             }
         };
         timer.Start();
         try { act(); }
         finally { timer.Stop(); timer.Dispose(); }
+        if (failure != null) throw new InvalidOperationException("an answer failed", failure);
         if (queue.Count > 0) throw new InvalidOperationException(queue.Count + " answer(s) left: the dialogs did not open; seen: " + string.Join("; ", texts));
         return texts;
     }
