@@ -34,7 +34,6 @@ namespace Microsoft.SharePoint
         internal string DisplayName => Xml.Name == "Item" ? Title : Xml.Attr("Name");
         public SPFieldCollection Fields => ParentList.Fields;
         public Workflow.SPWorkflowCollection Workflows => new Workflow.SPWorkflowCollection(Xml);
-        internal XElement Container => Xml.Parent ?? pendingIn;
 
         // web-relative URL: the list's URL, its folders, then the item's name
         public string Url => string.Join("/", new[] { ParentList.Xml.Attr("Url") }.Concat(Xml.Ancestors("Folder").Reverse().Select(f => f.Attr("Name"))).Concat(new[] { Name }));
