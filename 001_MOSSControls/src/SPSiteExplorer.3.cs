@@ -569,7 +569,7 @@ namespace MOSSControls
         /// </summary>
         protected void BindProperties(object item)
         {
-            DialogObjectPropertiesForm form = new DialogObjectPropertiesForm();
+            DialogShowItemPropertiesForm form = new DialogShowItemPropertiesForm();
             form.SelectedObject = item;
             form.ShowDialog(this);
         }
