@@ -112,7 +112,8 @@ namespace Microsoft.SharePoint
             if (container == null || (container.Name != "List" && container.Name != "Folder"))
                 throw new SPException("The folder \"" + path.Substring(0, slash) + "\" does not exist.");
             string name = path.Substring(slash + 1);
-            XElement existing = container.Elements().FirstOrDefault(e => SPList.ItemNames.Contains(e.Name) && SPListItem.Get(e).Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            // a list item's name is its ID ("N_.000"): it meets no namesake, and takes the target list's next free ID
+            XElement existing = element.Name == "Item" ? null : container.Elements().FirstOrDefault(e => SPList.ItemNames.Contains(e.Name) && SPListItem.Get(e).Name.Equals(name, StringComparison.OrdinalIgnoreCase));
             if (existing != null && existing != element)
             {
                 if (!overwrite) throw new SPException("A file with the name " + path + " already exists.");
@@ -120,8 +121,8 @@ namespace Microsoft.SharePoint
             }
             XElement toList = container.AncestorsAndSelf("List").First();
             if (element.Name != "Item") element.SetAttributeValue("Name", name);
-            container.Add(element);
             if (toList != fromList) element.SetAttributeValue("ID", SPList.Get(toList).NextItemId());
+            container.Add(element);
         }
 
         public void Delete() => Xml.Remove();
