@@ -16,9 +16,9 @@ namespace MOSSControls {
     #region Protected methods
 
     protected void BindList(SPList list, TreeNode listsNode, TreeNode existingListNode) {
-      // The body runs when the Libraries flag is set, or when the list is not a document library
-      // and the Lists flag is set. Otherwise the list is skipped and no node is added.
-      if(!((list.BaseType == SPBaseType.DocumentLibrary || (MOSSObjects & MOSSObjectsEnum.Lists) != MOSSObjectsEnum.Lists) && !((MOSSObjects & MOSSObjectsEnum.Libraries) == MOSSObjectsEnum.Libraries))) {
+      // The body runs for a document library when the Libraries flag is set, and for any other list
+      // when the Lists flag is set. Otherwise the list is skipped and no node is added.
+      if((MOSSObjects & (list.BaseType == SPBaseType.DocumentLibrary ? MOSSObjectsEnum.Libraries : MOSSObjectsEnum.Lists)) != 0) {
         // The path names the marker class: the Tags below are the MOSSList markers, such as
         // MOSSList.Forms ("MOSSList.Forms"), which the click handler switches on.
         string path = "MOSSList";
