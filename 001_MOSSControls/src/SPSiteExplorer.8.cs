@@ -222,7 +222,7 @@ namespace MOSSControls
                                      sb.ContextMenuStrip = sk;
                                 return;
                             case MOSSList.Items:
-                                    tg.Enabled = true;
+                                    tg.Enabled = sb.SelectedNode.Parent.Tag is SPList;
 
                                     sb.ContextMenuStrip = sk;
                                 return;
@@ -352,7 +352,7 @@ namespace MOSSControls
 
                             sb.ContextMenuStrip = sk;
                         }
-                        else if (sb.SelectedNode.Tag is SPAlert)
+                        else if (sb.SelectedNode.Tag is SPAlert || sb.SelectedNode.Tag is SPWorkflowAssociation)
                         {
                             sp.Enabled = true;
 
