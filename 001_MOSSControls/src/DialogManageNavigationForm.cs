@@ -580,7 +580,8 @@ namespace MOSSControls
 				// Only existing navigation entries are renamed here. If saving fails, the edit is
 				// cancelled so the label goes back to its old text.
 				SPNavigationNode navNode = spWeb.Navigation.GetNodeById(nodeId);
-				if (navNode != null)
+				// The tree hands on no label (null) when the edit ends with the text unchanged or cancelled.
+				if (navNode != null && e.Label != null)
 				{
 					navNode.Title = e.Label;
 					try
