@@ -18,7 +18,8 @@ namespace Microsoft.SharePoint
     {
         readonly XElement item;
         internal SPModerationInformation(XElement item) { this.item = item; }
-        public SPModerationStatusType Status => (SPModerationStatusType)item.Int("_ModerationStatus");
+        public SPModerationStatusType Status { get => (SPModerationStatusType)item.Int("_ModerationStatus"); set => item.SetAttributeValue("_ModerationStatus", (int)value); }
+        public string Comment { set => item.SetAttributeValue("_ModerationComments", value); }
     }
 
     public partial class SPFolder

@@ -466,10 +466,26 @@ namespace MOSSControls
             {
                 if (item.ModerationInformation.Status == SPModerationStatusType.Pending ||
                     item.ModerationInformation.Status == SPModerationStatusType.Draft)
-                    item.File.Approve(txtApproveComment.Text);
+                    ApproveItem(item);
             }
             #endregion
             return bOk;
+        }
+
+        /// <summary>
+        /// A document is approved through its file. A list item has no file, so its moderation
+        /// status is set and the item saved.
+        /// </summary>
+        private void ApproveItem(SPListItem item)
+        {
+            if (item.File != null)
+                item.File.Approve(txtApproveComment.Text);
+            else
+            {
+                item.ModerationInformation.Status = SPModerationStatusType.Approved;
+                item.ModerationInformation.Comment = txtApproveComment.Text;
+                item.Update();
+            }
         }
 
         private string UpdateItems()
@@ -560,7 +576,7 @@ namespace MOSSControls
                                 if (items[i].ModerationInformation.Status == SPModerationStatusType.Pending ||
                                     items[i].ModerationInformation.Status == SPModerationStatusType.Draft)
                                 {
-                                    items[i].File.Approve(txtApproveComment.Text);
+                                    ApproveItem(items[i]);
                                 }
                             }
                         }
