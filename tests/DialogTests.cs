@@ -31,19 +31,9 @@ public class DialogTests
         host.RightClick(node);
         Assert.True(item.Enabled, "not enabled on " + node.Text);
         failure = null;
-        // a dialog still open after its answers (a failure it showed, say) is closed, so that the test fails, not hangs
-        var watchdog = new Timer { Interval = 20000 };
-        watchdog.Tick += (sender, e) =>
-        {
-            watchdog.Stop();
-            failure = new TimeoutException("dialogs still open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Where(f => f.Modal).Select(f => f.Text)));
-            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).Reverse().ToArray()) form.Close();
-        };
-        watchdog.Start();
         List<string> seen;
         try { seen = ExplorerHost.Answering(item.PerformClick, answers); }
         catch (InvalidOperationException) when (failure != null) { seen = null; }
-        finally { watchdog.Dispose(); }
         if (failure != null) throw new InvalidOperationException("an answer failed", failure);
         return seen;
     }

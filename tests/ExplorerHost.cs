@@ -92,7 +92,8 @@ public sealed class ExplorerHost : IDisposable
     }
 
     // Runs act; each modal form or message box that opens meanwhile gets the next answer (which fills or picks and
-    // closes it); one with no answer left is closed as Cancel, and one whose answer fails is closed and fails the call. Returns the texts of the forms seen.
+    // closes it); one with no answer left is closed as Cancel, and one whose answer fails
+    // or that stays open is closed and fails the call. Returns the texts of the forms seen.
     public static List<string> Answering(Action act, params Action<Form>[] answers)
     {
         var queue = new Queue<Action<Form>>(answers);
@@ -116,9 +117,19 @@ public sealed class ExplorerHost : IDisposable
                 }));
             }
         };
+        // a dialog still open 20 s after its answers (a failure it showed, say) is closed, so that the test fails, not hangs
+        var watchdog = new Timer { Interval = 20000 };
+        watchdog.Tick += (s, e) =>
+        {
+            Form[] open = Application.OpenForms.Cast<Form>().Where(f => f.Modal).Reverse().ToArray();
+            if (open.Length == 0) return;
+            failure = failure ?? new TimeoutException("dialogs still open: " + string.Join(", ", open.Select(f => f.Text)));
+            foreach (Form form in open) form.Close();
+        };
         timer.Start();
+        watchdog.Start();
         try { act(); }
-        finally { timer.Stop(); timer.Dispose(); }
+        finally { timer.Stop(); timer.Dispose(); watchdog.Dispose(); }
         if (failure != null) throw new InvalidOperationException("an answer failed", failure);
         if (queue.Count > 0) throw new InvalidOperationException(queue.Count + " answer(s) left: the dialogs did not open; seen: " + string.Join("; ", texts));
         return texts;
