@@ -148,6 +148,8 @@ namespace Microsoft.SharePoint
         }
     }
 
+    public enum SPFileSystemObjectType { File }
+
     public partial class SPListItemCollection : SPBaseCollection
     {
         internal SPList List { get; }
@@ -161,5 +163,9 @@ namespace Microsoft.SharePoint
         public override int Count => items.Count;
         public SPListItem this[int index] => SPListItem.Get(items[index]);
         public SPListItem Add() => SPListItem.New(List, container, new XElement("Item"));
+
+        // a new item in the folder (or the list's root folder) at a server-relative URL
+        public SPListItem Add(string folderUrl, SPFileSystemObjectType underlyingObjectType) => SPListItem.New(List,
+            StandInFarm.FindByPath(folderUrl) ?? throw new ArgumentException("There is no folder at \"" + folderUrl + "\"."), new XElement("Item"));
     }
 }

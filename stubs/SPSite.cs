@@ -15,10 +15,14 @@ namespace Microsoft.SharePoint
 
         internal static SPSite Get(XElement site) => StandInFarm.Wrap(site, e => new SPSite(e));
 
+        // the web application by the URL's host and port, then its site by the URL's path
         public SPSite(string requestUrl)
         {
+            string hostAndPort = new Uri(requestUrl).GetComponents(UriComponents.HostAndPort, UriFormat.Unescaped);
             openedPath = StandInFarm.PathOf(requestUrl);
-            Xml = StandInFarm.Sites.Where(s => StandInFarm.Under(openedPath, s.Attr("Url")))
+            Xml = StandInFarm.Root.Elements("WebApplication")
+                .Where(a => string.Equals(new Uri(a.Attr("Url")).GetComponents(UriComponents.HostAndPort, UriFormat.Unescaped), hostAndPort, StringComparison.OrdinalIgnoreCase))
+                .Elements("Site").Where(s => StandInFarm.Under(openedPath, s.Attr("Url")))
                 .OrderByDescending(s => s.Attr("Url").Length).FirstOrDefault()
                 ?? throw new FileNotFoundException("The Web application at " + requestUrl + " could not be found.");
         }

@@ -566,8 +566,7 @@ public class DialogTests
 
             Action<Form> update = form =>
             {
-                TreeView tree = ExplorerHost.All<TreeView>(Field<SPSiteExplorer>(form, "siteExplorerP")).Single();
-                Raise(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(Node(tree, At("Lists", "Tasks", "Folders")), MouseButtons.Left, 2, 0, 0));
+                OpenTaskFolders(form);
                 Field<CheckBox>(form, "isSystemUpdate").Checked = true;
                 Field<RadioButton>(form, "rbtnUpdateItem").Checked = true;
             };
@@ -579,6 +578,27 @@ public class DialogTests
 
             Choose(host, host.Node(At("Lists", Tasks)), "tsmiMoveItems_Click", Loaded(form => form.Close()), Yes, Ids("2"), Say(messages));
             Assert.Equal(new[] { "2 item(s) processed, 0 failed.", "2 item(s) processed, 0 failed.", "Item IDs must be separated by commas or new lines." }, messages);
+        }
+    }
+
+    // the move dialog's explorer shows the folders of Tasks (a double click expands their node)
+    static void OpenTaskFolders(Form form)
+    {
+        TreeView tree = ExplorerHost.All<TreeView>(Field<SPSiteExplorer>(form, "siteExplorerP")).Single();
+        Raise(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(Node(tree, At("Lists", "Tasks", "Folders")), MouseButtons.Left, 2, 0, 0));
+    }
+
+    // list items copied by typed IDs into a folder land in that folder, not in the list's root
+    [Fact]
+    public void CopyOfListItemsIntoAFolderLandsInTheFolder()
+    {
+        using (var host = new ExplorerHost("dialogs-farm.xml"))
+        {
+            var log = new List<string>();
+            Choose(host, host.Node(At("Lists", Tasks)), Lambda(host, "tq"),
+                Loaded(Target(At("Lists", "Tasks", "Folders", "Later (Lists/Tasks/Later)"), log, settings: OpenTaskFolders)), Yes, Ids("1,3"), Say(new List<string>()));
+            Assert.Equal(new[] { "7 Plan Lists/Tasks/Later/7_.000", "8 Review Lists/Tasks/Later/8_.000" }, Items("Tasks").Where(i => i.ID > 6).Select(i => i.ID + " " + i.Title + " " + i.Url));
+            Assert.Contains(" -> /Lists/Tasks/Later/", log[0]);
         }
     }
 

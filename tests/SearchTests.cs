@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -76,6 +77,20 @@ public class SearchTests
     }
 
     [Fact]
+    public void SearchExampleRefusesKeywordSyntaxThroughTheWebService()
+    {
+        string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SearchExample.exe");
+        var start = new ProcessStartInfo("mono", "\"" + program + "\" --keyword --ws http://moss/ budget") { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true };
+        using (Process example = Process.Start(start))
+        {
+            string error = example.StandardError.ReadToEnd();
+            example.WaitForExit();
+            Assert.Equal(2, example.ExitCode);
+            Assert.Contains("the web-service search takes full-text SQL", error);
+        }
+    }
+
+    [Fact]
     public void GetManagedPropertiesListsThemSorted()
     {
         Assert.Equal(new[] { "Author", "Path", "Title", "Write" }, SearchHelper.GetManagedProperties("http://moss/"));
@@ -103,6 +118,22 @@ public class SearchTests
     {
         SearchHelper search = new SearchHelper { WebUrl = "http://moss/o'k", WebScope = scope, SelectProperties = "Title", SearchTerms = "FREETEXT(Title, 'party')" };
         Assert.Equal(expected, search.ToString());
+    }
+
+    [Fact]
+    public void AllSitesWithNothingToFilterWritesNoWhereAndFindsEveryItem()
+    {
+        SearchHelper search = new SearchHelper { WebUrl = "http://moss/", SelectProperties = "Title", OrderBy = "Title" };
+        Assert.Equal("SELECT Title FROM SCOPE() ORDER BY Title ", search.ToString());
+        Assert.Equal(new[] { "Budget 2008", "Budget forecast", "Budget review", "Holiday party", "Lunch with O'Hara", "Project plan", "Team budgeting", "Write specs" },
+            Column(SearchHelper.Search(search), "Title"));
+    }
+
+    [Fact]
+    public void QuickSearchFindsATermWithAnApostrophe()
+    {
+        QuickSearch search = new QuickSearch { WebUrl = "http://moss/", SelectProperties = "Title", SearchTerms = "o'hara" };
+        Assert.Equal(new[] { "Lunch with O'Hara" }, Column(SearchHelper.Search(search), "Title"));
     }
 
     [Fact]

@@ -104,6 +104,27 @@ public class TreeTests
         }
     }
 
+    // a host or port of no web application is refused with the refresh's error; the other web application's site opens
+    [Fact]
+    public void AddressOfNoWebApplicationShowsTheRefreshErrorAndAnotherPortOpensItsOwnSite()
+    {
+        using (var host = new ExplorerHost("tree-farm.xml", null))
+        {
+            foreach (string url in new[] { "http://nosuchhost/", "http://moss:8080/" })
+            {
+                string message = null;
+                ExplorerHost.Answering(() => host.Explorer.RefreshTree(url), form =>
+                {
+                    message = (string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                    form.Close();
+                });
+                Assert.StartsWith("Error refreshing the tree: System.IO.FileNotFoundException", message);
+            }
+            Assert.Empty(ExplorerHost.Answering(() => host.Explorer.RefreshTree("http://moss:8080/sites/archive")));
+            Assert.Equal("Archive", ((SPWeb)host.Node("http://moss:8080/sites/archive", "Sites", "Archive").Tag).Title);
+        }
+    }
+
     [Fact]
     public void DoubleClickExpandsANode()
     {

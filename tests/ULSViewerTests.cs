@@ -35,6 +35,11 @@ public class ULSViewerTests
             grid.CurrentCell = grid.Rows[0].Cells[0];
             Assert.Equal("Unknown SPRequest error occurred. More information: 0x80070005", Control<TextBox>(form, "messageDetailsTextBox").Text);
 
+            // the first row matches too: the next match is after it
+            Control<TextBox>(form, "messageTextBox").Text = "on";
+            Control<Button>(form, "nextButton").PerformClick();
+            Assert.Equal(1, grid.CurrentRow.Index);
+
             Control<TextBox>(form, "messageTextBox").Text = "timer job workflow";
             Control<Button>(form, "nextButton").PerformClick();
             Assert.Equal("The timer job Workflow took 2 seconds", grid.CurrentRow.Cells[MessageColumn].Value);

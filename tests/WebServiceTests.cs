@@ -71,8 +71,9 @@ public class WebServiceTests : IClassFixture<WebServiceTests.Server>
     public void WebServiceSearchReturnsTheRowsOfTheObjectModelSearch()
     {
         QuickSearch search = new QuickSearch { WebUrl = url, WebScope = WebScopeEnum.SelectedWebSubSites, SelectProperties = "Title, Path", SearchTerms = "budget" };
-        DataTable expected = SearchHelper.Search(search);
         DataTable found = SearchHelperWS.Search(search, CredentialCache.DefaultCredentials);
+        search.WebUrl = "http://moss/";
+        DataTable expected = SearchHelper.Search(search);
         Assert.Equal(3, found.Rows.Count);
         Assert.Equal(expected.Rows.Cast<DataRow>().Select(row => row.ItemArray), found.Rows.Cast<DataRow>().Select(row => row.ItemArray));
     }

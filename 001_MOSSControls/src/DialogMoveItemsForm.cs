@@ -460,7 +460,7 @@ namespace MOSSControls
         private SPListItem CreateItem(SPWeb site, SPListItem assetsItem, string url)
         {
             SPList list = site.GetList(url);
-            SPListItem newItem = list.Items.Add();
+            SPListItem newItem = list.Items.Add(url.TrimEnd('/'), SPFileSystemObjectType.File);
 
             // Only fields that exist in the target list and are writable are copied. A failed
             // field lookup is treated as absent.

@@ -253,9 +253,8 @@ namespace MOSSControls
             int rowIndex;
             if (!string.IsNullOrEmpty(messageDetailsTextBox.Text))
             {
-                // A current row at index 0 also restarts from 0, so a match in the first row is
-                // found again instead of being skipped.
-                rowIndex = FindMessage(messageTextBox.Text, dataGridView.CurrentRow.Index > 0 ? dataGridView.CurrentRow.Index + 1 : 0);
+                // Searches from the row after the current one.
+                rowIndex = FindMessage(messageTextBox.Text, dataGridView.CurrentRow.Index + 1);
                 if (rowIndex > -1)
                 {
                     dataGridView.FirstDisplayedScrollingRowIndex = rowIndex;

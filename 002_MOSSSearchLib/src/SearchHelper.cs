@@ -164,7 +164,7 @@ public class SearchHelper
         StringBuilder sqlBuilder = new StringBuilder();
 
         bool hasWhereClause = false;
-        sqlBuilder.AppendFormat("SELECT {0} FROM SCOPE() WHERE ", _selectProperties);
+        sqlBuilder.AppendFormat("SELECT {0} FROM SCOPE() ", _selectProperties);
 
         switch (_webScope)
         {
@@ -172,11 +172,11 @@ public class SearchHelper
             default:
                 break;
             case WebScopeEnum.SelectedWeb:
-                sqlBuilder.AppendFormat("{0}SiteName='{1}' ", hasWhereClause ? "AND " : "", EscapeQuotes(_webUrl));
+                sqlBuilder.AppendFormat("{0}SiteName='{1}' ", hasWhereClause ? "AND " : "WHERE ", EscapeQuotes(_webUrl));
                 hasWhereClause = true;
                 break;
             case WebScopeEnum.SelectedWebSubSites:
-                sqlBuilder.AppendFormat("{0}CONTAINS(Url, '{1}') ", hasWhereClause ? "AND " : "", EscapeQuotes(_webUrl));
+                sqlBuilder.AppendFormat("{0}CONTAINS(Url, '{1}') ", hasWhereClause ? "AND " : "WHERE ", EscapeQuotes(_webUrl));
                 hasWhereClause = true;
                 break;
         }
@@ -186,7 +186,7 @@ public class SearchHelper
             string[] scopes = _scopes.Split(',');
             if (scopes != null && scopes.Length > 0)
             {
-                sqlBuilder.AppendFormat("{0}(", hasWhereClause ? "AND " : "");
+                sqlBuilder.AppendFormat("{0}(", hasWhereClause ? "AND " : "WHERE ");
                 for (int i = 0; i < scopes.Length; i++)
                 {
                     if (i < scopes.Length - 1)
@@ -204,7 +204,7 @@ public class SearchHelper
             string[] contentTypes = _contentTypes.Split(',');
             if (contentTypes != null && contentTypes.Length > 0)
             {
-                sqlBuilder.AppendFormat("{0}(", hasWhereClause ? "AND " : "");
+                sqlBuilder.AppendFormat("{0}(", hasWhereClause ? "AND " : "WHERE ");
                 for (int i = 0; i < contentTypes.Length; i++)
                 {
                     if (i < contentTypes.Length - 1)
@@ -219,13 +219,13 @@ public class SearchHelper
 
         if (!string.IsNullOrEmpty(_searchTerms))
         {
-            sqlBuilder.AppendFormat("{0}{1} ", hasWhereClause ? "AND " : "", _searchTerms);
+            sqlBuilder.AppendFormat("{0}{1} ", hasWhereClause ? "AND " : "WHERE ", _searchTerms);
             hasWhereClause = true;
         }
 
         if (!string.IsNullOrEmpty(_extraWhereClause))
         {
-            sqlBuilder.AppendFormat("{0}{1} ", hasWhereClause ? "AND " : "", _extraWhereClause);
+            sqlBuilder.AppendFormat("{0}{1} ", hasWhereClause ? "AND " : "WHERE ", _extraWhereClause);
             hasWhereClause = true;
         }
 
@@ -467,7 +467,7 @@ public class SearchHelper
                 }
                 if (searchTerms != null && searchTerms.Length > 0)
                 {
-                    terms = string.Format("CONTAINS ({1}{2}{0}{2})", string.Join(" AND ", searchTerms), containsTargetColumns, SINGLE_QUOTE);
+                    terms = string.Format("CONTAINS ({1}{2}{0}{2})", EscapeQuotes(string.Join(" AND ", searchTerms)), containsTargetColumns, SINGLE_QUOTE);
                 }
             }
             else

@@ -1,7 +1,8 @@
 // Search example: builds a query with the search library, runs it on the farm and prints the query text and the rows.
 //   SearchExample [--keyword] [--ws] [--scope all|web|subsites] [--select "Title, Path"] [--order TEXT] SITE-URL TERM...
 // Full-text SQL with wildcards (QuickSearch) by default; --keyword builds keyword syntax (KeywordSearchHelper);
-// --ws runs it through the search web service of the site (SearchHelperWS) instead of the object model.
+// --ws runs it through the search web service of the site (SearchHelperWS) instead of the object model; that service
+// takes full-text SQL, so --keyword and --ws don't go together.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -29,6 +30,11 @@ static class Program
         if (rest.Count < 2)
         {
             Console.Error.WriteLine("usage: SearchExample [--keyword] [--ws] [--scope all|web|subsites] [--select COLUMNS] [--order TEXT] SITE-URL TERM...");
+            return 2;
+        }
+        if (keyword && ws)
+        {
+            Console.Error.WriteLine("SearchExample: the web-service search takes full-text SQL; --keyword can't be used with --ws.");
             return 2;
         }
         string url = rest[0];

@@ -25,9 +25,9 @@ namespace Microsoft.Office.Server.Search.Query
             if (!match.Success) throw new InvalidOperationException("The query is not a full-text SQL query: " + queryText);
             List<string> columns = match.Groups["columns"].Value.Split(',').Select(c => c.Trim().Trim('"')).Where(c => c.Length > 0).ToList();
             if (columns.Count == 0) throw new InvalidOperationException("The query selects no columns: " + queryText);
-            if (!match.Groups["where"].Success || match.Groups["where"].Value.Trim().Length == 0)
+            if (match.Groups["where"].Success && match.Groups["where"].Value.Trim().Length == 0)
                 throw new InvalidOperationException("The query has no condition after WHERE: " + queryText);
-            SearchRequest request = new SearchRequest { Columns = columns, Matches = Condition(match.Groups["where"].Value) };
+            SearchRequest request = new SearchRequest { Columns = columns, Matches = match.Groups["where"].Success ? Condition(match.Groups["where"].Value) : d => true };
             if (match.Groups["order"].Success)
                 request.Order = Order(match.Groups["order"].Value);
             return request;

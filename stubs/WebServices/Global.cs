@@ -25,7 +25,7 @@ namespace SharePointWebServices
         {
             string rawUrl = context.Request.RawUrl;
             string sitePath = rawUrl.Substring(0, rawUrl.IndexOf(ServicesFolder, StringComparison.OrdinalIgnoreCase) + 1);
-            return new SPSite(context.Request.Url.GetLeftPart(UriPartial.Authority) + sitePath);
+            return new SPSite(Host.WebApplicationUrl + sitePath);
         }
     }
 }

@@ -15,8 +15,14 @@ namespace SharePointWebServices
     {
         readonly HttpListener listener = new HttpListener();
 
-        public void Listen(int port)
+        /// <summary>
+        /// The URL of the web application whose sites the requests are for, without its last slash.
+        /// </summary>
+        internal static string WebApplicationUrl;
+
+        public void Listen(int port, string webApplicationUrl)
         {
+            WebApplicationUrl = webApplicationUrl.TrimEnd('/');
             listener.Prefixes.Add("http://localhost:" + port + "/");
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();

@@ -12,7 +12,8 @@ namespace SharePointWebServices
     static class Program
     {
         /// <summary>
-        /// Serves http://localhost:PORT/ (PORT: the first argument, else the Port setting) until stopped.
+        /// Serves http://localhost:PORT/ (PORT: the first argument, else the Port setting) for the web application of
+        /// the WebApplication setting until stopped.
         /// </summary>
         static void Main(string[] args)
         {
@@ -25,7 +26,7 @@ namespace SharePointWebServices
 
             int port = int.Parse(args.Length > 0 ? args[0] : ConfigurationManager.AppSettings["Port"]);
             Host host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", root);
-            host.Listen(port);
+            host.Listen(port, ConfigurationManager.AppSettings["WebApplication"]);
             Console.WriteLine("Listening on http://localhost:" + port + "/");
             Thread.Sleep(Timeout.Infinite);
         }

@@ -1,4 +1,5 @@
 // Stands in for SharePoint 2007: the Webs web service (Webs.asmx), the operations the explorer calls.
+using System;
 using System.Web.Services;
 using System.Xml;
 using Microsoft.SharePoint;
@@ -16,7 +17,7 @@ namespace SharePointWebServices
         {
             XmlDocument document = new XmlDocument();
             XmlElement element = (XmlElement)document.AppendChild(document.CreateElement("Web", Lists.SoapNamespace));
-            using (SPSite site = new SPSite(webUrl))
+            using (SPSite site = new SPSite(Host.WebApplicationUrl + new Uri(webUrl).AbsolutePath))
             using (SPWeb web = site.OpenWeb())
             {
                 element.SetAttribute("Title", web.Title);
