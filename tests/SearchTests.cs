@@ -51,12 +51,6 @@ public class SearchTests
     }
 
     [Fact]
-    public void AddWildCardsTurnsEachPlainTermIntoAPrefixTerm()
-    {
-        Assert.Equal("CONTAINS (Title, '\"plan*\" AND \"yearly budget\" AND fore*')", SearchHelper.AddWildCards("plan \"yearly budget\" fore*", "Title"));
-    }
-
-    [Fact]
     public void SearchReturnsTheMatchingItemsOfTheWebAndItsSubWebs()
     {
         QuickSearch search = new QuickSearch { WebUrl = "http://moss/", WebScope = WebScopeEnum.SelectedWebSubSites, SelectProperties = "Title, Path", SearchTerms = "budget" };
@@ -144,6 +138,7 @@ public class SearchTests
     }
 
     [Theory]
+    [InlineData("plan \"yearly budget\" fore*", "Title", "CONTAINS (Title, '\"plan*\" AND \"yearly budget\" AND fore*')")]
     [InlineData("budget plan", null, "CONTAINS ('\"budget*\" AND \"plan*\"')")]
     [InlineData("budget", "Title,", "CONTAINS (Title,'\"budget*\"')")]
     [InlineData("budget AND plan", "*", "CONTAINS (*, 'budget AND plan')")]

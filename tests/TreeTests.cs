@@ -95,7 +95,8 @@ public class TreeTests
         {
             TextBox address = ExplorerHost.All<TextBox>(host.Explorer).Single();
             address.Text = "http://moss/sites/club";
-            ExplorerHost.Answering(() => ExplorerHost.All<Button>(host.Explorer).Single().PerformClick());
+            Assert.Empty(ExplorerHost.Answering(() => ExplorerHost.All<Button>(host.Explorer).Single().PerformClick()));
+            Assert.Equal(new[] { "Sites", "Content Types", "Columns", "Web Application (SharePoint - 80)" }, Texts(host.Node("http://moss/sites/club")).Take(4));
             Assert.Equal("Club", ((SPWeb)host.Node("http://moss/sites/club", "Sites", "Club").Tag).Title);
 
             address.Text = "http://moss/";

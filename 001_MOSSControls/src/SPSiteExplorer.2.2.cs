@@ -341,7 +341,7 @@
                             if (lField.LookupList != null)
                             {
                                 columnElement2.SetAttribute("LookupList", lField.LookupList);
-                                // The lookup list's title is read through qy.AllWebs, using the
+                                // The lookup list's title is read through siteObject.AllWebs, using the
                                 // lookup web id and the list GUID.
                                 columnElement2.SetAttribute("LookupTitle", siteObject.AllWebs[lField.LookupWebId].Lists[new Guid(lField.LookupList)].Title);
                             }

@@ -122,8 +122,8 @@ namespace MOSSControls {
       TreeNode listsNode = siteNode.Nodes.Add("Lists");
       listsNode.Tag = "Lists";
       TreeNode librariesNode = siteNode.Nodes.Add("Libraries");
-      // When rf is set, pending window messages are processed so the control can repaint during
-      // long loads. The same applies at each later check of rf.
+      // When _enableApplicationDoEvents is set, pending window messages are processed so the control can repaint during
+      // long loads. The same applies at each later check of _enableApplicationDoEvents.
       if(_enableApplicationDoEvents) Application.DoEvents();
       XmlDocument listsNodeXML = new XmlDocument();
       XmlNode listsNodeWS = WSWrapper.GetLists(webUrl, credentials);

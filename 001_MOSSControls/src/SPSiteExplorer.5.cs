@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using Microsoft.SharePoint;
 
+using System.DirectoryServices;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
 using System.Web.Services;
@@ -63,9 +64,9 @@ namespace MOSSControls
                 myXmlElement.SetAttribute("Description", ct.Description);
                 myXmlElement.SetAttribute("Group", ct.Group);
 
-                // The parent, version and flag attributes are written only when rc is false.
+                // The parent, version and flag attributes are written only when _exportContentTypesUseSimpleXML is false.
                 // ImportContentType reads ParentID, Sealed, Hidden and ReadOnly without a null
-                // check, so a file written with rc set cannot be imported by that method.
+                // check, so a file written with _exportContentTypesUseSimpleXML set cannot be imported by that method.
                 if (!_exportContentTypesUseSimpleXML)
                 {
                     myXmlElement.SetAttribute("ParentID", ct.Parent.Id.ToString());
@@ -565,7 +566,7 @@ namespace MOSSControls
                             bool CtAdded;
 
                             #region get parent content type
-                            // ParentID is required here. A file exported with rc set has no
+                            // ParentID is required here. A file exported with _exportContentTypesUseSimpleXML set has no
                             // ParentID and fails on this line for the whole file.
                             myContentType = web.AvailableContentTypes[new SPContentTypeId(DocRoot.Attributes["ParentID"].Value)];
 

@@ -5,6 +5,7 @@ using System.Web.Services.Description;
 using System.IO;
 using System.Web.Services;
 using System.Web.Services.Discovery;
+using System.DirectoryServices;
 
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Utilities;

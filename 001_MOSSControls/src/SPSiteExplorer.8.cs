@@ -12,7 +12,7 @@ namespace MOSSControls
     public partial class SPSiteExplorer : UserControl
     {
         /// <summary>
-        /// Wires all tree and menu handlers at construction. Settings such as rj, rk and rl are
+        /// Wires all tree and menu handlers at construction. Settings such as _showCheckBoxes, _showToolbar and _showAddressBar are
         /// applied later, on Load.
         /// </summary>
         public SPSiteExplorer()
@@ -68,7 +68,7 @@ namespace MOSSControls
             {
                 if (args.Node.Tag is SPWeb)
                 {
-                    // rq is raised only for web nodes. It passes sd.Text as the source, together
+                    // OnWebSelected is raised only for web nodes. It passes sd.Text as the source, together
                     // with the web's URL and title.
                     if (OnWebSelected != null)
                         OnWebSelected(this, new WebEventArgs(sd.Text, ((SPWeb)args.Node.Tag).Url, ((SPWeb)args.Node.Tag).Title));
@@ -114,13 +114,13 @@ namespace MOSSControls
                     if (e.ContextMenu != null)
                     {
                         // A menu from the subscriber is used as it stands. A right click on a
-                        // tagged node with ri set can still replace it with sk further down.
+                        // tagged node with _allowContextMenu set can still replace it with sk further down.
                         sb.ContextMenuStrip = e.ContextMenu;
                     }
                 }
                 #endregion
 
-                // Every click that is not a right click with ri set goes to the else branch. That
+                // Every click that is not a right click with _allowContextMenu set goes to the else branch. That
                 // includes left clicks, and it also drops a menu the subscriber assigned above.
                 if (args.Button == System.Windows.Forms.MouseButtons.Right && _allowContextMenu)
                 {
@@ -518,7 +518,7 @@ namespace MOSSControls
             #region reload
             this.Load += new EventHandler((object sender, EventArgs args) =>
             {
-                // rj, rk and rl take effect only when the control loads. Changes made after Load
+                // _showCheckBoxes, _showToolbar and _showAddressBar take effect only when the control loads. Changes made after Load
                 // are not applied here.
                 sb.CheckBoxes = _showCheckBoxes;
                 sh.Visible = _showToolbar;
@@ -529,7 +529,7 @@ namespace MOSSControls
             #region import
             sm.Click += new EventHandler((object sender, EventArgs args) =>
             {
-                // There is no try block, so an exception from Import skips the rs event and the
+                // There is no try block, so an exception from Import skips the OnImport event and the
                 // closing "Ready" status.
                 if (OnStatusChanged != null) OnStatusChanged(this, new StatusChangedEventArgs(sd.Text, "Reading from source..."));
                 XmlDocument importXml = Import(false);
@@ -598,7 +598,7 @@ namespace MOSSControls
                     ExecutionData d = null;
                     try
                     {
-                        // On failure xml stays null, and that null is still passed to rv.
+                        // On failure xml stays null, and that null is still passed to OnExportPreview.
                         xml = ExportListItem(GetRefreshedListItem((SPList)sb.SelectedNode.Tag, id, uniqueId, out d), null);
                     }
                     catch (Exception ex)

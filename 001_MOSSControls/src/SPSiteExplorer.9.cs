@@ -584,7 +584,7 @@ namespace MOSSControls
                 // notify that we're starting
                 OnSiteRefreshBegin?.Invoke(this, new SiteExplorerEventArgs(string.Empty));
 
-                // rf lets the UI pump messages between steps so a long farm enumeration stays
+                // _enableApplicationDoEvents lets the UI pump messages between steps so a long farm enumeration stays
                 // responsive.
                 if (_enableApplicationDoEvents)
                     System.Windows.Forms.Application.DoEvents();
@@ -727,7 +727,7 @@ namespace MOSSControls
                     dif.Hide();
 
                     // The marker string on the selected node picks the feature scope. Web scope
-                    // uses the parent node's SPWeb, while site and web application scope use qy.
+                    // uses the parent node's SPWeb, while site and web application scope use siteObject.
                     switch (sb.SelectedNode.Tag.ToString())
                     {
                         case @"ntagi: 1842912650": // web

@@ -8,6 +8,7 @@ namespace MOSSControls
     using System.Web;
     using System.Text.RegularExpressions;
     using System.Xml.Serialization;
+    using System.DirectoryServices;
     using System.Windows.Forms;
     using System.Collections.Generic;
     using System.Security.Principal;
@@ -451,7 +452,7 @@ namespace MOSSControls
             DialogResult dr = MessageBox.Show("Are you sure you want to run this job?", "Warning!", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
             if (dr == DialogResult.Yes)
             {
-                // The job runs for the content database that qy currently refers to, not one
+                // The job runs for the content database that siteObject currently refers to, not one
                 // chosen by the user.
                 spJob.Execute(siteObject.ContentDatabase.Id);
             }
