@@ -35,13 +35,6 @@ public class AdminTests
 
     static readonly Action<Form> Yes = ExplorerHost.Press("Yes"), No = ExplorerHost.Press("No"), OK = ExplorerHost.Press("OK");
 
-    // a message box: its text kept, then the button pressed
-    static Action<Form> Say(List<string> messages, string button) => form =>
-    {
-        messages.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
-        ExplorerHost.Press(button)(form);
-    };
-
     // the input dialog's property grid filled as the user types into it, then OK
     static Action<Form> Input<T>(Action<T> fill) => form =>
     {
@@ -103,7 +96,7 @@ public class AdminTests
         using (var host = new ExplorerHost("admin-farm.xml"))
         {
             var messages = new List<string>();
-            Choose(host, host.Node(Home), "tsmEmptyRecycleBin_Click", Say(messages, "Yes"), Say(messages, "Yes"));
+            Choose(host, host.Node(Home), "tsmEmptyRecycleBin_Click", ExplorerHost.Say(messages, "Yes"), ExplorerHost.Say(messages, "Yes"));
             Assert.Equal(new[] { "Empty all Web Recycle Bin items?", "Empty all Site Recycle Bin items?" }, messages);
             Assert.Equal(0, Site().RecycleBin.Count);
         }
@@ -180,7 +173,7 @@ public class AdminTests
             Assert.True(Job("job-daily").LastRunTime >= before);
 
             var messages = new List<string>();
-            Choose(host, host.Node(Jobs.Concat(new[] { "job-daily - Daily Job" }).ToArray()), "tsmDeleteJobDefinition_Click", Yes, Say(messages, "OK"));
+            Choose(host, host.Node(Jobs.Concat(new[] { "job-daily - Daily Job" }).ToArray()), "tsmDeleteJobDefinition_Click", Yes, ExplorerHost.Say(messages, "OK"));
             Assert.Equal(new[] { "The Job has been deleted!" }, messages);
             Assert.Null(Job("job-daily"));
             Assert.Equal(3, Opened(host, Jobs).Nodes.Count);
@@ -196,7 +189,7 @@ public class AdminTests
             var messages = new List<string>();
             var shown = HelperContainerJobDefinition.JobSchedulerTypeEnum.Minute;
             host.DoubleClick(host.Node(Jobs.Concat(new[] { "job-weekly - Weekly Job" }).ToArray()),
-                Input<HelperContainerJobDefinition>(s => shown = s.SchedulerType), Say(messages, "OK"));
+                Input<HelperContainerJobDefinition>(s => shown = s.SchedulerType), ExplorerHost.Say(messages, "OK"));
             Assert.Equal(HelperContainerJobDefinition.JobSchedulerTypeEnum.Weekly, shown);
             Assert.Equal(new[] { "This scheduler type is not supported yet." }, messages);
             Assert.IsType<SPWeeklySchedule>(Job("job-weekly").Schedule);
@@ -204,7 +197,7 @@ public class AdminTests
             host.DoubleClick(host.Node(Jobs.Concat(new[] { "job-minute - Minute Job" }).ToArray()), ExplorerHost.Press("Cancel"));
             Assert.Equal(5, ((SPMinuteSchedule)Job("job-minute").Schedule).Interval);
 
-            Choose(host, host.Node(Jobs), "tsmAddJobDefinition_Click", NewJob("job-minute"), Say(messages, "OK"));
+            Choose(host, host.Node(Jobs), "tsmAddJobDefinition_Click", NewJob("job-minute"), ExplorerHost.Say(messages, "OK"));
             Assert.Equal("Job Name already exists", messages.Last());
             Assert.Equal(4, Site().WebApplication.JobDefinitions.Count);
         }
@@ -274,9 +267,9 @@ public class AdminTests
         {
             var messages = new List<string>();
             Action<Form> id(string guid) => Input<HelperContainerBase>(c => c.UniqueId = new Guid(guid));
-            Choose(host, host.Node(Root, "ntagi: 1842912148"), "tsmFeatures_Click", id("1d000000-0000-0000-0000-000000000001"), Say(messages, "OK"));
-            Choose(host, host.Node(At("ntagi: 1842912650")), "tsmFeatures_Click", id("1d000000-0000-0000-0000-000000000002"), Say(messages, "OK"));
-            Choose(host, host.Node(Root, "Web Application (Admin - 80)", "ntagi: 1842912187"), "tsmFeatures_Click", id("1d000000-0000-0000-0000-0000000000ff"), Say(messages, "OK"));
+            Choose(host, host.Node(Root, "ntagi: 1842912148"), "tsmFeatures_Click", id("1d000000-0000-0000-0000-000000000001"), ExplorerHost.Say(messages, "OK"));
+            Choose(host, host.Node(At("ntagi: 1842912650")), "tsmFeatures_Click", id("1d000000-0000-0000-0000-000000000002"), ExplorerHost.Say(messages, "OK"));
+            Choose(host, host.Node(Root, "Web Application (Admin - 80)", "ntagi: 1842912187"), "tsmFeatures_Click", id("1d000000-0000-0000-0000-0000000000ff"), ExplorerHost.Say(messages, "OK"));
             string nl = Environment.NewLine;
             Assert.Equal(new[]
             {
@@ -335,7 +328,7 @@ public class AdminTests
 
             var messages = new List<string>();
             Choose(host, host.Node(At("Lists", "Tasks (1 )")), "tsmItemSecurity_MouseUp",
-                Input<HelperContainerPrincipalScan>(o => o.Principal = "rita@admin.example"), Say(messages, "OK"));
+                Input<HelperContainerPrincipalScan>(o => o.Principal = "rita@admin.example"), ExplorerHost.Say(messages, "OK"));
             Assert.Equal(new[] { "No permissions found for Rita Reader." }, messages);
         }
     }

@@ -44,13 +44,6 @@ public class DialogTests
 
     static readonly Action<Form> Yes = ExplorerHost.Press("Yes"), No = ExplorerHost.Press("No"), OK = ExplorerHost.Press("OK");
 
-    // a message box: its text kept, then the button pressed
-    static Action<Form> Say(List<string> messages, string button = "OK") => form =>
-    {
-        messages.Add(Field<string>(form, "msgbox_text"));
-        ExplorerHost.Press(button)(form);
-    };
-
     // the input dialog's property grid filled as the user types into it, then OK
     static Action<Form> Input<T>(Action<T> fill) => form =>
     {
@@ -224,7 +217,7 @@ public class DialogTests
                 Field<RadioButton>(form, "rbUpdateVersion").Checked = true;
                 Later(form, Field<Button>(form, "btnCommit").PerformClick);
             };
-            Choose(host, tasks, Lambda(host, "th"), Input<HelperContainerBase>(c => c.Id = 2), edit, Say(messages));
+            Choose(host, tasks, Lambda(host, "th"), Input<HelperContainerBase>(c => c.Id = 2), edit, ExplorerHost.Say(messages));
             SPListItem written = Web().Lists["Tasks"].GetItemById(2);
             Assert.Equal(new object[] { "Draft", 7.0, new DateTime(2008, 4, 1, 10, 30, 0), true, @"1;#John Doe" },
                 new[] { written["Title"], written["Effort"], written["Due"], written["Done"], written["Owner"] });
@@ -236,7 +229,7 @@ public class DialogTests
                 Field<Button>(form, "btnAdd").PerformClick();
                 Later(form, Field<Button>(form, "btnCommit").PerformClick);
             };
-            Choose(host, tasks, Lambda(host, "tp"), Yes, Ids("1, 3"), effort, Say(messages));
+            Choose(host, tasks, Lambda(host, "tp"), Yes, Ids("1, 3"), effort, ExplorerHost.Say(messages));
             Assert.Equal(new object[] { 9.0, 7.0, 9.0, 1.0 }, Items("Tasks").Take(4).Select(i => i["Effort"]));
 
             Action<Form> create = form =>
@@ -287,10 +280,10 @@ public class DialogTests
             var messages = new List<string>();
 
             // a copy of the low-priority tasks, one per page
-            Choose(host, tasks, Lambda(host, "tq"), Loaded(Target(milestones, log, "1")), No, Builder("Priority", "Eq", "Low"), Say(messages));
+            Choose(host, tasks, Lambda(host, "tq"), Loaded(Target(milestones, log, "1")), No, Builder("Priority", "Eq", "Low"), ExplorerHost.Say(messages));
             Assert.Equal(new[] { "1 Alpha", "2 Beta", "3 Write", "4 Print" }, Titles("Milestones"));
 
-            Choose(host, tasks, "tsmiMoveItems_Click", Loaded(Target(milestones, log)), Yes, Ids("1,3"), Say(messages));
+            Choose(host, tasks, "tsmiMoveItems_Click", Loaded(Target(milestones, log)), Yes, Ids("1,3"), ExplorerHost.Say(messages));
             Assert.Equal(new[] { "2 Write", "4 Print", "6 Ship" }, Titles("Tasks"));
             Assert.Equal(new[] { "1 Alpha", "2 Beta", "3 Write", "4 Print", "5 Plan", "6 Review" }, Titles("Milestones"));
             Assert.Equal(new[] { "2 item(s) processed, 0 failed.", "2 item(s) processed, 0 failed." }, messages);
@@ -393,9 +386,9 @@ public class DialogTests
         {
             var messages = new List<string>();
             Choose(host, host.Node(Root, "Content Types"), "tsmiGetContentTypeById_Click",
-                Input<HelperContainerBase>(c => c.Title = "0x01008E2D1B3F4C6A4E8B8C3F000000000A01"), Say(messages));
+                Input<HelperContainerBase>(c => c.Title = "0x01008E2D1B3F4C6A4E8B8C3F000000000A01"), ExplorerHost.Say(messages));
             Choose(host, host.Node(Root, "Columns"), "tsmiGetFieldById_Click",
-                Input<HelperContainerBase>(c => c.UniqueId = new Guid("8e2d1b3f-4c6a-4e8b-8c3f-000000000501")), Say(messages));
+                Input<HelperContainerBase>(c => c.UniqueId = new Guid("8e2d1b3f-4c6a-4e8b-8c3f-000000000501")), ExplorerHost.Say(messages));
             Assert.Equal(new[] { "Name: Order\r\nGroup: Dialog Types", "Title: Sales Region\r\nInternalName: Region\r\nGroup: Dialog Columns" }, messages);
         }
     }
@@ -449,7 +442,7 @@ public class DialogTests
             Clause(query, "Title", "Eq", "Nothing");
             var messages = new List<string>();
             foreach (string control in new[] { "tbQuery", "cbFieldsQuery" })
-                Assert.Single(ExplorerHost.Answering(() => Key(Field<Control>(query, control), Keys.F5), Say(messages)));
+                Assert.Single(ExplorerHost.Answering(() => Key(Field<Control>(query, control), Keys.F5), ExplorerHost.Say(messages)));
             Assert.Equal(new[] { "The query returned no results.", "The query returned no results." }, messages);
             query.Close();
         }
@@ -510,8 +503,8 @@ public class DialogTests
                 Field<ComboBox>(form, "cmbCheckInType").SelectedItem = "Major";
                 Later(form, Field<Button>(form, "btnCommit").PerformClick);
             };
-            Choose(host, host.Node(At("Document Libraries", "Docs (2 )")), Lambda(host, "th"), Input<HelperContainerBase>(c => c.Id = 1), Edit(true), Say(messages));
-            Choose(host, host.Node(At("Lists", "Requests (1 )")), Lambda(host, "th"), Input<HelperContainerBase>(c => c.Id = 1), Edit(false), Say(messages));
+            Choose(host, host.Node(At("Document Libraries", "Docs (2 )")), Lambda(host, "th"), Input<HelperContainerBase>(c => c.Id = 1), Edit(true), ExplorerHost.Say(messages));
+            Choose(host, host.Node(At("Lists", "Requests (1 )")), Lambda(host, "th"), Input<HelperContainerBase>(c => c.Id = 1), Edit(false), ExplorerHost.Say(messages));
 
             Assert.Equal(new[] { "Item saved.", "Item saved." }, messages);
             SPListItem document = Web().Lists["Docs"].GetItemById(1), request = Web().Lists["Requests"].GetItemById(1);
@@ -541,7 +534,7 @@ public class DialogTests
                 }
                 Later(form, Field<Button>(form, "btnCommit").PerformClick);
             };
-            Choose(host, host.Node(At("Lists", Tasks)), Lambda(host, "tp"), No, Loaded(batch), Builder("Priority", "Eq", "Low"), Say(messages));
+            Choose(host, host.Node(At("Lists", Tasks)), Lambda(host, "tp"), No, Loaded(batch), Builder("Priority", "Eq", "Low"), ExplorerHost.Say(messages));
 
             Assert.Equal(new[] { "2 item(s) modified." }, messages);
             Assert.Equal(new[] { "1 Plan", "2 a<b & c", "3 Review", "4 a<b & c", "6 Ship" }, Titles("Tasks"));
@@ -560,7 +553,7 @@ public class DialogTests
             var log = new List<string>();
             var messages = new List<string>();
             Choose(host, host.Node(At("Document Libraries", "Docs (2 )")), Lambda(host, "tq"),
-                Loaded(Target(At("Document Libraries", "Archive"), log)), No, Builder("Title", "IsNotNull", ""), Say(messages));
+                Loaded(Target(At("Document Libraries", "Archive"), log)), No, Builder("Title", "IsNotNull", ""), ExplorerHost.Say(messages));
             Assert.Equal(new[] { "a.doc", "b.doc" }, Web().Lists["Archive"].Items.Cast<SPListItem>().Select(i => i.Name).OrderBy(n => n));
             Assert.Equal(2, Web().Lists["Docs"].ItemCount);
 
@@ -571,12 +564,12 @@ public class DialogTests
                 Field<RadioButton>(form, "rbtnUpdateItem").Checked = true;
             };
             Choose(host, host.Node(At("Lists", Tasks)), "tsmiMoveItems_Click",
-                Loaded(Target(At("Lists", "Tasks", "Folders", "Later (Lists/Tasks/Later)"), log, settings: update)), Yes, Ids("2\n4"), Say(messages));
+                Loaded(Target(At("Lists", "Tasks", "Folders", "Later (Lists/Tasks/Later)"), log, settings: update)), Yes, Ids("2\n4"), ExplorerHost.Say(messages));
             Assert.Equal(new[] { "Lists/Tasks/1_.000", "Lists/Tasks/3_.000", "Lists/Tasks/Later/2_.000", "Lists/Tasks/Later/4_.000", "Lists/Tasks/Later/6_.000" },
                 Items("Tasks").Select(i => i.Url).OrderBy(u => u));
             Assert.Equal(new[] { true, true, false }, Items("Tasks").Where(i => i.Url.Contains("/Later/")).Select(i => i["Modified"] != null));
 
-            Choose(host, host.Node(At("Lists", Tasks)), "tsmiMoveItems_Click", Loaded(form => form.Close()), Yes, Ids("2"), Say(messages));
+            Choose(host, host.Node(At("Lists", Tasks)), "tsmiMoveItems_Click", Loaded(form => form.Close()), Yes, Ids("2"), ExplorerHost.Say(messages));
             Assert.Equal(new[] { "2 item(s) processed, 0 failed.", "2 item(s) processed, 0 failed.", "Item IDs must be separated by commas or new lines." }, messages);
         }
     }
@@ -596,7 +589,7 @@ public class DialogTests
         {
             var log = new List<string>();
             Choose(host, host.Node(At("Lists", Tasks)), Lambda(host, "tq"),
-                Loaded(Target(At("Lists", "Tasks", "Folders", "Later (Lists/Tasks/Later)"), log, settings: OpenTaskFolders)), Yes, Ids("1,3"), Say(new List<string>()));
+                Loaded(Target(At("Lists", "Tasks", "Folders", "Later (Lists/Tasks/Later)"), log, settings: OpenTaskFolders)), Yes, Ids("1,3"), ExplorerHost.Say(new List<string>()));
             Assert.Equal(new[] { "7 Plan Lists/Tasks/Later/7_.000", "8 Review Lists/Tasks/Later/8_.000" }, Items("Tasks").Where(i => i.ID > 6).Select(i => i.ID + " " + i.Title + " " + i.Url));
             Assert.Contains(" -> /Lists/Tasks/Later/", log[0]);
         }
@@ -615,7 +608,7 @@ public class DialogTests
             Raise(navigation, "OnAfterLabelEdit", new NodeLabelEditEventArgs(navigation.Nodes.Find("2003", true).Single(), null));
             navigation.SelectedNode = navigation.Nodes.Find("2001", true).Single();
             var messages = new List<string>();
-            ExplorerHost.Answering(Field<Button>(form, "btnRemoveNode").PerformClick, Say(messages));
+            ExplorerHost.Answering(Field<Button>(form, "btnRemoveNode").PerformClick, ExplorerHost.Say(messages));
             navigation.SelectedNode = navigation.Nodes.Find("2003", true).Single();
             Field<Button>(form, "btnMoveNodeUp").PerformClick();
             form.Close();
@@ -658,8 +651,8 @@ public class DialogTests
         {
             var messages = new List<string>();
             foreach (string title in new[] { "Sales Region", "Region", "Nothing" })
-                Choose(host, host.Node(Root, "Columns"), "tsmiGetFieldById_Click", Input<HelperContainerBase>(c => c.Title = title), Say(messages));
-            Choose(host, host.Node(Root, "Content Types"), "tsmiGetContentTypeById_Click", Input<HelperContainerBase>(c => c.Title = "0x0199"), Say(messages));
+                Choose(host, host.Node(Root, "Columns"), "tsmiGetFieldById_Click", Input<HelperContainerBase>(c => c.Title = title), ExplorerHost.Say(messages));
+            Choose(host, host.Node(Root, "Content Types"), "tsmiGetContentTypeById_Click", Input<HelperContainerBase>(c => c.Title = "0x0199"), ExplorerHost.Say(messages));
             string region = "Title: Sales Region\r\nInternalName: Region\r\nGroup: Dialog Columns";
             Assert.Equal(new[] { region, region, "ntagi: 1842919491", "ntagi: 1842919838" }, messages);
         }

@@ -145,6 +145,13 @@ public sealed class ExplorerHost : IDisposable
 
     public static Action<Form> Result(DialogResult result) => form => { form.DialogResult = result; form.Close(); };
 
+    // answers a message box: its text kept, then the button pressed
+    public static Action<Form> Say(List<string> messages, string button = "OK") => form =>
+    {
+        messages.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+        Press(button)(form);
+    };
+
     public static IEnumerable<T> All<T>(Control c) where T : Control =>
         c.Controls.Cast<Control>().SelectMany(x => (x is T t ? new[] { t } : new T[0]).Concat(All<T>(x)));
 

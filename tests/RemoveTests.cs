@@ -38,13 +38,6 @@ public class RemoveTests
         return ExplorerHost.Answering(item.PerformClick, answers);
     }
 
-    // a message box: its text kept, then the button pressed
-    static Action<Form> Say(List<string> messages, string button) => form =>
-    {
-        messages.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
-        ExplorerHost.Press(button)(form);
-    };
-
     static readonly Action<Form> Yes = ExplorerHost.Press("Yes"), No = ExplorerHost.Press("No"), OK = ExplorerHost.Press("OK");
 
     // the input dialog's property grid filled as the user types into it, then OK
@@ -84,7 +77,7 @@ public class RemoveTests
             Opened(host, At("Columns"));
             var messages = new List<string>();
 
-            Remove(host, host.Node(At("Columns", "Old Columns")), Say(messages, "Yes"));
+            Remove(host, host.Node(At("Columns", "Old Columns")), ExplorerHost.Say(messages, "Yes"));
 
             Assert.Equal(new[] { "Are you sure you want to remove Old Columns?" }, messages);
             SPFieldCollection fields = Web().Fields;
@@ -118,7 +111,7 @@ public class RemoveTests
             Assert.Equal("Written", Web().Lists["Tasks"].GetItemById(2).Title);
 
             var messages = new List<string>();
-            Choose(host, host.Node(At("Lists", "Tasks (5 )")), Field(host, "tj"), Id(3), Say(messages, "OK"));
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), Field(host, "tj"), Id(3), ExplorerHost.Say(messages, "OK"));
             Assert.Equal(new[] { "Item has been deleted." }, messages);
             Assert.Equal(new[] { 1, 2, 4, 5 }, ItemIds("Tasks"));
         }
@@ -197,7 +190,7 @@ public class RemoveTests
             host.Explorer.OnSiteRefreshEnd += (sender, e) => refreshes++;
             var messages = new List<string>();
 
-            Remove(host, host.Node(At("Sub Sites (1)", "Team")), Yes, No, Say(messages, "OK"));
+            Remove(host, host.Node(At("Sub Sites (1)", "Team")), Yes, No, ExplorerHost.Say(messages, "OK"));
 
             Assert.Contains("subsites", Assert.Single(messages));
             Assert.Equal("Sub", Web("http://moss/team/sub").Title);
@@ -219,7 +212,7 @@ public class RemoveTests
             Child(Opened(host, At("Sub Sites (1)", "Team", "Sub Sites (1)")), "Sub").Checked = true;
             var messages = new List<string>();
 
-            ExplorerHost.Answering(Field(host, "sj").PerformClick, Yes, No, OK, Yes, Say(messages, "OK"));
+            ExplorerHost.Answering(Field(host, "sj").PerformClick, Yes, No, OK, Yes, ExplorerHost.Say(messages, "OK"));
 
             Assert.StartsWith("Unable to remove the following Nodes:\r\n\r\nCannot Remove Node Team" + Environment.NewLine + "\r\nUnable to remove 1 of 2 nodes.", Assert.Single(messages));
             Assert.Equal(new[] { "Team" }, Web().Webs.Cast<SPWeb>().Select(web => web.Title));
@@ -241,7 +234,7 @@ public class RemoveTests
         using (var host = new ExplorerHost("remove-farm.xml"))
         {
             var messages = new List<string>();
-            Choose(host, host.Node(At("Lists", "Tasks (5 )")), Field(host, "tj"), Id(42), Say(messages, "OK"));
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), Field(host, "tj"), Id(42), ExplorerHost.Say(messages, "OK"));
 
             Assert.Contains("Item does not exist", Assert.Single(messages));
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, ItemIds("Tasks"));
@@ -264,7 +257,7 @@ public class RemoveTests
             Assert.Equal(new[] { 1, 3 }, ItemIds("Docs"));
 
             var messages = new List<string>();
-            Choose(host, host.Node(At("Lists", "Tasks (5 )")), deleteItems, Yes, Ids("3"), Say(messages, "OK"));
+            Choose(host, host.Node(At("Lists", "Tasks (5 )")), deleteItems, Yes, Ids("3"), ExplorerHost.Say(messages, "OK"));
             Assert.Equal(new[] { "There are no delimiters between the ids. This method needs a comma or new line delimiter." }, messages);
             Assert.Equal(new[] { 1, 3, 4, 5 }, ItemIds("Tasks"));
         }

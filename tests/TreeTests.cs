@@ -113,13 +113,9 @@ public class TreeTests
         {
             foreach (string url in new[] { "http://nosuchhost/", "http://moss:8080/" })
             {
-                string message = null;
-                ExplorerHost.Answering(() => host.Explorer.RefreshTree(url), form =>
-                {
-                    message = (string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                    form.Close();
-                });
-                Assert.StartsWith("Error refreshing the tree: System.IO.FileNotFoundException", message);
+                var messages = new List<string>();
+                ExplorerHost.Answering(() => host.Explorer.RefreshTree(url), ExplorerHost.Say(messages));
+                Assert.StartsWith("Error refreshing the tree: System.IO.FileNotFoundException", messages.Single());
             }
             Assert.Empty(ExplorerHost.Answering(() => host.Explorer.RefreshTree("http://moss:8080/sites/archive")));
             Assert.Equal("Archive", ((SPWeb)host.Node("http://moss:8080/sites/archive", "Sites", "Archive").Tag).Title);
