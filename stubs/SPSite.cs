@@ -18,10 +18,11 @@ namespace Microsoft.SharePoint
         // the web application by the URL's host and port, then its site by the URL's path
         public SPSite(string requestUrl)
         {
-            string hostAndPort = new Uri(requestUrl).GetComponents(UriComponents.HostAndPort, UriFormat.Unescaped);
+            string HostAndPort(string url) => new Uri(url).GetComponents(UriComponents.HostAndPort, UriFormat.Unescaped);
+            string requested = HostAndPort(requestUrl);
             openedPath = StandInFarm.PathOf(requestUrl);
             Xml = StandInFarm.Root.Elements("WebApplication")
-                .Where(a => string.Equals(new Uri(a.Attr("Url")).GetComponents(UriComponents.HostAndPort, UriFormat.Unescaped), hostAndPort, StringComparison.OrdinalIgnoreCase))
+                .Where(a => string.Equals(HostAndPort(a.Attr("Url")), requested, StringComparison.OrdinalIgnoreCase))
                 .Elements("Site").Where(s => StandInFarm.Under(openedPath, s.Attr("Url")))
                 .OrderByDescending(s => s.Attr("Url").Length).FirstOrDefault()
                 ?? throw new FileNotFoundException("The Web application at " + requestUrl + " could not be found.");
