@@ -68,6 +68,7 @@ public class SearchTests
         DataTable rows = KeywordSearchHelper.Search(search, null, CredentialCache.DefaultCredentials);
         Assert.Equal(new[] { "Budget forecast" }, Column(rows, "Title"));
         Assert.Equal(new[] { "High" }, Column(rows, "Priority"));
+        Assert.Equal(new[] { "Budget forecast" }, Column(KeywordSearchHelper.Search(search), "Title"));
     }
 
     [Fact]
@@ -142,6 +143,7 @@ public class SearchTests
     [InlineData("budget plan", null, "CONTAINS ('\"budget*\" AND \"plan*\"')")]
     [InlineData("budget", "Title,", "CONTAINS (Title,'\"budget*\"')")]
     [InlineData("budget AND plan", "*", "CONTAINS (*, 'budget AND plan')")]
+    [InlineData("o'hara AND budget", "*", "CONTAINS (*, 'o''hara AND budget')")]
     [InlineData("CONTAINS(Title, 'a') OR CONTAINS(Body, 'b')", "*", "CONTAINS(Title, 'a') OR CONTAINS(Body, 'b')")]
     [InlineData("", "*", "")]
     public void AddWildCardsWrapsTermsInContains(string terms, string columns, string expected)

@@ -260,12 +260,15 @@ public class SearchHelper
         List<string> allManagedProperties = new List<string>();
 
         // now we create our context and schema objects, from which we can enumerate the properties
-        Schema schema = new Schema(SearchContext.GetContext(new Microsoft.SharePoint.SPSite(url)));
-        ManagedPropertyCollection properties = schema.AllManagedProperties;
+        using (SPSite site = new Microsoft.SharePoint.SPSite(url))
+        {
+            Schema schema = new Schema(SearchContext.GetContext(site));
+            ManagedPropertyCollection properties = schema.AllManagedProperties;
 
-        // loop through the returned managed properties, and output string each of their names
-        foreach (ManagedProperty data in properties)
-            allManagedProperties.Add(data.Name);
+            // loop through the returned managed properties, and output string each of their names
+            foreach (ManagedProperty data in properties)
+                allManagedProperties.Add(data.Name);
+        }
 
         allManagedProperties.Sort();
         return allManagedProperties.ToArray();
@@ -283,11 +286,14 @@ public class SearchHelper
         List<string> allContentSources = new List<string>();
 
         // now we create our context and content objects, from which we can enumerate the content sources
-        Content content = new Content(SearchContext.GetContext(new Microsoft.SharePoint.SPSite(url)));
-        ContentSourceCollection contentSources = content.ContentSources;
+        using (SPSite site = new Microsoft.SharePoint.SPSite(url))
+        {
+            Content content = new Content(SearchContext.GetContext(site));
+            ContentSourceCollection contentSources = content.ContentSources;
 
-        foreach (ContentSource data in contentSources)
-            allContentSources.Add(data.Name);
+            foreach (ContentSource data in contentSources)
+                allContentSources.Add(data.Name);
+        }
 
         allContentSources.Sort();
         return allContentSources.ToArray();
@@ -304,9 +310,12 @@ public class SearchHelper
         List<string> allScopes = new List<string>();
 
         // now we create our context and scopes objects, from which we can enumerate the scopes
-        Scopes scopes = new Scopes(SearchContext.GetContext(new Microsoft.SharePoint.SPSite(url)));
-        foreach (Scope data in scopes.AllScopes)
-            allScopes.Add(data.Name);
+        using (SPSite site = new Microsoft.SharePoint.SPSite(url))
+        {
+            Scopes scopes = new Scopes(SearchContext.GetContext(site));
+            foreach (Scope data in scopes.AllScopes)
+                allScopes.Add(data.Name);
+        }
 
         allScopes.Sort();
         return allScopes.ToArray();
@@ -321,7 +330,7 @@ public class SearchHelper
 
     public static DataTable Search(SearchHelper searchHelper, ICredentials credentials)
     {
-        return Search(searchHelper, null, CredentialCache.DefaultCredentials);
+        return Search(searchHelper, null, credentials);
     }
 
     /// <summary>
@@ -476,7 +485,7 @@ public class SearchHelper
                 // if not, add CONTAINS(
                 if (terms.IndexOf("CONTAINS") == -1)
                 {
-                    terms = string.Format("CONTAINS ({1}{2}{0}{2})", terms, containsTargetColumns, SINGLE_QUOTE);
+                    terms = string.Format("CONTAINS ({1}{2}{0}{2})", EscapeQuotes(terms), containsTargetColumns, SINGLE_QUOTE);
                 }
             }
         }
@@ -488,6 +497,20 @@ public class SearchHelper
 
 public class KeywordSearchHelper : SearchHelper
 {
+    public static new DataTable Search(SearchHelper searchHelper)
+    {
+        return Search(searchHelper, CredentialCache.DefaultCredentials);
+    }
+
+    public static new DataTable Search(SearchHelper searchHelper, ICredentials credentials)
+    {
+        return Search(searchHelper, null, credentials);
+    }
+
+    public static new DataTable Search(SearchHelper searchHelper, string sql)
+    {
+        return Search(searchHelper, sql, CredentialCache.DefaultCredentials);
+    }
 
     public static new DataTable Search(SearchHelper searchHelper, string sql, ICredentials credentials)
     {
@@ -502,7 +525,7 @@ public class KeywordSearchHelper : SearchHelper
             q.EnableStemming = searchHelper.EnableStemming;
             q.TrimDuplicates = searchHelper.TrimDuplicates;
             q.RowLimit = 10000; //start off with 10,000
-            string[] selectProperties = searchHelper.SelectProperties.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] selectProperties = (searchHelper.SelectProperties ?? "").Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             q.SelectProperties.AddRange(selectProperties);
 
             if (!string.IsNullOrEmpty(searchHelper.CultureName))
