@@ -515,7 +515,7 @@ public class DialogTests
     }
 
     // a batch update by a query, page by page: each value written as the batch XML carries it (a date in ISO 8601, a
-    // yes/no as 1, text escaped)
+    // yes/no as 1, text escaped); approval asked for on a list without moderation is skipped
     [Fact]
     public void BatchUpdateByAQueryWritesEachPageThroughProcessBatchData()
     {
@@ -526,6 +526,7 @@ public class DialogTests
             {
                 Field<CheckBox>(form, "chbUpdByPartionsCondition").Checked = true;
                 Field<TextBox>(form, "numRowLimit").Text = "1";
+                Field<CheckBox>(form, "chbApproveAll").Checked = true;
                 foreach ((string field, string value) in new[] { ("Title", "a<b & c"), ("Due", "2008-05-01 08:00"), ("Done", "True"), ("Effort", "4") })
                 {
                     Pick(Field<ComboBox>(form, "cmbFields"), field);

@@ -569,7 +569,7 @@ namespace MOSSControls
                             sbResult.AppendFormat(xmlResult, new object[] { });
                         }
                         #region Moderation
-                        if (chbApproveAll.Checked)
+                        if (chbApproveAll.Checked && list.EnableModeration)
                         {
                             for (int i = 0; i < items.Count; i++)
                             {
