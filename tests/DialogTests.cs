@@ -198,7 +198,7 @@ public class DialogTests
     }
 
     // C9: one item's text, number, date, yes/no and person saved with Update; items updated by typed IDs; items created
-    // with sequential and random values
+    // with sequential and random values (the fields picked after the hidden-fields option is toggled)
     [Fact]
     public void EditItemDialogSavesOneItemUpdatesItemsByIdsAndCreatesItems()
     {
@@ -235,6 +235,7 @@ public class DialogTests
             Action<Form> create = form =>
             {
                 Field<TextBox>(form, "numRowLimit").Text = "3";
+                Field<CheckBox>(form, "chbInvisibleFields").Checked = false;
                 foreach ((string field, string value) in new[] { ("Title", "Task {seq}"), ("Effort", "{random}") })
                 {
                     Pick(Field<ComboBox>(form, "cmbFields"), field);

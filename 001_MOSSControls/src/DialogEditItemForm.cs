@@ -258,7 +258,7 @@ namespace MOSSControls
             // the hidden-field option changes.
             cmbFields.Items.Clear();
 
-            if (IsBatchUpdate && list != null)
+            if ((IsBatchUpdate || IsBatchCreate) && list != null)
                 foreach (SPField field in list.Fields)
                     cmbFields.Items.Add(new FieldWrapper(field, chbInvisibleFields.Checked));
             else if (Item != null)
