@@ -162,6 +162,7 @@ namespace MOSSControls
                         cmbFields.Items.Add(new FieldWrapper(field, chbInvisibleFields.Checked));
                     cmbFields.Sorted = true;
                     chbApproveAll.Checked = Item.ParentList.EnableModeration;
+                    chbCheckOut.Enabled = Item.ParentList.BaseType == SPBaseType.DocumentLibrary;
                 }
             }
             dTable.Columns.Add(Resources.Resources.GridView_FieldName, typeof(string));
@@ -236,7 +237,8 @@ namespace MOSSControls
                     else
                     {
                         txtValue.Text = String.Empty;
-                        lblType.Text = String.Empty;
+                        if (Item != null)
+                            lblType.Text = String.Empty;
                     }
                 }
                 catch (Exception)
@@ -355,9 +357,9 @@ namespace MOSSControls
                         // non-negative int instead of the typed text.
                         if (row[Resources.Resources.GridView_Value].ToString().IndexOf(Resources.Resources.RandomMultipler) > -1)
                         {
-                            // The seed is the low 32 bits of the current ticks. Two saves within
-                            // the same tick can get the same seed and so the same number.
-                            Random rnd = new Random(unchecked((int)DateTime.Now.Ticks));
+                            // The seed comes from a new GUID, so rapid saves still get different
+                            // seeds and numbers.
+                            Random rnd = new Random(Guid.NewGuid().GetHashCode());
                             item[row[Resources.Resources.GridView_FieldName] as string] = rnd.Next();
                         }
                         else
