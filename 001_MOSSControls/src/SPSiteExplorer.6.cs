@@ -734,7 +734,7 @@ namespace MOSSControls
 
                             if (listItem != null)
                             {
-                                listItem.CopyTo(string.Empty);
+                                listItem.CopyTo(spList.RootFolder.ServerRelativeUrl);
                                 // The count rises only after CopyTo returns. An exception from
                                 // CopyTo is reported as "Failed" by the outer catch.
                                 ++numItemsCopied;
