@@ -860,8 +860,8 @@ namespace MOSSControls
                     {
                         sCmd.Connection = cn;
                         // The field id is put into the query text. That is possible because a
-                        // Guid's string form holds only hex digits and hyphens.
-                        sCmd.CommandText = string.Format("SELECT DefinitionCTS FROM contentType2 WHERE tp_ID = 0x55555555555555555555555555555555{0} AND tp_Scope IS NULL", field.Id.ToString().ToUpper());
+                        // Guid's "N" form holds only hex digits, no hyphens.
+                        sCmd.CommandText = string.Format("SELECT DefinitionCTS FROM contentType2 WHERE tp_ID = 0x55555555555555555555555555555555{0} AND tp_Scope IS NULL", field.Id.ToString("N").ToUpper());
 
                         byte[] bytes = (byte[])sCmd.ExecuteScalar();
                         if ((bytes != null) && (bytes.Length > 0))
