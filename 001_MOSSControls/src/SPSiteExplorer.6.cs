@@ -244,7 +244,8 @@ namespace MOSSControls
             {
                 foreach (SPWeb childWeb in web.Webs)
                 {
-                    RemoveWeb(childWeb, cascadeDelete, out executionData);
+                    using (childWeb)
+                        RemoveWeb(childWeb, cascadeDelete, out ExecutionData childData);
                 }
             }
 
