@@ -507,7 +507,7 @@ namespace MOSSControls
                                                 DocRoot.Attributes["List"].Value = d.SelectedListId.ToString().ToUpper();
                                                 DocRoot.Attributes["WebId"].Value = web.ID.ToString();
                                             }
-                                            d.Close();
+                                            d.Dispose();
                                         }
 
                                         // The default namespace declaration is stripped, so
