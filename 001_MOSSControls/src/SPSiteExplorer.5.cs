@@ -304,7 +304,7 @@ namespace MOSSControls
         
         /// <summary>
         /// Returns an empty string when no file was chosen. The shared OpenSaveFilePath starts at
-        /// the application folder and is then updated to the last chosen file.
+        /// the application folder and is then updated to the folder of the last chosen file.
         /// </summary>
         protected string ExportFileName()
         {
@@ -322,7 +322,7 @@ namespace MOSSControls
                 if (dialog.FileName.Length > 0)
                 {
                     fileName = dialog.FileName;
-                    OpenSaveFilePath = System.IO.Path.GetFullPath(dialog.FileName);
+                    OpenSaveFilePath = System.IO.Path.GetDirectoryName(dialog.FileName);
                 }
             }
             return fileName;
@@ -331,7 +331,7 @@ namespace MOSSControls
         //IMPORT
         public XmlDocument Import(bool preview)
         {
-            // This local shadows the OpenSaveFilePath member, so the file path kept by
+            // This local shadows the OpenSaveFilePath member, so the folder kept by
             // ImportFileName is not overwritten with the returned name here.
             string OpenSaveFilePath = string.Empty;
 
@@ -403,7 +403,7 @@ namespace MOSSControls
                 if (dialog.FileName.Length > 0)
                 {
                     fileName = dialog.FileName;
-                    OpenSaveFilePath = System.IO.Path.GetFullPath(dialog.FileName);
+                    OpenSaveFilePath = System.IO.Path.GetDirectoryName(dialog.FileName);
                 }
             }
             return fileName;
