@@ -620,6 +620,24 @@ public class DialogTests
         }
     }
 
+    // the add button with nothing picked in the dialog's explorer adds nothing and asks nothing
+    [Fact]
+    public void NavigationAddWithNothingPickedInTheExplorerAddsNothing()
+    {
+        using (var host = new ExplorerHost("dialogs-farm.xml"))
+        {
+            Choose(host, host.Node(Home), "tsmNavigationManager_Click");
+            var form = Shown<DialogManageNavigationForm>();
+            TreeView navigation = Field<TreeView>(form, "treeView1");
+            ExplorerHost.All<TreeView>(Field<SPSiteExplorer>(form, "spSiteExplorer1")).Single().SelectedNode = null;
+            navigation.SelectedNode = navigation.Nodes["QuickLaunch"];
+            Assert.Empty(ExplorerHost.Answering(Field<Button>(form, "btnAddNode").PerformClick));
+            form.Close();
+
+            Assert.Equal(new[] { "Lists" }, Web().Navigation.QuickLaunch.Cast<SPNavigationNode>().Select(n => n.Title));
+        }
+    }
+
     // a site column's properties reach the lists' copies when the user says so; a workflow association's reach the
     // content types made from its own
     [Fact]

@@ -329,7 +329,7 @@ namespace MOSSControls
 		protected void AddNode(TreeNode node)
 		{
 			//Sets the URL along with the node as the title
-			if (node.Tag != null && ((node.Tag is SPWeb)
+			if (node != null && node.Tag != null && ((node.Tag is SPWeb)
 				|| (node.Tag is SPList)
 				|| (node.Tag is SPFolder)
 				|| (node.Tag is SPView)
