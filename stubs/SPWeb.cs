@@ -50,6 +50,10 @@ namespace Microsoft.SharePoint
         public SPFile GetFile(Guid uniqueId) => SPFile.Get(Xml.Elements("List").SelectMany(l => SPList.ItemsIn(l, true)).FirstOrDefault(i => i.Attribute("UniqueId") != null && i.IsId(uniqueId, "UniqueId"))
             ?? throw new System.IO.FileNotFoundException("The file with the id " + uniqueId + " does not exist."));
 
+        // the file at a server- or web-relative URL
+        public SPFile GetFile(string strUrl) => SPFile.Get(StandInFarm.FindByPath(strUrl.StartsWith("/") || strUrl.Contains("://") ? strUrl : StandInFarm.CombineUrl(ServerRelativeUrl, strUrl))
+            ?? throw new System.IO.FileNotFoundException("The file " + strUrl + " does not exist."));
+
         public void Update() { }
 
         public void Delete()

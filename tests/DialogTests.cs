@@ -545,8 +545,9 @@ public class DialogTests
         }
     }
 
-    // documents copied by a query into another library; list items moved by typed IDs (one a line) into a folder of
-    // their list, saved again with the chosen update; a single ID without a separator is refused
+    // documents copied by a query into another library, the copies (not the documents) saved again with the chosen
+    // update; list items moved by typed IDs (one a line) into a folder of their list, saved again too; a single ID
+    // without a separator is refused
     [Fact]
     public void CopyOfDocumentsIntoALibraryMoveIntoAFolderAndASingleIdRefused()
     {
@@ -554,16 +555,20 @@ public class DialogTests
         {
             var log = new List<string>();
             var messages = new List<string>();
+            Action<Form> saveAgain = form =>
+            {
+                Field<CheckBox>(form, "isSystemUpdate").Checked = true;
+                Field<RadioButton>(form, "rbtnUpdateItem").Checked = true;
+            };
             Choose(host, host.Node(At("Document Libraries", "Docs (2 )")), Lambda(host, "tq"),
-                Loaded(Target(At("Document Libraries", "Archive"), log)), No, Builder("Title", "IsNotNull", ""), ExplorerHost.Say(messages));
-            Assert.Equal(new[] { "a.doc", "b.doc" }, Web().Lists["Archive"].Items.Cast<SPListItem>().Select(i => i.Name).OrderBy(n => n));
-            Assert.Equal(2, Web().Lists["Docs"].ItemCount);
+                Loaded(Target(At("Document Libraries", "Archive"), log, settings: saveAgain)), No, Builder("Title", "IsNotNull", ""), ExplorerHost.Say(messages));
+            Assert.Equal(new[] { "a.doc True", "b.doc True" }, Web().Lists["Archive"].Items.Cast<SPListItem>().Select(i => i.Name + " " + (i["Modified"] != null)).OrderBy(n => n));
+            Assert.Equal(new object[] { null, null }, Web().Lists["Docs"].Items.Cast<SPListItem>().Select(i => i["Modified"]));
 
             Action<Form> update = form =>
             {
                 OpenTaskFolders(form);
-                Field<CheckBox>(form, "isSystemUpdate").Checked = true;
-                Field<RadioButton>(form, "rbtnUpdateItem").Checked = true;
+                saveAgain(form);
             };
             Choose(host, host.Node(At("Lists", Tasks)), "tsmiMoveItems_Click",
                 Loaded(Target(At("Lists", "Tasks", "Folders", "Later (Lists/Tasks/Later)"), log, settings: update)), Yes, Ids("2\n4"), ExplorerHost.Say(messages));

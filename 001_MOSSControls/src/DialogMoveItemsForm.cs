@@ -292,6 +292,7 @@ namespace MOSSControls
                     if (!string.IsNullOrEmpty(pdf.Name))
                         fileName = pdf.Name;
 
+                    SPListItem newItem = null;
                     if (isCopy)
                     {
 
@@ -300,7 +301,7 @@ namespace MOSSControls
                         if (assetsItem.ParentList.BaseType == SPBaseType.DocumentLibrary)
                             pdf.CopyTo(targetFile, true);
                         else
-                            CreateItem(web, assetsItem, targetUrl);
+                            newItem = CreateItem(web, assetsItem, targetUrl);
 
                     }
                     else
@@ -315,19 +316,22 @@ namespace MOSSControls
                     {
                         try
                         {
+                            // A copy is saved again as its new item (a library's is the file at
+                            // targetFile), a move as the moved item.
+                            SPListItem savedItem = !isCopy ? pdf.Item : newItem ?? web.GetFile(targetFile).Item;
                             switch (upm)
                             {
                                 case ItemUpdateMethodsEnum.Update:
-                                    pdf.Item.Update();
+                                    savedItem.Update();
                                     break;
                                 case ItemUpdateMethodsEnum.UpdateOverwriteVersion:
-                                    pdf.Item.UpdateOverwriteVersion();
+                                    savedItem.UpdateOverwriteVersion();
                                     break;
                                 case ItemUpdateMethodsEnum.SystemUpdate:
-                                    pdf.Item.SystemUpdate(false);
+                                    savedItem.SystemUpdate(false);
                                     break;
                                 case ItemUpdateMethodsEnum.SystemUpdateIncreaseVersion:
-                                    pdf.Item.SystemUpdate(true);
+                                    savedItem.SystemUpdate(true);
                                     break;
                             }
                         }
