@@ -177,10 +177,7 @@ namespace MOSSControls
                 this.Text = Resource.DialogMoveItemsForm_5;
             if (m_spl != null)
             {
-                using (SPWeb web = m_spl.ParentWeb)
-                {
-                    webUrl = web.Url;
-                }
+                webUrl = m_spl.ParentWeb.Url;
             }
             else if (m_spf != null)
             {
@@ -368,7 +365,8 @@ namespace MOSSControls
             int countNum = 0;
             int failed = 0;
 
-            using (SPWeb web = m_spl.ParentWeb)
+            // The list's web belongs to the caller, who goes on using the list, so it stays open.
+            SPWeb web = m_spl.ParentWeb;
             {
                 #region SQL CALLS
                 int loopsNumbers = 0;
