@@ -388,21 +388,23 @@ namespace MOSSControls
                             }
                             catch (Exception) 
                             {
-                                // An ID that cannot be fetched is logged but is not added to the
-                                // failed count.
+                                // An ID that cannot be fetched is logged and counted as failed.
+                                failed++;
                                 sbResults.AppendFormat(Resource.DialogMoveItemsForm_10, id);
                             }
                             if (item != null)
                             {
                                 if (MoveItem(web, item, targetUrl, upd, upm, IsCopyTask))
                                     countNum++;
+                                else
+                                    failed++;
                             }
 
                         }
                         catch (Exception ex)
                         {
-                            // Only exceptions thrown outside the lookup and outside MoveItem's own
-                            // handler are counted as failed.
+                            // Exceptions thrown outside the lookup and outside MoveItem's own handler
+                            // are counted as failed too.
                             failed++;
                             sbResults.AppendFormat(Resource.DialogMoveItemsForm_11, id, ex.Message);
                         }
@@ -445,6 +447,8 @@ namespace MOSSControls
                                     countNum++;
                                     loopCounter++;
                                 }
+                                else
+                                    failed++;
                             }
                     }
                     while (loopsNumbers > 0 && loopCounter > 0);
