@@ -277,10 +277,10 @@ namespace MOSSControls
             try
             {
                 string tmp = assetsItem.Url;
-                // The item Url has no leading slash, so add one before comparing it with the
-                // server-relative target.
+                // The item Url is relative to its web, so the web's server-relative URL goes before
+                // it to compare it with the server-relative target.
                 if (!tmp.StartsWith("/"))
-                    tmp = "/" + tmp;
+                    tmp = web.ServerRelativeUrl.TrimEnd('/') + "/" + tmp;
 
                 // The comparison ignores case. When source and target are the same, nothing is
                 // moved and only a skip entry is logged, which still returns true.
