@@ -598,7 +598,7 @@ namespace MOSSControls
 			{
 				// Any node that isn't numeric, such as a root, is treated as adding a new child
 				// entry. The typed label becomes the proposed title.
-				bool success= AddNewNode(e.Node.Parent, e.Label, string.Empty, false);
+				bool success= AddNewNode(e.Node, e.Label, string.Empty, false);
 				if (!success) e.CancelEdit = true;
 			}
 		}
