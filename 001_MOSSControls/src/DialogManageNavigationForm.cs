@@ -731,6 +731,12 @@ namespace MOSSControls
 									navNode.Properties["Microsoft.SharePoint.Navigation.SimpleLink"] = string.Empty;
 									navNode.Properties["NavigationNodeType"] = "Heading";
 								}
+								else if ((navNode.Properties["NavigationNodeType"] as string) == "Heading")
+								{
+									// A heading whose option is cleared becomes a link, as AddNavigationNode saves one.
+									navNode.Properties["Microsoft.SharePoint.Navigation.PointType"] = null;
+									navNode.Properties["NavigationNodeType"] = "ShortcutLink";
+								}
 
 								navNode.Update();
 							}
