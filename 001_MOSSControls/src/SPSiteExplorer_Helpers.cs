@@ -51,9 +51,9 @@ namespace MOSSControls
                         else
                             command = "<Method ID='" + spList.ID + ",Delete,TargetList=" + spList.ID + "'" + "><SetList Scope='Request'>" + spList.ID + "</SetList><SetVar Name=\"ID\">{0}</SetVar><SetVar Name=\"Cmd\">Delete</SetVar></Method>";
 
-                        // prevCount starts at -1 so the first non-empty result never looks like a
+                        // prevIds starts null so the first non-empty result never looks like a
                         // repeat.
-                        int prevCount = -1;
+                        string prevIds = null;
                         int batches = 0;
                         int deleted = 0;
                         // Each pass queries again because the previous batch deleted the rows it
@@ -64,16 +64,17 @@ namespace MOSSControls
                             if (dt.Rows.Count > 0)
                             {
                                 sb.Append("<Batch OnError='Continue'>");
-                                // This stops the loop when a pass returns the same number of rows
-                                // as the last one and that number is below RowLimit. That means
-                                // the last batch left those items in place, and looping again
-                                // would never end. Example: 500 items that cannot be deleted come
-                                // back as 500, then 500 again, so the loop stops. A full 1000 is
-                                // allowed to repeat, because more rows may still lie beyond the
-                                // limit.
-                                if (prevCount == dt.Rows.Count && prevCount < query.RowLimit)
+                                // This stops the loop when a pass returns the same rows as the
+                                // last one. That means the last batch left those items in place,
+                                // and looping again would never end. Example: 1000 items that
+                                // cannot be deleted come back as the same 1000 IDs, so the loop
+                                // stops.
+                                string rowIds = string.Empty;
+                                foreach (DataRow row in dt.Rows)
+                                    rowIds += row["ID"] + ",";
+                                if (rowIds == prevIds)
                                     break;
-                                prevCount = dt.Rows.Count;
+                                prevIds = rowIds;
 
                                 for (int i = 0; i < dt.Rows.Count; i++)
                                 {
