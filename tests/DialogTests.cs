@@ -668,6 +668,25 @@ public class DialogTests
         }
     }
 
+    // the properties dialog is modeless: a column's change is saved on that column after another node was selected
+    [Fact]
+    public void PropertiesSaveTheirOwnObjectAfterTheSelectionMoved()
+    {
+        using (var host = new ExplorerHost("dialogs-farm.xml"))
+        {
+            host.Explorer.AllowUpdateProperties = true;
+            Choose(host, host.Node(Root, "Columns", "Dialog Columns", "Sales Region (Region)"), Lambda(host, "sp"));
+            var properties = Shown<DialogShowItemPropertiesForm>();
+            host.Click(host.Node(Root, "Content Types", "Dialog Types", "Order"));
+            Type(ExplorerHost.All<PropertyGrid>(properties).Single(), "Title", "Area");
+            var messages = new List<string>();
+            ExplorerHost.Answering(Field<Button>(properties, "updateButton").PerformClick, ExplorerHost.Say(messages, "Yes"));
+
+            Assert.Equal(new[] { "Do you want to also update all the subitems to adopt the change of properties?" }, messages);
+            Assert.Equal("Area", Web().Lists["Milestones"].Fields.GetFieldByInternalName("Region").Title);
+        }
+    }
+
     // a column by its display name or else its internal name; unknown IDs say so
     [Fact]
     public void ColumnIsFoundByDisplayOrInternalNameAndUnknownIdsSaySo()

@@ -394,35 +394,36 @@ namespace MOSSControls
                     // other tags the property dialog opens with no update wired here.
                     if (sb.SelectedNode.Tag is SPWorkflowAssociation || sb.SelectedNode.Tag is SPContentType || sb.SelectedNode.Tag is SPField)
                     {
+                        TreeNode selectedNode = sb.SelectedNode;
                         item.OnSelectedObjectUpdate += new EventHandler<DialogShowItemPropertiesForm.PropertyGridObjectUpdateEventArgs>((object sender0, DialogShowItemPropertiesForm.PropertyGridObjectUpdateEventArgs args0) =>
                         {
                             try
                             {
-                                // The handler reads sb.SelectedNode when the update fires, not
-                                // when the dialog opened. Because item.Show is modeless, the
-                                // selection can change in between.
-                                if (sb.SelectedNode.Tag is SPWorkflowAssociation)
+                                // The handler acts on the node selected when the dialog opened,
+                                // because item.Show is modeless and the selection can change
+                                // before the update fires.
+                                if (selectedNode.Tag is SPWorkflowAssociation)
                                 {
                                     // A workflow association node sits two levels below its
                                     // content type or list. If the grandparent is neither, nothing
                                     // is saved.
-                                    if (sb.SelectedNode.Parent.Parent.Tag is SPContentType)
+                                    if (selectedNode.Parent.Parent.Tag is SPContentType)
                                     {
-                                        SPContentType ct = sb.SelectedNode.Parent.Parent.Tag as SPContentType;
+                                        SPContentType ct = selectedNode.Parent.Parent.Tag as SPContentType;
                                         ct.UpdateWorkflowAssociation((SPWorkflowAssociation)args0.SelectedItem);
                                         if (MessageBox.Show("Do you also want to update subitems on all sub-sites to inherit the new workflow association?", "Content Types", MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                                             ct.UpdateWorkflowAssociationsOnChildren();
 
                                     }
-                                    else if (sb.SelectedNode.Parent.Parent.Tag is SPList)
+                                    else if (selectedNode.Parent.Parent.Tag is SPList)
                                     {
-                                        SPList list = sb.SelectedNode.Parent.Parent.Tag as SPList;
+                                        SPList list = selectedNode.Parent.Parent.Tag as SPList;
                                         list.UpdateWorkflowAssociation((SPWorkflowAssociation)args0.SelectedItem);
                                     }
                                 }
-                                else if (sb.SelectedNode.Tag is SPContentType)
+                                else if (selectedNode.Tag is SPContentType)
                                 {
-                                    SPContentType ct = sb.SelectedNode.Tag as SPContentType;
+                                    SPContentType ct = selectedNode.Tag as SPContentType;
                                     if (args0.ChangedProperties.ContainsKey("Name") || args0.ChangedProperties.ContainsKey("Description") || args0.ChangedProperties.ContainsKey("Group"))
                                     {
                                         try
@@ -463,9 +464,9 @@ namespace MOSSControls
                                         else ct.Update();//does not update child
                                     }//Neither name nor description is modified here
                                 }
-                                else if (sb.SelectedNode.Tag is SPField)
+                                else if (selectedNode.Tag is SPField)
                                 {
-                                    SPField f = sb.SelectedNode.Tag as SPField;
+                                    SPField f = selectedNode.Tag as SPField;
                                     if (MessageBox.Show("Do you want to also update all the subitems to adopt the change of properties?", "Site Column", MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                                         f.Update(true);
                                     else f.Update();
