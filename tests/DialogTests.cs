@@ -229,7 +229,7 @@ public class DialogTests
                 Field<Button>(form, "btnAdd").PerformClick();
                 Later(form, Field<Button>(form, "btnCommit").PerformClick);
             };
-            Choose(host, tasks, Lambda(host, "tp"), Yes, Ids("1, 3"), effort, ExplorerHost.Say(messages));
+            Choose(host, tasks, Lambda(host, "tp"), No, Ids("1, 3"), effort, ExplorerHost.Say(messages));
             Assert.Equal(new object[] { 9.0, 7.0, 9.0, 1.0 }, Items("Tasks").Take(4).Select(i => i["Effort"]));
 
             Action<Form> create = form =>
@@ -536,7 +536,7 @@ public class DialogTests
                 }
                 Later(form, Field<Button>(form, "btnCommit").PerformClick);
             };
-            Choose(host, host.Node(At("Lists", Tasks)), Lambda(host, "tp"), No, Loaded(batch), Builder("Priority", "Eq", "Low"), ExplorerHost.Say(messages));
+            Choose(host, host.Node(At("Lists", Tasks)), Lambda(host, "tp"), Yes, Loaded(batch), Builder("Priority", "Eq", "Low"), ExplorerHost.Say(messages));
 
             Assert.Equal(new[] { "2 item(s) modified." }, messages);
             Assert.Equal(new[] { "1 Plan", "2 a<b & c", "3 Review", "4 a<b & c", "6 Ship" }, Titles("Tasks"));

@@ -695,9 +695,9 @@ namespace MOSSControls
                     DialogEditItemForm batchDialog = new DialogEditItemForm();
                     batchDialog.List = (SPList)sb.SelectedNode.Tag;
                     batchDialog.IsBatchUpdate = true;
-                    // Answering No still opens the batch dialog, but without Ids. Cancelling the
-                    // ID prompt does the same.
-                    if (MessageBox.Show("Update all items in this list?", string.Empty, MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
+                    // Answering Yes opens the batch dialog without Ids. Cancelling the ID prompt
+                    // does the same.
+                    if (MessageBox.Show("Update all items in this list?", string.Empty, MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.No)
                     {
                         //open an input dialog and retrieve a list of comma-seperated "CS" items
                         DialogInputForm num = new DialogInputForm();
