@@ -223,10 +223,10 @@ public class TreeTests
             host.RightClick(subSites);
             host.Menu("AddSubSiteMenuItem_Click", form =>
             {
-                ((HelperContainerBase)((DialogInputForm)form).SelectedObject).Title = "beds";
+                ((HelperContainerBase)((DialogInputForm)form).SelectedObject).Title = "Flower Beds";
                 ExplorerHost.Press("OK")(form);
             });
-            Assert.Equal("Beds", ((SPWeb)Child(subSites, "Beds").Tag).Title);
+            Assert.Equal("beds", ((SPWeb)Child(subSites, "Flower Beds").Tag).Name);
         }
     }
 
@@ -341,7 +341,7 @@ public class TreeTests
                 (At("Groups (1)"), "Tree Owners ID=5 (1 Users)"),
                 (At("Alerts"), "Chores [List, All, Immediate] - On"),
                 (At("ntagi: 1842912650"), "Tree Web Feature [7b1b8f0e-6a3c-4f53-9a36-0a8f8b2f0702]"),
-                (At("Sub Sites (1)", "Garden", "Sub Sites (1)"), "Beds"),
+                (At("Sub Sites (1)", "Garden", "Sub Sites (1)"), "Flower Beds"),
                 (new[] { Root, "ntagi: 1842912148" }, "Tree Site Feature [7b1b8f0e-6a3c-4f53-9a36-0a8f8b2f0701]"),
                 (Application("ntagi: 1842912187"), "Tree Application Feature [7b1b8f0e-6a3c-4f53-9a36-0a8f8b2f0703]"),
                 (Application("Timer Jobs"), "tree-cleanup - Cleanup") })

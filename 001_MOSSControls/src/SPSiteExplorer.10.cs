@@ -251,7 +251,10 @@ namespace MOSSControls
                         // An empty id selects the sub-site by title, and any other id selects it
                         // by unique id.
                         if (id == Guid.Empty)
-                            web = parentWeb.Webs[title];
+                        {
+                            foreach (SPWeb subWeb in parentWeb.Webs)
+                                if (web == null && subWeb.Title == title) web = subWeb;
+                        }
                         else
                             web = parentWeb.Webs[id];
                         // The web that was found is added under the selected node, starting at
