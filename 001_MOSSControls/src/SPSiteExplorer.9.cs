@@ -662,10 +662,8 @@ namespace MOSSControls
                 else if (sb.SelectedNode != null && sb.SelectedNode.Tag != null && sb.SelectedNode.Tag is SPList)
                 {
                     SPList selectedList = (SPList)sb.SelectedNode.Tag;
-                    // The using block disposes the list's ParentWeb once the permissions have been
-                    // shown.
-                    using (SPWeb selectedWeb = selectedList.ParentWeb)
-                        ShowPermissionForIdentity(selectedWeb, selectedList);
+                    // The list's ParentWeb is the web the tree holds, so it is not disposed here.
+                    ShowPermissionForIdentity(selectedList.ParentWeb, selectedList);
                 }
             }
             catch (Exception ew)

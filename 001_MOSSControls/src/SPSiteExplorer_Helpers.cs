@@ -38,9 +38,9 @@ namespace MOSSControls
                     query.Lists = string.Format("<Lists><List ID='{0}' /></Lists>", spList.ID.ToString());
                     query.RowLimit = 1000;
 
-                    // This web comes from spList.ParentWeb and is disposed when the block ends, so
-                    // spList should not be used through it afterwards.
-                    using (SPWeb Web = spList.ParentWeb)
+                    // This web comes from spList.ParentWeb, the web the tree holds, so it is not
+                    // disposed here.
+                    SPWeb Web = spList.ParentWeb;
                     {
                         StringBuilder sb = new StringBuilder();
                         string command = null;
@@ -146,7 +146,7 @@ namespace MOSSControls
             XmlDocument xmlDoc = new XmlDocument();
             if (ids != null && ids.Length > 0)
             {
-                using (SPWeb Web = spList.ParentWeb)
+                SPWeb Web = spList.ParentWeb;
                 {
                     // This is the maximum number of Method elements per batch.
                     int batchSize = 1000;
@@ -710,7 +710,7 @@ namespace MOSSControls
             if (this.OnStatusChanged != null)
                 this.OnStatusChanged(this, new StatusChangedEventArgs(this.sd.Text, "Scanning..."));
 
-            using (SPWeb Web = principal.ParentWeb)
+            SPWeb Web = principal.ParentWeb;
             {
                 DataTable dt = GetDataTableScanStructure();
                 PrincipalScanInternal(Web, principal, dt, helperContainerPrincipalScan);
