@@ -261,8 +261,8 @@ namespace MOSSControls
                         // level 0.
                         AddWebs(sb.SelectedNode, web, 0);
                     }
-                    // Reached after both OK and cancel, so the dialog is always closed.
-                    dialog.Close();
+                    // Reached after both OK and cancel, so the dialog is always disposed.
+                    dialog.Dispose();
                 }
             }
         }

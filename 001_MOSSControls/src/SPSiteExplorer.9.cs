@@ -50,10 +50,12 @@ namespace MOSSControls
                         }
 
                         // The array has one slot per non-empty piece. A piece that int.TryParse
-                        // cannot read leaves its slot at 0, so "5,abc,7" yields { 5, 0, 7 }.
+                        // cannot read leaves its slot at 0, which is then dropped, so "5,abc,7"
+                        // yields { 5, 7 }.
                         ids = new int[strIds.Length];
                         for (int i = 0; i < strIds.Length; i++)
                             int.TryParse(strIds[i], out ids[i]);
+                        ids = Array.FindAll(ids, itemId => itemId != 0);
                         x.Hide();
                     }
                     x.Close();
