@@ -171,23 +171,42 @@ public class DialogTests
             Assert.Contains("Query: <Where><Eq><FieldRef Name=\"Priority\" /><Value Type=\"Choice\" >High</Value></Eq></Where>", debug);
             Assert.Contains("Lists: <Lists><List ID=\"" + Web().Lists["Tasks"].ID + "\" /></Lists>", debug);
 
-            // the linked query: milestones whose task is one of these rows, with the task's title beside them
+            // the linked query: milestones whose task is one of these rows, with the task's title beside them, whichever
+            // table is the parent
             Field<TabControl>(query, "tabControl").SelectedTab = Field<TabPage>(query, "tpLinkedQuery");
             CheckedListBox columns = Field<CheckedListBox>(query, "checkedlbColumns");
             columns.SetItemChecked(columns.Items.IndexOf("Title"), true);
             Field<TextBox>(query, "tbAliasTable").Text = "Task_";
-            Field<Button>(query, "btLinkedQuery").PerformClick();
-            DialogCAMLQueryForm linked = Application.OpenForms.OfType<DialogCAMLQueryForm>().Single(f => f.LinkedQuery);
-            Field<ComboBox>(linked, "cbLists").SelectedIndex = 1;
-            ViewFields(linked, "Title");
-            ListBox mapped = Field<ListBox>(linked, "listMappedDataSourceField");
-            mapped.SelectedItem = mapped.Items.Cast<WrapperClasses.FieldWrapper>().First(f => f.Field.InternalName == "Task");
-            Field<ListBox>(linked, "listDataSource").SelectedItem = "Title";
-            Field<Button>(linked, "btAddField").PerformClick();
-            ExplorerHost.Answering(Field<Button>(linked, "btOK").PerformClick);
-            DataTable joined = Results(linked);
-            Assert.Equal(new[] { "Alpha Plan Plan", "Beta Review Review" }, joined.Rows.Cast<DataRow>().Select(r => r["Title"] + " " + r["Task"] + " " + r["Task_Title"]));
-            linked.Close();
+            DialogCAMLQueryForm Linked(bool parent)
+            {
+                Field<CheckBox>(query, "cbParentTable").Checked = parent;
+                Field<Button>(query, "btLinkedQuery").PerformClick();
+                DialogCAMLQueryForm linked = Application.OpenForms.OfType<DialogCAMLQueryForm>().Single(f => f.LinkedQuery);
+                Field<ComboBox>(linked, "cbLists").SelectedIndex = 1;
+                ViewFields(linked, "Title");
+                ListBox mapped = Field<ListBox>(linked, "listMappedDataSourceField");
+                mapped.SelectedItem = mapped.Items.Cast<WrapperClasses.FieldWrapper>().First(f => f.Field.InternalName == "Task");
+                Field<ListBox>(linked, "listDataSource").SelectedItem = "Title";
+                Field<Button>(linked, "btAddField").PerformClick();
+                return linked;
+            }
+            foreach (bool parent in new[] { true, false })
+            {
+                DialogCAMLQueryForm linked = Linked(parent);
+                ExplorerHost.Answering(Field<Button>(linked, "btOK").PerformClick);
+                DataTable joined = Results(linked);
+                Assert.Equal(new[] { "Alpha Plan Plan", "Beta Review Review" }, joined.Rows.Cast<DataRow>().Select(r => r["Title"] + " " + r["Task"] + " " + r["Task_Title"]));
+                linked.Close();
+            }
+
+            // OK pressed again while the linked query joins (here one finding nothing) starts no second run
+            DialogCAMLQueryForm stopped = Linked(true);
+            Clause(stopped, "Title", "Eq", "Nothing");
+            Button ok = Field<Button>(stopped, "btOK");
+            var messages = new List<string>();
+            Assert.Single(ExplorerHost.Answering(() => { stopped.BeginInvoke((Action)ok.PerformClick); ok.PerformClick(); }, ExplorerHost.Say(messages)));
+            Assert.Equal(new[] { "The query returned no results." }, messages);
+            stopped.Close();
             query.Close();
 
             // as a builder on a list's Items node: the matching items become its nodes, a folder's too when recursive

@@ -716,7 +716,9 @@ namespace MOSSControls
                     MessageBox.Show(Resource.Message_NoQueryResults);
             }
 
-            this.queryStarted = false;
+            // A linked query joins this table after the call, so its run stays started until it ends.
+            if (bindGrid)
+                this.queryStarted = false;
 
             return queryTable;
         }
@@ -775,9 +777,8 @@ namespace MOSSControls
                         if (queryTable.Columns.Contains(mappedField.DataSourceField) && tempDataSet.Tables["LinkedDataTable"].Columns.Contains(mappedField.LinkedDataSourceField))
                         {
                             // The parent-table option sets the relation's direction. The loop
-                            // below walks LinkedDataTable rows as parents, so when the query table
-                            // is the parent, GetChildRows is called on the wrong table for this
-                            // relation.
+                            // below walks LinkedDataTable rows, so it reads their child rows or,
+                            // when the query table is the parent, their parent rows.
                             if (this._LinkedQueryIsParentTable)
                                 tempDataSet.Relations.Add("LinkedRelation", tempDataSet.Tables["LinkedDataTable"].Columns[mappedField.LinkedDataSourceField], queryTable.Columns[mappedField.DataSourceField], false);
                             else
@@ -807,7 +808,7 @@ namespace MOSSControls
                     {
                         Application.DoEvents();
 
-                        DataRow [] foundRow = masterRow.GetChildRows("LinkedRelation");
+                        DataRow [] foundRow = this._LinkedQueryIsParentTable ? masterRow.GetChildRows("LinkedRelation") : masterRow.GetParentRows("LinkedRelation");
                         if (foundRow != null && foundRow.Length > 0)
                         {
                             foreach (string field in this._LinkedQueryFields)
