@@ -372,7 +372,9 @@ public class DialogTests
             Choose(host, host.Node(Root, "Content Types", "Dialog Types", "Order"), Lambda(host, "sp"));
             var properties = Shown<DialogShowItemPropertiesForm>();
             Assert.True(Field<Button>(properties, "updateButton").Enabled);
+            Type(ExplorerHost.All<PropertyGrid>(properties).Single(), "Description", "Orders");
             Type(ExplorerHost.All<PropertyGrid>(properties).Single(), "Description", "Orders of goods");
+            Assert.Equal("Orders of goods", properties.ChangedProperties["Description"].NewValue);
             ExplorerHost.Answering(Field<Button>(properties, "updateButton").PerformClick, Yes);
 
             SPContentTypeCollection types = Web().ContentTypes;

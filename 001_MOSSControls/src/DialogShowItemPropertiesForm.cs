@@ -24,8 +24,8 @@ namespace MOSSControls
         private bool allowCallUpdateMethod = true;
         private bool isDirty = false;
         /// <summary>
-        /// Holds only the first change per property name, so each entry keeps the value the
-        /// property had before the user first edited it.
+        /// Holds one entry per property name, which keeps the value the property had before the
+        /// user first edited it and the value last given.
         /// </summary>
         private Dictionary<string, PropertyTracker> changedProperties = new Dictionary<string, PropertyTracker>();
 
@@ -228,11 +228,13 @@ namespace MOSSControls
         {
             isDirty = true;
             // Keyed by grid label, so two properties shown with the same label share one entry;
-            // later edits of an already tracked property keep its first old and new values.
+            // later edits of an already tracked property keep its first old value and take the new one.
             if (!changedProperties.ContainsKey(e.ChangedItem.Label))
             {
                 changedProperties.Add(e.ChangedItem.Label, new PropertyTracker(e.ChangedItem.Label, e.OldValue, e.ChangedItem.Value));
             }
+            else
+                changedProperties[e.ChangedItem.Label].NewValue = e.ChangedItem.Value;
         }
 
         #endregion
