@@ -647,17 +647,14 @@ namespace MOSSControls
 
                 if (spList != null)
                 {
-                    // ParentWeb is disposed after use, so an SPWeb is never held past this block.
-                    // The web passed in directly, by contrast, is left open because the caller
-                    // supplied it.
-                    using (SPWeb web = spList.ParentWeb)
-                    {
-                        // Grab the start time.
-                        execData.StartTime = DateTime.Now;
-                        queryTable = web.GetSiteData(sqDataQuery);
-                        // Grab end time.
-                        execData.EndTime = DateTime.Now;
-                    }
+                    // ParentWeb is the list's own web, shared with the list, so it is left open like
+                    // the web passed in directly, which the caller supplied.
+                    SPWeb web = spList.ParentWeb;
+                    // Grab the start time.
+                    execData.StartTime = DateTime.Now;
+                    queryTable = web.GetSiteData(sqDataQuery);
+                    // Grab end time.
+                    execData.EndTime = DateTime.Now;
                 }
                 else if (spWeb != null)
                 {
