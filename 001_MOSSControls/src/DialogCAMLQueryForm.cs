@@ -805,6 +805,10 @@ namespace MOSSControls
                     {
                         Application.DoEvents();
 
+                        // A stop pressed meanwhile ends the join with the rows found so far.
+                        if (this.cancelQuery)
+                            break;
+
                         DataRow [] foundRow = this._LinkedQueryIsParentTable ? masterRow.GetChildRows("LinkedRelation") : masterRow.GetParentRows("LinkedRelation");
                         if (foundRow != null && foundRow.Length > 0)
                         {
