@@ -131,7 +131,7 @@ namespace MOSSControls
                 }
                 // An empty builder clears the filter; a malformed expression throws here and is
                 // shown with the filter text in the catch.
-                entriesView.RowFilter = filter.ToString();
+                if (entriesView != null) entriesView.RowFilter = filter.ToString();
                 // Scrolls so the last rows stay in view after filtering, matching the position
                 // LoadData sets.
                 if (dataGridView.Rows.Count > dataGridView.DisplayedRowCount(false))
@@ -251,7 +251,7 @@ namespace MOSSControls
         void nextButton_Click(object sender, EventArgs e)
         {
             int rowIndex;
-            if (!string.IsNullOrEmpty(messageDetailsTextBox.Text))
+            if (!string.IsNullOrEmpty(messageDetailsTextBox.Text) && !string.IsNullOrEmpty(messageTextBox.Text))
             {
                 // Searches from the row after the current one.
                 rowIndex = FindMessage(messageTextBox.Text, dataGridView.CurrentRow.Index + 1);
@@ -496,7 +496,7 @@ namespace MOSSControls
             // closeButton
             // 
             closeButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            closeButton.Location = new System.Drawing.Point(619, 100);
+            closeButton.Location = new System.Drawing.Point(448, 100);
             closeButton.Name = l.ax(1842907575);
             closeButton.Size = new System.Drawing.Size(45, 23);
             closeButton.TabIndex = 16;
