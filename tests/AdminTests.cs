@@ -292,6 +292,19 @@ public class AdminTests
         }
     }
 
+    // a definition with no display name that is not activated is listed by its id, in green like the other inactive ones
+    [Fact]
+    public void InactiveFeatureWithoutANameIsListedByItsId()
+    {
+        using (var host = new ExplorerHost("admin-farm.xml"))
+        {
+            TreeNode features = Opened(host, At("ntagi: 1842912650"));
+            Assert.Equal(new[] { "1d000000-0000-0000-0000-000000000005 [1d000000-0000-0000-0000-000000000005]", "Admin Pages [1d000000-0000-0000-0000-000000000002]" },
+                features.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Equal(System.Drawing.Color.Green, features.Nodes[0].ForeColor);
+        }
+    }
+
     [Fact]
     public void UserScanShowsWhatTheUserIsGrantedAcrossTheSitesDirectlyAndThroughGroups()
     {

@@ -338,10 +338,9 @@ namespace MOSSControls
                     {
                         if (!addedIds.Contains(featDef.Id))
                         {
-                            String description = featDef.Id.ToString();
-                            // Only named definitions get the suffix. An unnamed inactive
-                            // definition is labelled by its id alone and is then looked up as an
-                            // active feature below.
+                            String description = featDef.Id.ToString() + " (*)";
+                            // A named definition is labelled by its name, an unnamed one by its
+                            // id; both get the suffix.
                             if (!String.IsNullOrEmpty(featDef.DisplayName))
                                 description = String.Copy(featDef.DisplayName) + " (*)";//indicate there exists a active site feature with DID which correspond with those of the hidden
 
