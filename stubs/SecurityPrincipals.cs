@@ -91,6 +91,8 @@ namespace Microsoft.SharePoint
             return SiteXml.Elements("User").Where(u => ids.Contains(u.Int("ID")));
         }, user => Xml.Add(new XElement("WebUser", new XAttribute("ID", user.Int("ID")))));
 
+        public SPGroupCollection SiteGroups => new SPGroupCollection(() => SiteXml.Elements("Group"));
+
         // groups given a role on the web
         public SPGroupCollection Groups => new SPGroupCollection(() => SiteXml.Elements("Group").Where(g => AssignedIds.Contains(g.Int("ID"))));
 
@@ -108,8 +110,9 @@ namespace Microsoft.SharePoint
 
     public partial class SPPrincipalInfo
     {
-        internal SPPrincipalInfo(int principalId) { PrincipalId = principalId; }
+        internal SPPrincipalInfo(int principalId, SPPrincipalType principalType = SPPrincipalType.User) { PrincipalId = principalId; PrincipalType = principalType; }
         public int PrincipalId { get; }
+        public SPPrincipalType PrincipalType { get; }
     }
 
     public static partial class SPSecurity
@@ -144,7 +147,7 @@ namespace Microsoft.SharePoint.Utilities
             }
             if (found == null) return null;
             if (found.Name == "User") usersContainer?.Include(found);
-            return new SPPrincipalInfo(found.Int("ID"));
+            return new SPPrincipalInfo(found.Int("ID"), found.Name == "Group" ? SPPrincipalType.SharePointGroup : SPPrincipalType.User);
         }
     }
 }

@@ -343,6 +343,11 @@ public class AdminTests
             Choose(host, host.Node(At("Lists", "Tasks (1 )")), "tsmItemSecurity_MouseUp",
                 Input<HelperContainerPrincipalScan>(o => o.Principal = "rita@admin.example"), ExplorerHost.Say(messages, "OK"));
             Assert.Equal(new[] { "No permissions found for Rita Reader." }, messages);
+
+            // a group's name scans the group's own roles
+            Choose(host, host.Node(At("Lists", "Tasks (1 )")), "tsmItemSecurity_MouseUp",
+                Input<HelperContainerPrincipalScan>(o => o.Principal = "Admin Members"));
+            Assert.Equal(new[] { "Tasks | Document library |  | Contribute" }, Rows(Grid("ID"), "Title", "Scope", "Membership", "Permission Level"));
         }
     }
 

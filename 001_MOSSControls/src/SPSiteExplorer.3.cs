@@ -44,9 +44,12 @@ namespace MOSSControls
             principalInfo = SPUtility.ResolvePrincipal(web, selectedPrincipalSearchCriteria.Principal, SPPrincipalType.All, SPPrincipalSource.All, web.AllUsers, false);
             if (principalInfo != null)
             {
-                // The user collection is looked up by the resolved id, so the principal used below
-                // is an SPUser, which lets ScanObject walk that user's group memberships.
-                principal = web.AllUsers.GetByID(principalInfo.PrincipalId);
+                // A group is looked up among the site's groups by the resolved id; a user in the
+                // user collection, so ScanObject can walk that user's group memberships.
+                if (principalInfo.PrincipalType == SPPrincipalType.SharePointGroup)
+                    principal = web.SiteGroups.GetByID(principalInfo.PrincipalId);
+                else
+                    principal = web.AllUsers.GetByID(principalInfo.PrincipalId);
                 data = GetSecurityAuditTableSchema();
 
                 // Only an SPList starts a scan here; any other securable object leaves the table
