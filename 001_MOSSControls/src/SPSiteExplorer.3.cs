@@ -52,11 +52,15 @@ namespace MOSSControls
                     principal = web.AllUsers.GetByID(principalInfo.PrincipalId);
                 data = GetSecurityAuditTableSchema();
 
-                // Only an SPList starts a scan here; any other securable object leaves the table
-                // empty and ends in the no-findings message.
+                // An SPList or an SPWeb starts a scan here; any other securable object leaves the
+                // table empty and ends in the no-findings message.
                 if (obj is SPList)
                 {
                     ScanList((SPList)obj, principal, data, selectedPrincipalSearchCriteria);
+                }
+                else if (obj is SPWeb)
+                {
+                    ScanWeb((SPWeb)obj, principal, data, selectedPrincipalSearchCriteria);
                 }
 
                 // Rows are committed first so that the DataView below, filtered on CurrentRows,
