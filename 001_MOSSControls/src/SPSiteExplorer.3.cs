@@ -22,11 +22,12 @@ namespace MOSSControls
         /// <param name="obj">The item to scan the security for</param>
         private void LaunchSecurityScanOnTopLevelWebSite(SPWeb web, ISecurableObject obj)
         {
-            // The dialog is modal, so the scan starts only after it closes; its result is read
-            // back from SelectedObject as the principal scan container.
+            // The dialog is modal, so the scan starts only after it closes with OK; its result is
+            // read back from SelectedObject as the principal scan container.
             DialogInputForm form = new DialogInputForm();
             form.SelectedObject = new HelperContainerPrincipalScan(false, false, false, false);
-            form.ShowDialog(this);
+            if (form.ShowDialog(this) != DialogResult.OK)
+                return;
 
             HelperContainerPrincipalScan selectedPrincipalSearchCriteria = ((HelperContainerPrincipalScan)form.SelectedObject);
 
