@@ -522,24 +522,16 @@ namespace MOSSControls
             item.SelectedImageIndex = 0;
 
             //Add dummy node for membership assignment for current site or current sub site
+            // The parent web is the one the folder was opened from, so it is left open for its
+            // owner. Lists[ParentListId] throws when the list is not found, and the exception
+            // then leaves the method, so subfolders are not bound.
             SPWeb web = folder.ParentWeb;
-            try
+            if (web.Lists[folder.ParentListId].BaseType == SPBaseType.DocumentLibrary)//create dummynode against document libraries only
             {
-                // Lists[ParentListId] throws when the list is not found. The finally still
-                // disposes the web, and the exception then leaves the method, so subfolders are
-                // not bound.
-                if (web.Lists[folder.ParentListId].BaseType == SPBaseType.DocumentLibrary)//create dummynode against document libraries only
-                {
-                    item = parentNode.Nodes.Add(Strings.ResourceProvider.Str(Strings.StringID.SPSR_SITE_SITEEXPLORER_CONTROL_3));
-                    item.Tag = Strings.ResourceProvider.Str(Strings.StringID.SPSR_SITE_SITEEXPLORER_CONTROL_3); ;//IMPORTANT to add a tag
-                    item.ImageIndex = 0;
-                    item.SelectedImageIndex = 0;
-                }
-            }
-            finally
-            {
-                if (web != null)
-                    web.Dispose();//IMPORTANT - dispose site to prevent memory leakage
+                item = parentNode.Nodes.Add(Strings.ResourceProvider.Str(Strings.StringID.SPSR_SITE_SITEEXPLORER_CONTROL_3));
+                item.Tag = Strings.ResourceProvider.Str(Strings.StringID.SPSR_SITE_SITEEXPLORER_CONTROL_3); ;//IMPORTANT to add a tag
+                item.ImageIndex = 0;
+                item.SelectedImageIndex = 0;
             }
 
             // Subfolders are wrapped so they can be sorted with FolderDataComparer before nodes
