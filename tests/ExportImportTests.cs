@@ -130,6 +130,24 @@ public class ExportImportTests
         }
     }
 
+    // the host exports a group node of its choosing: that group is written, whatever node is selected
+    [Fact]
+    public void ExportOfAGroupNodeWritesThatGroupWhicheverNodeIsSelected()
+    {
+        using (var host = new ExplorerHost("exim-farm.xml"))
+        {
+            IEnumerable<string> Values(XmlDocument xml, string xpath) => xml.SelectNodes(xpath).Cast<XmlNode>().Select(a => a.Value);
+            TreeNode columns = Child(Folder(host, "http://moss", "Source", "Columns"), "Exim Columns");
+            TreeNode contentTypes = Child(Folder(host, "http://moss", "Source", "Content Types"), "Exim Content Types");
+            host.Click(contentTypes);
+            Assert.Equal(new[] { "Budget", "Category", "Remarks" }, Values(host.Explorer.Export(columns), "/Root/Column/@StaticName"));
+            host.Explorer.ExportColumnsUseSchemaXML = true;
+            Assert.Equal(new[] { "Budget", "Category", "Remarks" }, Values(host.Explorer.Export(columns), "/Root/Field/@StaticName"));
+            host.Click(columns);
+            Assert.Equal(new[] { "Project Item" }, Values(host.Explorer.Export(contentTypes), "/Root/contentType/@Name"));
+        }
+    }
+
     [Fact]
     public void ImportAddsColumnsContentTypesAndListsToTheWebAndTheTreeShowsThem()
     {

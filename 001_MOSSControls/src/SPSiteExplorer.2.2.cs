@@ -60,10 +60,10 @@
                     switch (node.Tag.ToString())
                     {
                         case "FieldGroups":
-                            xmlDoc = ExportColumn(node.Text);
+                            xmlDoc = ExportColumn(node.Nodes);
                             break;
                         case "ContentTypeGroups":
-                            xmlDoc = ExportContentType(node.Text);
+                            xmlDoc = ExportContentType(node.Nodes);
                             break;
                         default:
                             if (node.Tag is SPContentType)
@@ -152,7 +152,7 @@
                     switch (node.Tag.ToString())
                     {
                         case "FieldGroups":
-                            xmlDoc = ExportColumn(node.Text);
+                            xmlDoc = ExportColumn(node.Nodes);
                             break;
                         default:
                             if (node.Tag is SPField)
@@ -191,17 +191,17 @@
             }
 
             /// <summary>
-            /// groupName is not read. The children of the currently selected tree node are
-            /// exported, and each child's Tag must be an SPField or the cast throws.
+            /// The group's field nodes are exported, and each one's Tag must be an SPField or the
+            /// cast throws.
             /// </summary>
-            protected XmlDocument ExportColumnUseSchemaXML(string groupName)
+            protected XmlDocument ExportColumnUseSchemaXML(System.Windows.Forms.TreeNodeCollection fieldNodes)
             {
                 XmlDocument xmlDoc = new XmlDocument();
 
                 System.Text.StringBuilder xmlCollection = new StringBuilder();
                 xmlCollection.Append("<Root Version=\"0.1\">");
 
-                foreach (System.Windows.Forms.TreeNode node in sb.SelectedNode.Nodes)
+                foreach (System.Windows.Forms.TreeNode node in fieldNodes)
                 {
                     xmlCollection.Append(((SPField)node.Tag).SchemaXml);
                 }
@@ -213,7 +213,7 @@
                 return xmlDoc;
             }
 
-            protected XmlDocument ExportColumn(string groupName)
+            protected XmlDocument ExportColumn(System.Windows.Forms.TreeNodeCollection fieldNodes)
             {
                 // This default document is replaced when schema XML export is on. Otherwise the
                 // fields are appended into it.
@@ -221,11 +221,11 @@
 
                 if (ExportColumnsUseSchemaXML)
                 {
-                    xmlDoc = ExportColumnUseSchemaXML(groupName);
+                    xmlDoc = ExportColumnUseSchemaXML(fieldNodes);
                 }
                 else
                 {
-                    foreach (System.Windows.Forms.TreeNode node in sb.SelectedNode.Nodes)
+                    foreach (System.Windows.Forms.TreeNode node in fieldNodes)
                     {
                         ExportColumn((SPField)node.Tag, xmlDoc);
                     }
@@ -419,7 +419,7 @@
                     switch (sb.SelectedNode.Tag.ToString())
                     {
                         case "ContentTypeGroups":
-                            xmlDoc = ExportContentType(sb.SelectedNode.Text);
+                            xmlDoc = ExportContentType(sb.SelectedNode.Nodes);
                             break;
                         default:
                             if (sb.SelectedNode.Tag is SPContentType)
@@ -434,14 +434,14 @@
             }
 
             /// <summary>
-            /// groupName is not read. The children of the selected node are exported, and each
-            /// child's Tag must be an SPContentType.
+            /// The group's content type nodes are exported, and each one's Tag must be an
+            /// SPContentType.
             /// </summary>
-            protected XmlDocument ExportContentType(string groupName)
+            protected XmlDocument ExportContentType(System.Windows.Forms.TreeNodeCollection contentTypeNodes)
             {
                 XmlDocument xmlDoc = CreateXMLDoc();
 
-                foreach (System.Windows.Forms.TreeNode node in sb.SelectedNode.Nodes)
+                foreach (System.Windows.Forms.TreeNode node in contentTypeNodes)
                 {
                     ExportContentType((SPContentType)node.Tag, xmlDoc);
                 }
