@@ -343,7 +343,8 @@
                                 columnElement2.SetAttribute("LookupList", lField.LookupList);
                                 // The lookup list's title is read through siteObject.AllWebs, using the
                                 // lookup web id and the list GUID.
-                                columnElement2.SetAttribute("LookupTitle", siteObject.AllWebs[lField.LookupWebId].Lists[new Guid(lField.LookupList)].Title);
+                                using (SPWeb lookupWeb = siteObject.AllWebs[lField.LookupWebId])
+                                    columnElement2.SetAttribute("LookupTitle", lookupWeb.Lists[new Guid(lField.LookupList)].Title);
                             }
                             columnElement2.SetAttribute("LookupWebId", lField.LookupWebId.ToString().Trim());
 
