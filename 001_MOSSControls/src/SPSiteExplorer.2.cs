@@ -164,7 +164,7 @@ namespace MOSSControls {
       }
       // The site-level groups are added after the lists, so they appear below "Lists" and
       // "Libraries" in the tree.
-      TreeNode workflowTemplatesNode = siteNode.Nodes.Add("Event Handlers");
+      TreeNode workflowTemplatesNode = siteNode.Nodes.Add("Workflow Templates");
       workflowTemplatesNode.Tag = "WorkflowTemplates";
       workflowTemplatesNode.ImageIndex = 0;
       workflowTemplatesNode.SelectedImageIndex = 0;
