@@ -304,6 +304,10 @@ namespace MOSSControls {
         catch(Exception ex) {
           MessageBox.Show(ex.ToString());
         }
+        finally {
+          // each web the enumeration opens is released here; AddWebs opens its own by the ID
+          web.Dispose();
+        }
       }
       return sL;
     }
