@@ -697,14 +697,15 @@ namespace MOSSControls
 
         }
         /// <summary>
-        /// The dialog result is ignored, so the scan runs even if the user cancels, using the
-        /// options as left in the dialog.
+        /// The scan runs only when the user closes the dialog with OK, using the options as left
+        /// in the dialog.
         /// </summary>
         private void PrincipalScan(SPPrincipal principal)
         {
             DialogInputForm frm = new DialogInputForm();
             frm.SelectedObject = new HelperContainerPrincipalScan(false, false, false, false);
-            frm.ShowDialog(this);
+            if (frm.ShowDialog(this) != DialogResult.OK)
+                return;
             HelperContainerPrincipalScan helperContainerPrincipalScan = (HelperContainerPrincipalScan)frm.SelectedObject;
             this.Cursor = Cursors.WaitCursor;
             if (this.OnStatusChanged != null)
